@@ -10,7 +10,7 @@ using Phom;
 /// Runs one round in the play scene. Seat 0 is the human unless auto mode is on; every other seat
 /// is driven by its AI. Each step raises an event so the interface can animate it.
 /// </summary>
-public class EnviromentReal : Enviroment
+public class EnviromentReal : Phom.Enviroment
 {
     public delegate void ChiaBaiEventHandler(object sender, System.EventArgs e);
     public delegate void DuocAnEventHandler(object sender, System.EventArgs e);

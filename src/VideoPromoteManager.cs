@@ -1,9 +1,6 @@
 using UnityEngine;
-using Assets.Script.RealPlay;
 using UnityEngine.UI;
 using System;
-using Assets.Script.Promote_Video;
-using Assets.Lobby.LobbyScene.Common;
 using Phom.NgonNgu;
 using UnityEngine.Events;
 

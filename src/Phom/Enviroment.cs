@@ -41,7 +41,7 @@ namespace Phom
         protected List<AITheHeMoi> _danhSachAI = new List<AITheHeMoi>();
         private ActionHit _hanhDongNguoiChoi;
         private int _quanBaiNguoiChoiDanh;
-        public static bool ThanhDebug = (bool)Phom.Const.ThanhDebug;
+        public static bool ThanhDebug = (bool)Const.ThanhDebug;
 
         protected Enviroment()
         {
@@ -103,7 +103,7 @@ namespace Phom
             BatDauVanBai();
 
             // Waits for the dealing animation: one delay step per card, twelve steps per player.
-            yield return new WaitForSeconds(Phom.Const.ThoiGianChiaBai * _thongSoVanBai.SoNguoiChoi * 12f);
+            yield return new WaitForSeconds(Const.ThoiGianChiaBai * _thongSoVanBai.SoNguoiChoi * 12f);
 
             for (int i = 0; i < _thongSoVanBai.SoNguoiChoi; i++)
             {

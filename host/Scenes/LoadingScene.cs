@@ -1,0 +1,10 @@
+// Scene "Loading": built in code with only the objects, fields and wiring its scripts use.
+using UnityEngine;
+
+public static class LoadingScene
+{
+    public static void Create()
+    {
+        // Empty for now; later issues fill in this scene's objects.
+    }
+}

@@ -1,0 +1,7 @@
+namespace AILab
+{
+    public enum CharacterType
+    {
+        BinhThuong
+    }
+}

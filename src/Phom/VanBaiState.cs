@@ -1,0 +1,7 @@
+namespace Phom
+{
+    public enum VanBaiState
+    {
+        BatDau
+    }
+}

@@ -1,0 +1,17 @@
+// Stand-in switch for the ad SDKs (AdColony, GoogleMobileAds, Unity Ads are not on this machine):
+// not an SDK API. Only tests use it: Fill = false makes every ad request of the three stand-ins fail
+// to fill; Reset (beside Engine.Reset) forgets the static SDK state and handlers of an earlier world.
+namespace StandIn
+{
+    public static class AdNetworks
+    {
+        public static bool Fill = true;
+
+        public static void Reset()
+        {
+            Fill = true;
+            AdColony.Ads.ClearHandlers();
+            UnityEngine.Advertisements.Advertisement.ResetForTest();
+        }
+    }
+}
