@@ -1,10 +1,12 @@
-// Scene "Loading": built in code with only the objects, fields and wiring its scripts use.
+// Scene "Loading" (build index 0): built in code with only the objects, fields and wiring its
+// scripts use. It fades to the menu; FirebaseManager keeps itself across scenes from here.
 using UnityEngine;
 
 public static class LoadingScene
 {
     public static void Create()
     {
-        // Empty for now; later issues fill in this scene's objects.
+        Build.Obj("Loading", null, typeof(Switcher), typeof(FaderCaller), typeof(CrashlyticsInit));
+        Build.Add<FirebaseManager>("FirebaseManager", null);
     }
 }
