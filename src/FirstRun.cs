@@ -62,7 +62,7 @@ public class FirstRun : MonoBehaviour {
 		)
 		{
 			ZPlayerPrefs.SetLong("playerXu", ZPlayerPrefsOld.GetLong("playerXu"));
-			ZPlayerPrefs.GetInt("fixBug1",1,true);
+			ZPlayerPrefs.SetInt("fixBug1",1);
 			ZPlayerPrefs.Save();
 		}
 
