@@ -39,8 +39,8 @@ public class NotiBoard : MonoBehaviour
             if (b.name == "ButtonOk")
                 b.onClick.AddListener(() =>
                 {
-                    if (action != null) action();
                     DestroyNoti();
+                    if (action != null) action();
                 });
         }
     }
