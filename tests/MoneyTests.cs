@@ -23,15 +23,12 @@ public class MoneyTests
         const BindingFlags S = BindingFlags.NonPublic | BindingFlags.Static;
         typeof(AdVideoManager).GetField("_watchingVideo", S).SetValue(null, false);
         typeof(CodelessIAPStoreListener).GetField("instance", S).SetValue(null, null);
-        FieldInfo avatars = typeof(AvatarSprites).GetField("_avatarsSprites", S);
-        if (avatars.GetValue(null) == null) avatars.SetValue(null, new Sprite[81]);
+        ZPlayerPrefs.SetString("playerName", "An");
+        ZPlayerPrefs.SetInt("first_run", 1);
         ZPlayerPrefs.SetLong("playerXu", xu);
-        GameObject canvas = Build.Obj("Canvas", null);
-        Build.Obj("CanvasNoti", null);
-        Build.Obj("ContainFadeText", Build.Obj("CanvasOverLay", null).transform);
-        GameObject popup = PopupThemXuPart.Build(canvas.transform);
-        Engine.Frame();
-        popup.SetActive(true);
+        MenuTests.Start();
+        TestHost.Run("click Canvas/Xu");
+        GameObject popup = Commands.Find("Canvas/PopupThemXu");
         TestHost.Run("wait 1");
         return popup;
     }

@@ -87,6 +87,7 @@ public static class MenuStartScene
         GameObject themXu = PopupThemXuPart.Build(canvas);
         Build.Set(menuStart, "PopupThemXu", themXu);
         Build.Set(xu, "napCard", themXu);
+        Build.Wire(xu.gameObject.AddComponent<Button>(), themXu, "SetActive", true);
         LeaderboardPart.Build(canvas);
 
         Build.Obj("CanvasNoti", null, typeof(Canvas));
