@@ -287,7 +287,7 @@ public class FirebaseManager : Singleton<FirebaseManager> {
     Dictionary<string, object> ladderData = new Dictionary<string, object>();
 
     ladderData["name"] = ZPlayerPrefs.GetString("playerName");
-    ladderData["avatar"] = ZPlayerPrefs.GetInt("nameAvatar");
+    ladderData["avatar"] = ZPlayerPrefs.GetInt("idAvatar");
     ladderData["status"] = ZPlayerPrefs.GetString("status");
     ladderData["chip"] = ZPlayerPrefs.GetLong("playerXu");
     ladderRef.UpdateChildrenAsync(ladderData).ContinueWith(snap => {
@@ -871,7 +871,7 @@ public class FirebaseManager : Singleton<FirebaseManager> {
     DatabaseReference refLeader = FirebaseDatabase.DefaultInstance.GetReference("leaders/" + (string)uniqueId);
 
     username = ZPlayerPrefs.GetString("playerName");
-    avatar = ZPlayerPrefs.GetInt("nameAvatar");
+    avatar = ZPlayerPrefs.GetInt("idAvatar");
     Dictionary<string, object> ladderData = new Dictionary<string, object>();
 
     ladderData["name"] = (string)username;
@@ -898,9 +898,9 @@ public class FirebaseManager : Singleton<FirebaseManager> {
       return;
     JSONObject jsonObj = new JSONObject(ZPlayerPrefs.GetString("savedMatchs"));
     foreach (JSONObject arr in jsonObj.list) {
-      SaveMatch(arr.str);
+      SaveMatch(arr.ToString());
     }
-    ZPlayerPrefs.SetString("savedMatchs", "");
+    PlayerPrefs.SetString("savedMatchs", "");
     ZPlayerPrefs.Save();
 
   }

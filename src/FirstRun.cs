@@ -31,8 +31,8 @@ public class FirstRun : MonoBehaviour {
 					// installed one, e.g. installed 1.2 against stored 1.3. An empty or
 					// single-number string makes Version throw, which skips the prompt.
 					Version oldVersion = new Version(Application.version);
-					Version nowVersion = new Version(PlayerPrefs.GetString("nowVersion"));
-					string newFeatures = PlayerPrefs.GetString("newFeatures");
+					Version nowVersion = new Version(ZPlayerPrefs.GetString("nowVersion"));
+					string newFeatures = ZPlayerPrefs.GetString("newFeatures");
 					if(oldVersion.CompareTo(nowVersion) == -1)
 					{
 						

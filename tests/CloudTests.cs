@@ -1,0 +1,266 @@
+// J14 cloud and leaderboard, J3's update prompt, over the Firebase stand-in, from the Loading scene
+// to a stand-in menu (index 1: canvas with LeaderboardPart, FirstRun and Lily, CanvasNoti,
+// CanvasOverLay/ContainFadeText). Task continuations run on thread-pool threads, so WaitFor runs
+// frames until what they write has arrived.
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using CodeStage.AntiCheat.ObscuredTypes;
+using Firebase.Auth;
+using Firebase.Database;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class CloudTests : IDisposable
+{
+    const BindingFlags Static = BindingFlags.NonPublic | BindingFlags.Static;
+    readonly string id;
+
+    public CloudTests()
+    {
+        TestHost.Fresh();
+        Engine.RegisterScene(1, "MenuStart", MenuStandIn);
+        Cloud(null);
+        id = DeviceUniqueIdentifier.Id;
+        // Until the menu's avatar sprites are in Resources, the rows get blank ones named as AvatarSprites names them.
+        if (Resources.LoadAll<Sprite>("Sprites/Characters_FULL").Length == 0)
+        {
+            MethodInfo name = typeof(AvatarSprites).GetMethod("SpriteNameFromIndex", Static);
+            typeof(AvatarSprites).GetField("_avatarsSprites", Static).SetValue(null, Enumerable.Range(0, 81)
+                .Select(i => (Sprite)Activator.CreateInstance(typeof(Sprite), BindingFlags.NonPublic | BindingFlags.Instance, null, new object[] { name.Invoke(null, new object[] { i }) }, null)).ToArray());
+        }
+    }
+
+    public void Dispose()
+    {
+        Cloud(null);
+        Scenes.RegisterAll();
+    }
+
+    static void MenuStandIn()
+    {
+        GameObject canvas = Build.Obj("Canvas", null, typeof(Canvas));
+        LeaderboardPart.Build(canvas.transform);
+        FirstRun first = Build.Add<FirstRun>("FirstRun", canvas.transform);
+        Build.Set(first, "PopupInputName", Build.Obj("PopupInputName", canvas.transform));
+        GuideMenuStart lily = Build.Add<GuideMenuStart>("Lily", canvas.transform);
+        Build.Set(lily, "objGuide", Build.Obj("Guide", lily.transform));
+        Build.Set(lily, "objChat", Build.Obj("Chat", lily.transform));
+        Build.Set(lily, "objText", Build.Text("Text", lily.transform).gameObject);
+        Build.Obj("CanvasNoti", null, typeof(Canvas));
+        Build.Obj("ContainFadeText", Build.Obj("CanvasOverLay", null, typeof(Canvas)).transform);
+    }
+
+    /// <summary>A new cloud: the database read again from the default seed edited by edit (none: as it is).</summary>
+    static void Cloud(Func<string, string> edit)
+    {
+        string seed = null;
+        if (edit != null)
+        {
+            seed = Path.Combine(Path.GetTempPath(), "phom-seed-" + Guid.NewGuid().ToString("N") + ".json");
+            File.WriteAllText(seed, edit(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "firebase-seed.json"))));
+        }
+        Environment.SetEnvironmentVariable("PHOM_FIREBASE_SEED", seed);
+        typeof(FirebaseDatabase).GetField("instance", Static).SetValue(null, null);
+        FirebaseAuth.DefaultInstance.SignOut();
+    }
+
+    static void Start()
+    {
+        Engine.Reset();
+        TestHost.Load("Loading");
+        Engine.Wait(2);
+    }
+
+    static void WaitFor(Func<bool> done)
+    {
+        for (int i = 0; i < 400 && !done(); i++) { Thread.Sleep(5); Engine.Frame(); }
+        Assert.True(done());
+    }
+
+    static object Db(string path) => FirebaseDatabase.DefaultInstance.GetReference(path).GetValueAsync().Result.Value;
+
+    static void Returning(string name, long xu, int avatar)
+    {
+        ZPlayerPrefs.SetString("playerName", name);
+        ZPlayerPrefs.SetLong("playerXu", xu);
+        ZPlayerPrefs.SetInt("idAvatar", avatar);
+    }
+
+    static List<GameObject> Rows(string tab) => Commands.Children(Commands.Find("Canvas/PopupLeaderboard/Scroll" + tab + "/Content"));
+    static string Text(GameObject row, string child) => row.transform.Find(child).GetComponent<Text>().text;
+    static long Xu(GameObject row) => long.Parse(Text(row, "TextXu"), NumberStyles.Number, CultureInfo.CurrentCulture);
+
+    [Fact]
+    public void ReachingTheMenuSignsInWritesThePlayerUploadsSavedMatchesOnceAndReadsTheVersion()
+    {
+        Cloud(s => s.Replace("\"version\": \"1.0\"", "\"version\": \"1.3\""));
+        Returning("Lan", 5000, 12);
+        var match = new MatchSaver();
+        match.SetFirstPlayer(2);
+        match.Save();
+
+        Start();
+        WaitFor(() => Db("matchsSaved") != null && ZPlayerPrefs.GetString("nowVersion") == "1.3");
+        Assert.True(FirebaseAuth.DefaultInstance.CurrentUser.IsAnonymous);
+        Assert.Equal("Lan", Db("leaders/" + id + "/name"));
+        Assert.Equal(12L, Db("leaders/" + id + "/avatar"));
+        Assert.Equal(5000L, Db("leaders/" + id + "/chip"));
+        Assert.Equal(5000L, Db("users/" + id + "/chip"));
+        Assert.Equal(SystemInfo.deviceUniqueIdentifier, Db("users/" + id + "/currentDevice"));
+        var saved = (Dictionary<string, object>)Db("matchsSaved");
+        Assert.Equal("{\"firstPlayer\":2}", Assert.Single(saved.Values));
+        Assert.Equal("", PlayerPrefs.GetString("savedMatchs"));
+        Assert.Equal("Bảng xếp hạng mới và sửa lỗi nhỏ.", ZPlayerPrefs.GetString("newFeatures"));
+
+        Start();
+        Assert.Single((Dictionary<string, object>)Db("matchsSaved"));
+    }
+
+    [Fact]
+    public void ANewerCloudVersionBringsTheUpdatePromptWithItsFeaturesOnTheNextStart()
+    {
+        Returning("Lan", 5000, 0);
+        Start();
+        Start();
+        Assert.Contains("quay trở lại", TestHost.Run("look Canvas/Lily"));
+        Assert.Empty(Commands.Children(GameObject.Find("CanvasNoti")));
+
+        Cloud(s => s.Replace("\"version\": \"1.0\"", "\"version\": \"1.1\""));
+        Start();
+        WaitFor(() => ZPlayerPrefs.GetString("nowVersion") == "1.1");
+        Start();
+        string board = TestHost.Run("look CanvasNoti");
+        Assert.Contains("Đã có bản cập nhật của Phom - Ta La\\nBảng xếp hạng mới và sửa lỗi nhỏ.", board);
+        Assert.Contains("ButtonYes", board);
+    }
+
+    [Fact]
+    public void TheLeaderboardListsThePlayersRangeAndTheTopByCoinsLoadsMoreAtTheEndAndSavesTheStatus()
+    {
+        Cloud(s => s.Replace("a2c95f0e18b7d463", id));   // the player holds rank 3
+        Returning("Lan", 5000, 7);
+        Start();
+        WaitFor(() => (long?)Db("leaders/" + id + "/chip") == 5000);
+        TestHost.Run("click Canvas/ButtonLeaderboard", "wait 2");
+
+        Assert.Contains("text=\"(1-100)\"", TestHost.Run("look Canvas/PopupLeaderboard/MyRankRange"));
+        List<GameObject> mine = Rows("MyRank");
+        Assert.Equal(8, mine.Count);   // ranks 1..8 around rank 3
+        Assert.Equal(mine.Select(Xu).OrderByDescending(x => x), mine.Select(Xu));
+        Assert.Equal("Lan - " + Config.LevelManager.MoneyToLevelName(5000), Text(mine[7], "TextTen"));
+        Assert.Equal((Color)Const.MauDoXepHang, mine[7].GetComponent<Image>().color);
+        Assert.Equal(Color.white, mine[2].GetComponent<Image>().color);
+        Assert.Equal("Minh Thư - " + Config.LevelManager.MoneyToLevelName(74200000), Text(mine[1], "TextTen"));
+
+        TestHost.Run("click Canvas/PopupLeaderboard/TabTop", "wait 2");
+        List<GameObject> top = Rows("Top");
+        Assert.Equal(8, top.Count);
+        TestHost.Run("slide Canvas/PopupLeaderboard/ScrollTop/Scrollbar 0", "wait 2");
+        top = Rows("Top");
+        Assert.Equal(10, top.Count);
+        Assert.Equal(new long[] { 98500000, 74200000, 23750000, 8800000, 2450000, 640000, 415000, 230000, 96000, 5000 }, top.Select(Xu));
+        Assert.Equal("10", Text(top[9], "MyRank"));
+        Assert.Equal("Hoàng Long - " + Config.LevelManager.MoneyToLevelName(98500000), Text(top[0], "TextTen"));
+
+        TestHost.Run("type Canvas/PopupLeaderboard/StatusField Chơi vui là chính");
+        Assert.Equal("Chơi vui là chính", ZPlayerPrefs.GetString("status"));
+        WaitFor(() => (string)Db("leaders/" + id + "/status") == "Chơi vui là chính");
+    }
+
+    [Fact]
+    public void ThePublicCallsWriteChipNameAvatarAndSavedGame()
+    {
+        Start();
+        FirebaseManager cloud = Singleton<FirebaseManager>.Instance;
+        WaitFor(() => Db("leaders/" + id) != null);
+        Returning("Huy", 42000, 30);
+        cloud.UpdateChip();
+        cloud.UpdateChip();
+        cloud.UpdateNameAvatar();
+        cloud.SaveGame("{\"xu\":42000}");
+        Assert.Equal(42000L, Db("leaders/" + id + "/chip"));
+        Assert.Equal(42000L, Db("users/" + id + "/chip"));
+        Assert.Equal(2L, Db("users/" + id + "/saveCount"));
+        Assert.Equal("Huy", Db("leaders/" + id + "/name"));
+        Assert.Equal(30L, Db("users/" + id + "/avatar"));
+        Assert.Equal("{\"xu\":42000}", Db("users/" + id + "/saveGame"));
+    }
+
+    [Fact]
+    public void EmailAccountsAreCreatedAndSignedInOrRefused()
+    {
+        Start();
+        FirebaseManager cloud = Singleton<FirebaseManager>.Instance;
+        WaitFor(() => FirebaseAuth.DefaultInstance.CurrentUser != null);
+        var said = new List<string>();
+        Action Say(string what) => () => { lock (said) said.Add(what); };
+
+        cloud.CreateAccountEmail("lan@example.com", "matkhau1", Say("created"), Say("refused")).Wait();
+        cloud.CreateAccountEmail("lan-at-example", "matkhau1", Say("created"), Say("bad email")).Wait();
+        cloud.SigninAsync("lan@example.com", "sai", Say("in"), Say("wrong password")).Wait();
+        Assert.Equal(new[] { "created", "bad email", "wrong password" }, said);
+        Assert.True(FirebaseAuth.DefaultInstance.CurrentUser.IsAnonymous);
+
+        cloud.SigninAsync("lan@example.com", "matkhau1", Say("in"), Say("refused")).Wait();
+        Assert.Equal("in", said.Last());
+        FirebaseUser user = FirebaseAuth.DefaultInstance.CurrentUser;
+        Assert.Equal("lan@example.com", user.Email);
+        Assert.Equal(user.UserId, ZPlayerPrefs.GetString("fireBaseId"));
+        WaitFor(() => (string)Db("users/" + user.UserId + "/uniqueId") == id);
+    }
+
+    [Fact]
+    public void MatchSaverAccumulatesItsListsAndSaveAppendsEachMatchThenStartsEmpty()
+    {
+        var m = new MatchSaver();
+        m.Save();
+        Assert.Equal("", PlayerPrefs.GetString("savedMatchs"));
+
+        m.SetFirstPlayer(1);
+        m.SetFirstPlayer(3);
+        m.SetDanhSachBai(0, new List<int> { 5, 6 }.AsReadOnly());
+        m.SetDanhSachBai(1, new List<int> { 7 }.AsReadOnly());
+        m.SetMoneysChange(new List<ObscuredLong> { 100, -100 }.AsReadOnly());
+        m.SetMoneysChange(new List<ObscuredLong> { -30, 30 }.AsReadOnly());
+        m.AddHitCard(new HitCard(1, 5, 2, new List<int> { 5 }), 0);
+        m.AddHitCard(new HitCard(1, 9, 0, new List<int> { 9 }), 1);
+        m.Save();
+        m.Save();
+        m.SetBxh(new[] { 0, 1, 2, 3 });
+        m.Save();
+
+        Assert.Equal("[{\"firstPlayer\":3,\"phatBai\":[{\"p\":0,\"list\":[5,6]},{\"p\":1,\"list\":[7]}],\"moneyChange\":[70,-70],"
+            + "\"historyHit\":[{\"p\":2,\"list\":[5],\"round\":0},{\"p\":0,\"list\":[9],\"round\":1}]},{\"bxh\":[0,1,2,3]}]",
+            PlayerPrefs.GetString("savedMatchs"));
+    }
+
+    [Fact]
+    public void SwitchLeaderSwapsTheRowsDataAndRedrawsWhileEachKeepsItsRank()
+    {
+        var rows = new[] { new LeaderBoard(), new LeaderBoard() };
+        for (int i = 0; i < 2; i++)
+        {
+            rows[i].MyObject = Build.Prefab("Prefab/Rank", null);
+            rows[i].Rank = i + 1;
+            rows[i].UserId = "u" + i;
+            rows[i].DisplayName = "N" + i;
+            rows[i].AvatarID = 10 * i;
+            rows[i].PlayerXu = 1000 * (i + 1);
+        }
+        rows[0].SwitchLeader(rows[1]);
+
+        Assert.Equal(("u1", "N1", 10, 2000L, 1L), (rows[0].UserId, rows[0].DisplayName, rows[0].AvatarID, rows[0].PlayerXu, rows[0].Rank));
+        Assert.Equal(("u0", "N0", 0, 1000L, 2L), (rows[1].UserId, rows[1].DisplayName, rows[1].AvatarID, rows[1].PlayerXu, rows[1].Rank));
+        Assert.Equal("N1 - " + Config.LevelManager.MoneyToLevelName(2000), Text(rows[0].MyObject, "TextTen"));
+        Assert.Equal(2000L, Xu(rows[0].MyObject));
+        Assert.Equal(AvatarSprites.GetSprite(10), rows[0].MyObject.transform.Find("Avatar").GetComponent<Image>().sprite);
+        Assert.Equal("1", Text(rows[0].MyObject, "MyRank"));
+    }
+}
