@@ -1,6 +1,5 @@
 // J14 cloud and leaderboard, J3's update prompt, over the Firebase stand-in, from the Loading scene
-// to a stand-in menu (index 1: canvas with LeaderboardPart, FirstRun and Lily, CanvasNoti,
-// CanvasOverLay/ContainFadeText). Task continuations run on thread-pool threads, so WaitFor runs
+// to the menu. Task continuations run on thread-pool threads, so WaitFor runs
 // frames until what they write has arrived.
 using System;
 using System.Collections.Generic;
@@ -25,36 +24,13 @@ public class CloudTests : IDisposable
     public CloudTests()
     {
         TestHost.Fresh();
-        Engine.RegisterScene(1, "MenuStart", MenuStandIn);
         Cloud(null);
         id = DeviceUniqueIdentifier.Id;
-        // Until the menu's avatar sprites are in Resources, the rows get blank ones named as AvatarSprites names them.
-        if (Resources.LoadAll<Sprite>("Sprites/Characters_FULL").Length == 0)
-        {
-            MethodInfo name = typeof(AvatarSprites).GetMethod("SpriteNameFromIndex", Static);
-            typeof(AvatarSprites).GetField("_avatarsSprites", Static).SetValue(null, Enumerable.Range(0, 81)
-                .Select(i => (Sprite)Activator.CreateInstance(typeof(Sprite), BindingFlags.NonPublic | BindingFlags.Instance, null, new object[] { name.Invoke(null, new object[] { i }) }, null)).ToArray());
-        }
     }
 
     public void Dispose()
     {
         Cloud(null);
-        Scenes.RegisterAll();
-    }
-
-    static void MenuStandIn()
-    {
-        GameObject canvas = Build.Obj("Canvas", null, typeof(Canvas));
-        LeaderboardPart.Build(canvas.transform);
-        FirstRun first = Build.Add<FirstRun>("FirstRun", canvas.transform);
-        Build.Set(first, "PopupInputName", Build.Obj("PopupInputName", canvas.transform));
-        GuideMenuStart lily = Build.Add<GuideMenuStart>("Lily", canvas.transform);
-        Build.Set(lily, "objGuide", Build.Obj("Guide", lily.transform));
-        Build.Set(lily, "objChat", Build.Obj("Chat", lily.transform));
-        Build.Set(lily, "objText", Build.Text("Text", lily.transform).gameObject);
-        Build.Obj("CanvasNoti", null, typeof(Canvas));
-        Build.Obj("ContainFadeText", Build.Obj("CanvasOverLay", null, typeof(Canvas)).transform);
     }
 
     /// <summary>A new cloud: the database read again from the default seed edited by edit (none: as it is).</summary>
@@ -73,9 +49,8 @@ public class CloudTests : IDisposable
 
     static void Start()
     {
-        Engine.Reset();
-        TestHost.Load("Loading");
-        Engine.Wait(2);
+        MenuTests.Start();
+        Engine.Wait(1);
     }
 
     static void WaitFor(Func<bool> done)
