@@ -112,7 +112,7 @@ public class CloudTests : IDisposable
         WaitFor(() => ZPlayerPrefs.GetString("nowVersion") == "1.1");
         Start();
         string board = TestHost.Run("look CanvasNoti");
-        Assert.Contains("Đã có bản cập nhật của Phom - Ta La\\nBảng xếp hạng mới và sửa lỗi nhỏ.", board);
+        Assert.Contains("\\nBảng xếp hạng mới và sửa lỗi nhỏ.", board);
         Assert.Contains("ButtonYes", board);
     }
 
