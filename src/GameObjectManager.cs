@@ -184,12 +184,12 @@ public class GameObjectManager : MonoBehaviour
 
                 break;
             case MatchState.Danh:
-                _buttonDanh.GetComponentInChildren<Text>().text = "Đánh";
+                _buttonDanh.GetComponentInChildren<Text>(true).text = "Đánh";
                 _buttonDanh.SetActive(true);
 
                 break;
             case MatchState.Ha:
-                _buttonDanh.GetComponentInChildren<Text>().text = "Hạ";
+                _buttonDanh.GetComponentInChildren<Text>(true).text = "Hạ";
                 _buttonDanh.SetActive(true);
                 _buttonXepBai.SetActive(false);
                 break;
@@ -198,7 +198,7 @@ public class GameObjectManager : MonoBehaviour
 
                 break;
             case MatchState.Gui:
-                _buttonDanh.GetComponentInChildren<Text>().text = "Gửi";
+                _buttonDanh.GetComponentInChildren<Text>(true).text = "Gửi";
                 _buttonDanh.SetActive(true);
 
                 break;
@@ -1015,8 +1015,8 @@ public class GameObjectManager : MonoBehaviour
             if (_videoPromoteManager.ShowEndGamePromoteWin())
             {
                 showedVideo = true;
-                // The coroutine waits until the video manager reports it has finished or filled.
-                yield return new WaitUntil(() => VideoPromoteManager.isDone || VideoPromoteManager.isFillingDone);
+                // The coroutine waits until the prompt is closed and any video it started has finished.
+                yield return new WaitUntil(() => VideoPromoteManager.isDone && VideoPromoteManager.isFillingDone);
             }
         }
         else if (soTienThayDoi[0] < 0)
@@ -1024,7 +1024,7 @@ public class GameObjectManager : MonoBehaviour
             if (_videoPromoteManager.ShowEndGamePromoteLose())
             {
                 showedVideo = true;
-                yield return new WaitUntil(() => VideoPromoteManager.isDone || VideoPromoteManager.isFillingDone);
+                yield return new WaitUntil(() => VideoPromoteManager.isDone && VideoPromoteManager.isFillingDone);
             }
         }
 
