@@ -1,0 +1,173 @@
+// J6 J7 J8 J9: the Play scene as the host builds it, played through its buttons and cards.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Phom.NgonNgu;
+using UnityEngine;
+using UnityEngine.Analytics;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+using Object = UnityEngine.Object;
+
+public class PlayTests
+{
+    const BindingFlags Static = BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Static;
+
+    static void SetStatic(Type t, string name, object value) => t.GetField(name, Static).SetValue(null, value);
+
+    /// <summary>A fresh world, a player with these coins at this bet, and the Play scene loaded.</summary>
+    static void Start(int seed, long xu = 20000, long bet = 500, int promote = 0)
+    {
+        TestHost.Fresh();
+        UnityEngine.Random.InitState(seed);
+        SetStatic(typeof(RealPlay), "_playerInfos", null);
+        SetStatic(typeof(Phom.Enviroment), "_nguoiChoiDauTien", 0);
+        SetStatic(typeof(VideoPromoteManager), "isDone", true);
+        SetStatic(typeof(VideoPromoteManager), "isFillingVideo", false);
+        SetStatic(typeof(AdVideoManager), "_watchingVideo", false);
+        NotiBoard.notiBoard = null;
+        AudioSource.PlayLog.Clear();
+        ZPlayerPrefs.SetLong("playerXu", xu);
+        ZPlayerPrefs.SetLong("moneyBet", bet);
+        ZPlayerPrefs.SetString("playerName", "An");
+        TestHost.Load("Play");
+        Switcher.Set("giong_noi", true);
+        VideoPromoteManager video = Object.FindObjectOfType<VideoPromoteManager>();
+        video.probalityDouble = video.probalityLose = promote;
+    }
+
+    static GameObject Find(string path) => Commands.Find(path);
+    static string Text(string path) => Find(path)?.GetComponent<Text>().text;
+    static List<ThongTinNguoiChoi> Table => TestHost.Field<List<ThongTinNguoiChoi>>(typeof(RealPlay), "_playerInfos");
+    static string LastFade() => Find("CanvasOverLay/ContainFadeText").transform.Cast<Transform>().Select(t => t.GetComponent<Text>().text).LastOrDefault();
+    static bool Over() => Find("Canvas/ButtonChoiLai") != null;
+    static string Rank(int seat) => Commands.Look("Canvas/Player" + seat + "/Avatar").FirstOrDefault(l => l.Contains("Money") && !l.Contains("\"+") && !l.Contains("\"-") && !l.Contains("\"0\""));
+
+    static void WaitUntil(Func<bool> done, float seconds = 300)
+    {
+        for (float t = 0; !done() && t < seconds; t += 0.5f) Engine.Wait(0.5f);
+        Assert.True(done(), "timed out");
+    }
+
+    /// <summary>Plays seat 0 by hand until the round ends; returns what happened.</summary>
+    static List<string> PlayRoundByHand()
+    {
+        var seen = new List<string>();
+        while (!Over())
+        {
+            if (Find("Canvas/Player0/Avatar/Border") == null || !PlayOneStep(seen)) Engine.Wait(0.5f);
+            Assert.True(Time.time < 600, "round did not end");
+        }
+        return seen;
+    }
+
+    static bool PlayOneStep(List<string> seen)
+    {
+        if (Find("Canvas/Deck/HandAnimate(Clone)") != null)
+        {
+            GameObject takeable = Enumerable.Range(0, 4).SelectMany(i => Commands.Children(Find("Canvas/Table" + i)))
+                .FirstOrDefault(c => c.transform.Find("HandAnimate(Clone)") != null);
+            TestHost.Run("click " + (takeable != null ? Commands.PathOf(takeable) : "Canvas/Deck"), "wait 1");
+            if (takeable == null) return true;
+            seen.Add("take");
+            TestHost.Run("click " + Commands.PathOf(takeable));
+            if (LastFade() == NgonNguFactory.Instance.FadeText_BaiDaAn) seen.Add("taken card refused");
+            return true;
+        }
+        string label = Text("Canvas/ButtonDanh/Text");
+        if (Find("Canvas/ButtonDanh") == null) return false;
+        if (label != "Đánh")
+        {
+            TestHost.Run("click Canvas/ButtonDanh", "wait 1");
+            seen.Add(label);
+            return true;
+        }
+        if (!seen.Contains("no card"))
+        {
+            TestHost.Run("click Canvas/ButtonDanh");
+            if (LastFade() == NgonNguFactory.Instance.FadeText_ChonQuanBai) seen.Add("no card");
+        }
+        foreach (GameObject card in Commands.Children(Find("Canvas/Player0")).Where(g => g.name == "LaBai(Clone)").Reverse().ToList())
+        {
+            int before = Find("CanvasOverLay/ContainFadeText").transform.Cast<Transform>().Count();
+            TestHost.Run("click " + Commands.PathOf(card), "click Canvas/ButtonDanh");
+            if (card.transform.parent.name != "Player0") { seen.Add("discard"); break; }
+            if (LastFade() == NgonNguFactory.Instance.FadeText_BaiDaAnPhom) seen.Add("locked card refused");
+            TestHost.Run("click " + Commands.PathOf(card));
+        }
+        TestHost.Run("wait 1");
+        return true;
+    }
+
+    [Fact]
+    public void J6_ARoundPlayedByHandEndsWithRanksAndSavedCoins()
+    {
+        Start(seed: 4);
+        long start = ZPlayerPrefs.GetLong("playerXu");
+        long tableCoins = Table.Sum(p => p.SoXu);
+        Assert.Equal(10, Commands.Children(Find("Canvas/Player0")).Count(g => g.name == "LaBai(Clone)"));
+
+        List<string> seen = PlayRoundByHand();
+        Engine.Wait(5);
+
+        Assert.Contains("no card", seen);
+        Assert.Contains("discard", seen);
+        Assert.Contains("take", seen);
+        Assert.Contains("taken card refused", seen);
+        Assert.Contains("Hạ", seen);
+        string[] ranks = { "NHẤT", "NHÌ", "BA", "BÉT", "MÓM", "Ù", "Ù TRÒN", "ĐỀN BÀI" };
+        for (int i = 0; i < 4; i++) Assert.Contains(ranks, r => Rank(i)?.Contains("\"" + r + "\"") == true);
+        Assert.NotEqual(start, ZPlayerPrefs.GetLong("playerXu"));
+        Assert.Equal(Util.MoneyToString(ZPlayerPrefs.GetLong("playerXu")), Text("Canvas/Player0/Avatar/Xu"));
+        Assert.Equal(Util.MoneyToString(Table[2].SoXu), Text("Canvas/Player2/Avatar/Xu"));
+        Assert.Equal(tableCoins, Table.Sum(p => p.SoXu));
+    }
+
+    static List<string> Hand() => Commands.Children(Find("Canvas/Player0")).Where(g => g.name == "LaBai(Clone)").Select(g => g.GetComponent<Image>().sprite.name).ToList();
+
+    [Fact]
+    public void J7_SortAutoPlayReplayBackAndEscape()
+    {
+        Start(seed: 7);
+        Engine.Wait(2);
+        List<string> hand = Hand();
+        Assert.Equal(hand.OrderBy(n => n, StringComparer.Ordinal), hand);
+        TestHost.Run("click Canvas/ButtonXepBai", "wait 1");
+        Assert.Equal("Phom", TestHost.Field<object>(Object.FindObjectOfType<RealPlay>(), "_loaiXepBai").ToString());
+        Assert.Contains("UpDown", AudioSource.PlayLog);
+
+        TestHost.Run("click Canvas/ToggleAuto");
+        Assert.Equal(NgonNguFactory.Instance.FadeText_BatTuDong, LastFade());
+        WaitUntil(Over);
+
+        // Replay at the same table; a computer player who cannot cover the bet is replaced.
+        string[] names = Table.Select(p => p.Ten).ToArray();
+        Table[1].ThemXu(-Table[1].SoXu);
+        TestHost.Run("click Canvas/ButtonChoiLai", "wait 2");
+        Assert.Contains(names[1] + " đã thua sạch Xu", Text("CanvasNoti/BoardNoti(Clone)/Body"));
+        Assert.NotEqual(names[1], Text("Canvas/Player1/Avatar/Name"));
+        Assert.Equal(names[2], Text("Canvas/Player2/Avatar/Name"));
+        Assert.True(Table[1].SoXu >= 500);
+
+        // Too few coins to replay: the notice, then the make-money popup.
+        TestHost.Run("click CanvasNoti/BoardNoti(Clone)/ButtonOk", "click Canvas/ToggleAuto");
+        WaitUntil(Over);
+        ZPlayerPrefs.SetLong("playerXu", 100);
+        TestHost.Run("click Canvas/ButtonChoiLai", "wait 2");
+        Assert.StartsWith("Bạn không đủ Xu để chơi lại", Text("CanvasNoti/BoardNoti(Clone)/Body"));
+        Assert.Contains(Analytics.Events, e => e.Name == "hetXu");
+        TestHost.Run("click CanvasNoti/BoardNoti(Clone)/ButtonOk");
+        Assert.NotNull(Find("Canvas/PopupThemXu"));
+        Assert.Equal("Play", SceneManager.GetActiveScene().name);
+
+        TestHost.Run("key Escape");
+        Assert.Equal("Bạn muốn thoát ván bài?", Text("CanvasNoti/BoardChoose(Clone)/Body"));
+        TestHost.Run("click CanvasNoti/BoardChoose(Clone)/ButtonNo", "click Canvas/ButtonBack");
+        Assert.Equal("Bạn thật sự muốn thoát?", Text("CanvasNoti/BoardChoose(Clone)/Body"));
+        TestHost.Run("click CanvasNoti/BoardChoose(Clone)/ButtonYes", "wait 2");
+        Assert.Equal("MenuStart", SceneManager.GetActiveScene().name);
+        Assert.False(Engine.QuitRequested);
+    }
+}
