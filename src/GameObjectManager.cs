@@ -1035,16 +1035,6 @@ public class GameObjectManager : MonoBehaviour
             _context.UpdateXu();
         }
 
-        LevelManager.XuLyLevelUp(() =>
-                                {
-                                    _context.TaoBanChoiMoi();
-                                },
-                                () =>
-                                {
-                                    Instantiate(Resources.Load("Particles/Levelup"));
-                                },
-                                null);
-
         // When no promo video ran, a loading notice shows for 2 seconds and then an interstitial
         // ad is shown; HienThiTrungGian records that it ran.
         if (!showedVideo)
@@ -1055,6 +1045,16 @@ public class GameObjectManager : MonoBehaviour
             HienThiTrungGian = true;
             NotiBoard.DestroyNoti();
         }
+
+        LevelManager.XuLyLevelUp(() =>
+                                {
+                                    _context.TaoBanChoiMoi();
+                                },
+                                () =>
+                                {
+                                    Instantiate(Resources.Load("Particles/Levelup"));
+                                },
+                                null);
 
         yield return new WaitForSeconds(1);
         _buttonChoiLai.SetActive(true);

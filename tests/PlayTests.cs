@@ -170,4 +170,90 @@ public class PlayTests
         Assert.Equal("MenuStart", SceneManager.GetActiveScene().name);
         Assert.False(Engine.QuitRequested);
     }
+
+    [Fact]
+    public void J8_AfterARoundTheLoadingNoticeTheInterstitialTheLevelChangeAndReplay()
+    {
+        Start(seed: 8);
+        PlayerPrefs.SetInt("level", 0);
+        TestHost.Run("click Canvas/ToggleAuto");
+        WaitUntil(() => Find("Canvas/Player0/Avatar/FlareWin(Clone)") != null || Find("Canvas/Player0/Avatar/FlareLose(Clone)") != null);
+        WaitUntil(() => Find("CanvasNoti/BoardLoading(Clone)") != null, 10);
+        Assert.Equal("Xin vui lòng chờ giây lát...", Text("CanvasNoti/BoardLoading(Clone)/Text"));
+        Assert.Null(Find("Canvas/ButtonChoiLai"));
+        string shown = TestHost.Run("wait 2");
+        Assert.Contains("[ad] interstitial shown", shown);
+        Assert.Contains(NgonNguFactory.Instance.LevelUp, Text("CanvasNoti/BoardNoti(Clone)/Body"));
+        Assert.NotNull(Find("Levelup(Clone)"));
+        TestHost.Run("wait 1");
+        Assert.NotNull(Find("Canvas/ButtonChoiLai"));
+    }
+
+    static long Change() => (long)TestHost.Field<List<CodeStage.AntiCheat.ObscuredTypes.ObscuredLong>>(
+        TestHost.Field<EnviromentReal>(Object.FindObjectOfType<RealPlay>(), "_enviroment"), "soXuThayDoi")[0];
+
+    [Fact]
+    public void J8_ThePromoVideoCancelsALossOrDoublesAWinAndLilySkipsIt()
+    {
+        Start(seed: 3, promote: 100);
+        TestHost.Run("click Canvas/ToggleAuto");
+        WaitUntil(() => Find("Canvas/VideoPromote(Clone)") != null);
+        long before = ZPlayerPrefs.GetLong("playerXu"), change = Change();
+        Assert.Equal(change < 0 ? NgonNguFactory.Instance.Exempt : NgonNguFactory.Instance.DoubleReward, Text("Canvas/VideoPromote(Clone)/Text"));
+        Assert.Equal(NgonNguFactory.Instance.SkipLily, Text("Canvas/GuidePlay/Lily/Chat/Text"));
+        Engine.Wait(3);
+        Assert.Null(Find("Canvas/ButtonChoiLai"));
+        Assert.Equal(before, ZPlayerPrefs.GetLong("playerXu"));
+        string shown = TestHost.Run("click Canvas/VideoPromote(Clone)", "wait 3");
+        Assert.Contains("video shown", shown);
+        Assert.DoesNotContain("interstitial", shown);
+        Assert.Equal(change < 0 ? before : before + 2 * change, ZPlayerPrefs.GetLong("playerXu"));
+        Assert.Null(Find("Canvas/VideoPromote(Clone)"));
+        Assert.NotNull(Find("Canvas/ButtonChoiLai"));
+
+        for (int round = 0; round < 3 && Find("Canvas/VideoPromote(Clone)") == null; round++)
+        {
+            TestHost.Run("click Canvas/ButtonChoiLai", "wait 2", "click Canvas/ToggleAuto");
+            Object.FindObjectOfType<VideoPromoteManager>().probalityDouble = Object.FindObjectOfType<VideoPromoteManager>().probalityLose = 100;
+            WaitUntil(() => Find("Canvas/VideoPromote(Clone)") != null || Over());
+        }
+        before = ZPlayerPrefs.GetLong("playerXu");
+        change = Change();
+        TestHost.Run("click Canvas/GuidePlay/Lily", "wait 3");
+        Assert.Null(Find("Canvas/VideoPromote(Clone)"));
+        Assert.Equal(before + change, ZPlayerPrefs.GetLong("playerXu"));
+        Assert.NotNull(Find("Canvas/ButtonChoiLai"));
+    }
+
+    static readonly string[] Voices = { "BiChat", "ChatBai", "Cuoi", "NguNguoi", "UiGioiCuoi", "NghiLau", "Lao" };
+
+    /// <summary>Plays a round on auto; returns the stickers seen on the emotion images.</summary>
+    static HashSet<string> AutoRoundStickers()
+    {
+        var stickers = new HashSet<string>();
+        TestHost.Run("click Canvas/ToggleAuto");
+        while (!Over())
+        {
+            for (int i = 1; i < 4; i++)
+                if (Find("Canvas/Player" + i + "/Emotion") != null) stickers.Add(Find("Canvas/Player" + i + "/Emotion").GetComponent<Image>().sprite.name);
+            Engine.Wait(0.5f);
+            Assert.True(Time.time < 900, "round did not end");
+        }
+        return stickers;
+    }
+
+    [Fact]
+    public void J9_ComputerPlayersShowStickersAndSpeakUnlessTheVoiceIsOff()
+    {
+        Start(seed: 9);
+        Assert.NotEmpty(AutoRoundStickers());
+        Assert.Contains(AudioSource.PlayLog, Voices.Contains);
+
+        Switcher.Set("giong_noi", false);
+        AudioSource.PlayLog.Clear();
+        TestHost.Run("click Canvas/ButtonChoiLai", "wait 2");
+        Assert.NotEmpty(AutoRoundStickers());
+        Assert.DoesNotContain(AudioSource.PlayLog, Voices.Contains);
+        Switcher.Set("giong_noi", true);
+    }
 }
