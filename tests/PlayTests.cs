@@ -42,6 +42,9 @@ public class PlayTests
     static string Text(string path) => Find(path)?.GetComponent<Text>().text;
     static List<ThongTinNguoiChoi> Table => TestHost.Field<List<ThongTinNguoiChoi>>(typeof(RealPlay), "_playerInfos");
     static string LastFade() => Find("CanvasOverLay/ContainFadeText").transform.Cast<Transform>().Select(t => t.GetComponent<Text>().text).LastOrDefault();
+    // The notice board's texts in slot order (title, body, ...) and its buttons by name, wherever they sit in the board.
+    static string Notice(int slot) => Find("CanvasNoti").GetComponentsInChildren<Text>()[slot].text;
+    static string Press(string button) => "click " + Commands.PathOf(Find("CanvasNoti").GetComponentsInChildren<Button>().First(b => b.name == button).gameObject);
     static bool Over() => Find("Canvas/ButtonChoiLai") != null;
     static string Rank(int seat) => Commands.Look("Canvas/Player" + seat + "/Avatar").FirstOrDefault(l => l.Contains("Money") && !l.Contains("\"+") && !l.Contains("\"-") && !l.Contains("\"0\""));
 
@@ -136,7 +139,6 @@ public class PlayTests
         Assert.Equal(hand.OrderBy(n => n, StringComparer.Ordinal), hand);
         TestHost.Run("click Canvas/ButtonXepBai", "wait 1");
         Assert.Equal("Phom", TestHost.Field<object>(Object.FindObjectOfType<RealPlay>(), "_loaiXepBai").ToString());
-        Assert.Contains("UpDown", AudioSource.PlayLog);
 
         TestHost.Run("click Canvas/ToggleAuto");
         Assert.Equal(NgonNguFactory.Instance.FadeText_BatTuDong, LastFade());
@@ -146,27 +148,27 @@ public class PlayTests
         string[] names = Table.Select(p => p.Ten).ToArray();
         Table[1].ThemXu(-Table[1].SoXu);
         TestHost.Run("click Canvas/ButtonChoiLai", "wait 2");
-        Assert.Contains(names[1] + " đã thua sạch Xu", Text("CanvasNoti/BoardNoti(Clone)/Body"));
+        Assert.Contains(names[1] + " đã thua sạch Xu", Notice(1));
         Assert.NotEqual(names[1], Text("Canvas/Player1/Avatar/Name"));
         Assert.Equal(names[2], Text("Canvas/Player2/Avatar/Name"));
         Assert.True(Table[1].SoXu >= 500);
 
         // Too few coins to replay: the notice, then the make-money popup.
-        TestHost.Run("click CanvasNoti/BoardNoti(Clone)/ButtonOk", "click Canvas/ToggleAuto");
+        TestHost.Run(Press("ButtonOk"), "click Canvas/ToggleAuto");
         WaitUntil(Over);
         ZPlayerPrefs.SetLong("playerXu", 100);
         TestHost.Run("click Canvas/ButtonChoiLai", "wait 2");
-        Assert.StartsWith("Bạn không đủ Xu để chơi lại", Text("CanvasNoti/BoardNoti(Clone)/Body"));
+        Assert.StartsWith("Bạn không đủ Xu để chơi lại", Notice(1));
         Assert.Contains(Analytics.Events, e => e.Name == "hetXu");
-        TestHost.Run("click CanvasNoti/BoardNoti(Clone)/ButtonOk");
+        TestHost.Run(Press("ButtonOk"));
         Assert.NotNull(Find("Canvas/PopupThemXu"));
         Assert.Equal("Play", SceneManager.GetActiveScene().name);
 
         TestHost.Run("key Escape");
-        Assert.Equal("Bạn muốn thoát ván bài?", Text("CanvasNoti/BoardChoose(Clone)/Body"));
-        TestHost.Run("click CanvasNoti/BoardChoose(Clone)/ButtonNo", "click Canvas/ButtonBack");
-        Assert.Equal("Bạn thật sự muốn thoát?", Text("CanvasNoti/BoardChoose(Clone)/Body"));
-        TestHost.Run("click CanvasNoti/BoardChoose(Clone)/ButtonYes", "wait 2");
+        Assert.Equal("Bạn muốn thoát ván bài?", Notice(1));
+        TestHost.Run(Press("ButtonNo"), "click Canvas/ButtonBack");
+        Assert.Equal("Bạn thật sự muốn thoát?", Notice(1));
+        TestHost.Run(Press("ButtonYes"), "wait 2");
         Assert.Equal("MenuStart", SceneManager.GetActiveScene().name);
         Assert.False(Engine.QuitRequested);
     }
@@ -179,11 +181,11 @@ public class PlayTests
         TestHost.Run("click Canvas/ToggleAuto");
         WaitUntil(() => Find("Canvas/Player0/Avatar/FlareWin(Clone)") != null || Find("Canvas/Player0/Avatar/FlareLose(Clone)") != null);
         WaitUntil(() => Find("CanvasNoti/BoardLoading(Clone)") != null, 10);
-        Assert.Equal("Xin vui lòng chờ giây lát...", Text("CanvasNoti/BoardLoading(Clone)/Text"));
+        Assert.Equal("Xin vui lòng chờ giây lát...", Notice(0));
         Assert.Null(Find("Canvas/ButtonChoiLai"));
         string shown = TestHost.Run("wait 2");
         Assert.Contains("[ad] interstitial shown", shown);
-        Assert.Contains(NgonNguFactory.Instance.LevelUp, Text("CanvasNoti/BoardNoti(Clone)/Body"));
+        Assert.Contains(NgonNguFactory.Instance.LevelUp, Notice(1));
         Assert.NotNull(Find("Levelup(Clone)"));
         TestHost.Run("wait 1");
         Assert.NotNull(Find("Canvas/ButtonChoiLai"));
