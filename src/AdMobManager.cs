@@ -4,8 +4,7 @@ using UnityEngine;
 
 /// <summary>
 /// AdMob interstitial and banner. The interstitial is loaded ahead (RealPlay does it at the start of
-/// each round) and shown after the round; its events are re-raised for MyAd.AdmobAdapter. A shown
-/// interstitial is used up, so the next one is loaded when it closes.
+/// each round) and shown after the round; its events are re-raised for MyAd.AdmobAdapter.
 /// </summary>
 public class AdMobManager : Singleton<AdMobManager>
 {
@@ -14,7 +13,6 @@ public class AdMobManager : Singleton<AdMobManager>
     private string bannerId = "YOUR_ADMOB_BANNER_AD_UNIT_ID";
 
     private InterstitialAd interstitial;
-    private bool isLoadingInterstitial;
     private BannerView bannerView;
 
     public event EventHandler<EventArgs> OnAdLoaded = delegate { };
@@ -34,11 +32,11 @@ public class AdMobManager : Singleton<AdMobManager>
     }
 
     /// <summary>
-    /// Does nothing while an interstitial is loaded or loading; otherwise replaces the old one.
+    /// Does nothing while an interstitial is loaded; otherwise replaces the old one.
     /// </summary>
     public void LoadInterstitial()
     {
-        if (isLoadingInterstitial || IsLoadInterstitial())
+        if (IsLoadInterstitial())
         {
             return;
         }
@@ -46,16 +44,13 @@ public class AdMobManager : Singleton<AdMobManager>
         {
             interstitial.Destroy();
         }
-        isLoadingInterstitial = true;
         interstitial = new InterstitialAd(interstitialId);
         interstitial.OnAdLoaded += (sender, e) =>
         {
-            isLoadingInterstitial = false;
             OnAdLoaded.Invoke(this, e);
         };
         interstitial.OnAdFailedToLoad += (sender, e) =>
         {
-            isLoadingInterstitial = false;
             OnAdFailedToLoad.Invoke(this, e);
         };
         interstitial.OnAdOpening += (sender, e) =>
@@ -65,7 +60,6 @@ public class AdMobManager : Singleton<AdMobManager>
         interstitial.OnAdClosed += (sender, e) =>
         {
             OnAdClosed.Invoke(this, e);
-            LoadInterstitial();
         };
         interstitial.OnAdLeavingApplication += (sender, e) =>
         {
@@ -80,17 +74,13 @@ public class AdMobManager : Singleton<AdMobManager>
     }
 
     /// <summary>
-    /// Shows the interstitial when one is loaded; otherwise starts loading one for the next time.
+    /// Shows the interstitial when one is loaded.
     /// </summary>
     public void ShowInterstitial()
     {
         if (IsLoadInterstitial())
         {
             interstitial.Show();
-        }
-        else
-        {
-            LoadInterstitial();
         }
     }
 

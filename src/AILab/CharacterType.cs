@@ -2,6 +2,5 @@ namespace AILab
 {
     public enum CharacterType
     {
-        BinhThuong
     }
 }
