@@ -20,8 +20,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 
         public static implicit operator ObscuredLong(long value) { return new ObscuredLong(value); }
         public static implicit operator long(ObscuredLong o) { return o.Plain; }
-        public static ObscuredLong operator ++(ObscuredLong o) { return o.Plain + 1; }
-        public static ObscuredLong operator --(ObscuredLong o) { return o.Plain - 1; }
         public bool Equals(ObscuredLong other) { return Plain == other.Plain; }
         public override bool Equals(object obj) { return obj is ObscuredLong o && Equals(o); }
         public override int GetHashCode() { return Plain.GetHashCode(); }
@@ -38,8 +36,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 
         public static implicit operator ObscuredInt(int value) { return new ObscuredInt(value); }
         public static implicit operator int(ObscuredInt o) { return o.Plain; }
-        public static ObscuredInt operator ++(ObscuredInt o) { return o.Plain + 1; }
-        public static ObscuredInt operator --(ObscuredInt o) { return o.Plain - 1; }
         public bool Equals(ObscuredInt other) { return Plain == other.Plain; }
         public override bool Equals(object obj) { return obj is ObscuredInt o && Equals(o); }
         public override int GetHashCode() { return Plain.GetHashCode(); }

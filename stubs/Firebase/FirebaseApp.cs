@@ -7,7 +7,7 @@ namespace Firebase
 {
     public enum DependencyStatus { Available, UnavailableOther }
 
-    public enum LogLevel { Verbose, Debug, Info, Warning, Error, Assert }
+    public enum LogLevel { Debug, Info }
 
     public sealed class AppOptions
     {

@@ -265,7 +265,6 @@ namespace Firebase.Database
 
     public sealed class DatabaseError
     {
-        public string Message { get; internal set; }
     }
 
     public sealed class MutableData

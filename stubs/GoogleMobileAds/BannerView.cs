@@ -17,19 +17,16 @@ namespace GoogleMobileAds.Api
 
     public enum AdPosition
     {
-        Top,
         Bottom
     }
 
     public class BannerView
     {
-        private readonly string adUnitId;
         private bool loaded;
         private bool hidden;
 
         public BannerView(string adUnitId, AdSize adSize, AdPosition position)
         {
-            this.adUnitId = adUnitId;
         }
 
         public void LoadAd(AdRequest request)

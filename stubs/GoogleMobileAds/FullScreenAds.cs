@@ -8,7 +8,6 @@ namespace GoogleMobileAds.Api
 {
     public class InterstitialAd
     {
-        private readonly string adUnitId;
         private bool loaded;
         private bool destroyed;
 
@@ -20,7 +19,6 @@ namespace GoogleMobileAds.Api
 
         public InterstitialAd(string adUnitId)
         {
-            this.adUnitId = adUnitId;
         }
 
         public void LoadAd(AdRequest request)
@@ -72,7 +70,6 @@ namespace GoogleMobileAds.Api
 
     public class RewardedAd
     {
-        private readonly string adUnitId;
         private bool loaded;
 
         public event EventHandler<EventArgs> OnAdLoaded;
@@ -84,7 +81,6 @@ namespace GoogleMobileAds.Api
 
         public RewardedAd(string adUnitId)
         {
-            this.adUnitId = adUnitId;
         }
 
         public void LoadAd(AdRequest request)

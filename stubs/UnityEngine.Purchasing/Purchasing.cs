@@ -62,12 +62,10 @@ namespace UnityEngine.Purchasing
     public class ProductDefinition
     {
         public string id { get; }
-        public ProductType type { get; }
 
         public ProductDefinition(string id, ProductType type)
         {
             this.id = id;
-            this.type = type;
         }
     }
 
@@ -112,14 +110,8 @@ namespace UnityEngine.Purchasing
 
     public class IDs
     {
-        private readonly Dictionary<string, string> storeToId = new Dictionary<string, string>();
-
         public void Add(string id, params string[] stores)
         {
-            foreach (string store in stores)
-            {
-                storeToId[store] = id;
-            }
         }
     }
 

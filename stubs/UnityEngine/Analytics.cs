@@ -6,7 +6,7 @@ using System.Text.Json;
 
 namespace UnityEngine.Analytics
 {
-    public enum AnalyticsResult { Ok, NotInitialized, AnalyticsDisabled, TooManyItems, SizeLimitReached, TooManyRequests, InvalidData, UnsupportedPlatform }
+    public enum AnalyticsResult { Ok }
 
     /// <summary>Stand-in only: one recorded event.</summary>
     public sealed class RecordedEvent

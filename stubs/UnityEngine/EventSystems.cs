@@ -33,7 +33,7 @@ namespace UnityEngine.EventSystems
             foreach (GameObject root in Engine.Roots()) Walk(root, eventData.position, hits);
             hits.Reverse();
             for (int i = 0; i < hits.Count; i++)
-                raycastResults.Add(new RaycastResult { gameObject = hits[i], index = i, screenPosition = eventData.position });
+                raycastResults.Add(new RaycastResult { gameObject = hits[i] });
         }
 
         static void Walk(GameObject go, Vector2 p, List<GameObject> hits)
@@ -49,8 +49,7 @@ namespace UnityEngine.EventSystems
 
     public class BaseEventData
     {
-        protected readonly EventSystem m_EventSystem;
-        public BaseEventData(EventSystem eventSystem) { m_EventSystem = eventSystem; }
+        public BaseEventData(EventSystem eventSystem) { }
     }
 
     public class PointerEventData : BaseEventData
@@ -62,7 +61,5 @@ namespace UnityEngine.EventSystems
     public struct RaycastResult
     {
         public GameObject gameObject;
-        public int index;
-        public Vector2 screenPosition;
     }
 }

@@ -12,7 +12,6 @@ using System.Runtime.ExceptionServices;
 namespace UnityEngine.Events
 {
     public delegate void UnityAction();
-    public delegate void UnityAction<T0>(T0 arg0);
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
     internal sealed class PersistentCall
@@ -87,7 +86,6 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction> calls = new List<UnityAction>();
         public void AddListener(UnityAction call) => calls.Add(call);
-        public void RemoveListener(UnityAction call) => calls.Remove(call);
         public void RemoveAllListeners() => calls.Clear();
         public void Invoke()
         {
@@ -98,27 +96,17 @@ namespace UnityEngine.Events
 
     public class UnityEvent<T0> : UnityEventBase
     {
-        readonly List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
-        public void AddListener(UnityAction<T0> call) => calls.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => calls.Remove(call);
-        public void RemoveAllListeners() => calls.Clear();
         public void Invoke(T0 arg0)
         {
             InvokePersistent(arg0);
-            foreach (UnityAction<T0> a in calls.ToArray()) a(arg0);
         }
     }
 
     public class UnityEvent<T0, T1> : UnityEventBase
     {
-        readonly List<UnityAction<T0, T1>> calls = new List<UnityAction<T0, T1>>();
-        public void AddListener(UnityAction<T0, T1> call) => calls.Add(call);
-        public void RemoveListener(UnityAction<T0, T1> call) => calls.Remove(call);
-        public void RemoveAllListeners() => calls.Clear();
         public void Invoke(T0 arg0, T1 arg1)
         {
             InvokePersistent(arg0, arg1);
-            foreach (UnityAction<T0, T1> a in calls.ToArray()) a(arg0, arg1);
         }
     }
 }

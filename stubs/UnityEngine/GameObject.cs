@@ -6,8 +6,6 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-
     public sealed class GameObject : Object
     {
         internal readonly List<Component> components = new List<Component>();
@@ -109,8 +107,8 @@ namespace UnityEngine
         }
 
         // ---- messages ----
-        public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
+        public void SendMessage(string methodName) => SendMessage(methodName, null);
+        public void SendMessage(string methodName, object value)
         {
             if (!activeInHierarchy) return;
             bool received = false;
@@ -123,7 +121,7 @@ namespace UnityEngine
                 object[] args = m.GetParameters().Length == 0 ? null : new[] { value };
                 Engine.Call(c, m, args);
             }
-            if (!received && options == SendMessageOptions.RequireReceiver)
+            if (!received)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
 

@@ -18,15 +18,8 @@ namespace UnityEngine
         internal static Object Clone(Object original, Transform parent, bool worldStays)
         {
             if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
-            GameObject src = original as GameObject ?? (original as Component)?.gameObject;
+            GameObject src = original as GameObject;
             var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
-            if (src == null)
-            {
-                var copy = (Object)Activator.CreateInstance(original.GetType(), true);
-                CopyFields(original, copy, map, 0);
-                copy.name = original.name + "(Clone)";
-                return copy;
-            }
 
             GameObject root;
             Engine.BeginBuild();
@@ -51,7 +44,7 @@ namespace UnityEngine
             }
             finally { Engine.EndBuild(); }
             Engine.Activate(root);
-            return original is Component comp ? (Object)map[comp] : root;
+            return root;
         }
 
         static float Div(float a, float b) => b == 0f ? a : a / b;

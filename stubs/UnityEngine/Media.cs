@@ -40,15 +40,10 @@ namespace UnityEngine
     // ---------------- Animator ----------------
     public struct AnimatorStateInfo
     {
-        internal string state;
-        public float normalizedTime;
-        public float length;
-        public bool IsName(string name) => state == name;
     }
 
     public abstract class StateMachineBehaviour : ScriptableObject
     {
-        public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
         public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
     }
 
@@ -59,7 +54,7 @@ namespace UnityEngine
         public string name;
         public float length;          // seconds at speed 1; 0 = stays until another Play
         public string next;           // state entered when this one ends (none: the animator stops)
-        public string behaviour;      // StateMachineBehaviour type name whose OnStateEnter/OnStateExit run
+        public string behaviour;      // StateMachineBehaviour type name whose OnStateExit runs
         public string speedParameter; // float parameter multiplying the speed, as in Unity
     }
 
@@ -74,22 +69,16 @@ namespace UnityEngine
         string current;
         double timeInState;
         readonly Dictionary<string, float> floats = new Dictionary<string, float>();
-        readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
         readonly Dictionary<string, StateMachineBehaviour> behaviours = new Dictionary<string, StateMachineBehaviour>();
-
-        /// <summary>Stand-in only: the state now playing (null when none).</summary>
-        public string CurrentState => current;
 
         public void Play(string stateName) => Enter(stateName);
         public void SetFloat(string name, float value) => floats[name] = value;
         public float GetFloat(string name) => floats.TryGetValue(name, out float v) ? v : 0f;
-        public void SetBool(string name, bool value) => bools[name] = value;
+        public void SetBool(string name, bool value) { }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
-            AnimatorState s = Find(current);
-            float len = s != null ? s.length : 0f;
-            return new AnimatorStateInfo { state = current, length = len, normalizedTime = len > 0 ? (float)(timeInState / len) : 0f };
+            return new AnimatorStateInfo();
         }
 
         AnimatorState Find(string name) => name == null ? null : states.Find(s => s.name == name);
@@ -99,7 +88,6 @@ namespace UnityEngine
             if (current != null) Exit();
             current = stateName;
             timeInState = 0;
-            GetBehaviour(Find(stateName))?.OnStateEnter(this, GetCurrentAnimatorStateInfo(0), 0);
         }
 
         void Exit()
@@ -139,7 +127,7 @@ namespace UnityEngine
     }
 
     // ---------------- legacy Animation ----------------
-    public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8 }
+    public enum WrapMode { Loop = 2 }
 
     public sealed class AnimationClip : Object
     {

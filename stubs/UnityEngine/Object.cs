@@ -16,7 +16,6 @@ namespace UnityEngine
         public virtual string name { get { return objectName; } set { objectName = value ?? ""; } }
 
         static bool IsNull(Object o) => ReferenceEquals(o, null) || o.destroyed;
-        public static implicit operator bool(Object o) => !IsNull(o);
         public static bool operator ==(Object a, Object b)
         {
             bool an = IsNull(a), bn = IsNull(b);

@@ -12,7 +12,7 @@ namespace UnityEngine
     public static class PlayerPrefs
     {
         static readonly object gate = new object();
-        static Dictionary<string, string[]> data;   // key -> [kind ("int"/"float"/"string"), value]
+        static Dictionary<string, string[]> data;   // key -> [kind ("int"/"string"), value]
         static string folder;
         static string deviceId;
         const string FileName = "playerprefs.json";
@@ -51,19 +51,10 @@ namespace UnityEngine
             return v != null && int.TryParse(v, NumberStyles.Integer, CultureInfo.InvariantCulture, out int r) ? r : defaultValue;
         }
 
-        public static void SetFloat(string key, float value) => Set(key, "float", value.ToString("R", CultureInfo.InvariantCulture));
-        public static float GetFloat(string key) => GetFloat(key, 0f);
-        public static float GetFloat(string key, float defaultValue)
-        {
-            string v = Get(key, "float");
-            return v != null && float.TryParse(v, NumberStyles.Float, CultureInfo.InvariantCulture, out float r) ? r : defaultValue;
-        }
-
         public static void SetString(string key, string value) => Set(key, "string", value ?? "");
         public static string GetString(string key) => GetString(key, "");
         public static string GetString(string key, string defaultValue) => Get(key, "string") ?? defaultValue;
 
-        public static bool HasKey(string key) { lock (gate) { Load(); return data.ContainsKey(key); } }
         public static void DeleteKey(string key) { lock (gate) { Load(); data.Remove(key); } }
         public static void DeleteAll() { lock (gate) { Load(); data.Clear(); } }
 

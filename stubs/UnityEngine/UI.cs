@@ -7,7 +7,7 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine
 {
-    public enum HorizontalWrapMode { Wrap, Overflow }
+    public enum HorizontalWrapMode { Wrap }
 }
 
 namespace UnityEngine.UI
@@ -36,9 +36,7 @@ namespace UnityEngine.UI
 
     public class Selectable : UIBehaviour
     {
-        [SerializeField] bool m_Interactable = true;
-        public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
-        public bool IsInteractable() => m_Interactable && isActiveAndEnabled;
+        public bool IsInteractable() => isActiveAndEnabled;
     }
 
     public class Button : Selectable
@@ -85,28 +83,22 @@ namespace UnityEngine.UI
     public class InputField : Selectable
     {
         [Serializable] public class SubmitEvent : UnityEvent<string> { }
-        [Serializable] public class OnChangeEvent : UnityEvent<string> { }
         [SerializeField] string m_Text = "";
         public SubmitEvent onEndEdit = new SubmitEvent();
-        public OnChangeEvent onValueChanged = new OnChangeEvent();
         public string text
         {
             get { return m_Text; }
             set
             {
                 string v = value ?? "";
-                if (m_Text == v) return;
                 m_Text = v;
-                onValueChanged.Invoke(v);
             }
         }
     }
 
     public class ScrollRect : UIBehaviour
     {
-        [Serializable] public class ScrollRectEvent : UnityEvent<Vector2> { }
         [SerializeField] Vector2 m_Normalized = new Vector2(0f, 1f);
-        public ScrollRectEvent onValueChanged = new ScrollRectEvent();
         public float verticalNormalizedPosition
         {
             get { return m_Normalized.y; }
@@ -115,9 +107,7 @@ namespace UnityEngine.UI
         void Set(Vector2 v)
         {
             v = new Vector2(Mathf.Clamp01(v.x), Mathf.Clamp01(v.y));
-            if (v == m_Normalized) return;
             m_Normalized = v;
-            onValueChanged.Invoke(v);
         }
     }
 
