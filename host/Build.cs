@@ -41,16 +41,6 @@ public static class Build
         return b;
     }
 
-    /// <summary>A copy of a Resources prefab under parent, keeping the prefab's name as a scene instance does.</summary>
-    public static GameObject Prefab(string resourcePath, Transform parent)
-    {
-        GameObject prefab = Resources.Load<GameObject>(resourcePath);
-        if (prefab == null) throw new ArgumentException("no prefab Resources/" + resourcePath);
-        GameObject go = Object.Instantiate(prefab, parent);
-        go.name = prefab.name;
-        return go;
-    }
-
     /// <summary>Sets a field or property (public or private, of the class or a base) by reflection, as
     /// a scene file holds it: a property's serialized field ("isOn" -> m_IsOn) is set directly, so no
     /// event fires. Numbers convert to the member's type; a GameObject (or array/list of them) gives

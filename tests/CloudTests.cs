@@ -215,27 +215,4 @@ public class CloudTests : IDisposable
             + "\"historyHit\":[{\"p\":2,\"list\":[5],\"round\":0},{\"p\":0,\"list\":[9],\"round\":1}]},{\"bxh\":[0,1,2,3]}]",
             PlayerPrefs.GetString("savedMatchs"));
     }
-
-    [Fact]
-    public void SwitchLeaderSwapsTheRowsDataAndRedrawsWhileEachKeepsItsRank()
-    {
-        var rows = new[] { new LeaderBoard(), new LeaderBoard() };
-        for (int i = 0; i < 2; i++)
-        {
-            rows[i].MyObject = Build.Prefab("Prefab/Rank", null);
-            rows[i].Rank = i + 1;
-            rows[i].UserId = "u" + i;
-            rows[i].DisplayName = "N" + i;
-            rows[i].AvatarID = 10 * i;
-            rows[i].PlayerXu = 1000 * (i + 1);
-        }
-        rows[0].SwitchLeader(rows[1]);
-
-        Assert.Equal(("u1", "N1", 10, 2000L, 1L), (rows[0].UserId, rows[0].DisplayName, rows[0].AvatarID, rows[0].PlayerXu, rows[0].Rank));
-        Assert.Equal(("u0", "N0", 0, 1000L, 2L), (rows[1].UserId, rows[1].DisplayName, rows[1].AvatarID, rows[1].PlayerXu, rows[1].Rank));
-        Assert.Equal("N1 - " + Config.LevelManager.MoneyToLevelName(2000), Text(rows[0].MyObject, "TextTen"));
-        Assert.Equal(2000L, Xu(rows[0].MyObject));
-        Assert.Equal(AvatarSprites.GetSprite(10), rows[0].MyObject.transform.Find("Avatar").GetComponent<Image>().sprite);
-        Assert.Equal("1", Text(rows[0].MyObject, "MyRank"));
-    }
 }

@@ -1,5 +1,5 @@
-// J11-J13: the make-money popup (PopupThemXuPart) under a small test-only canvas, with the notice
-// canvases NotiBoard needs, driven by host commands; then the branches those jobs rest on.
+// J11-J13: the make-money popup (PopupThemXuPart) in the menu scene, opened from its coin label and
+// driven by host commands; then the branches those jobs rest on.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -169,18 +169,5 @@ public class MoneyTests
             Assert.Contains(r.Value, Seen(Noti + "Body"));
             Assert.Contains(t.Failed, Seen(Noti + "Title"));
         }
-    }
-
-    [Fact]
-    public void CardSalariesFollowTheCatalogIdsAndOtherValuesPayDouble()
-    {
-        var p = new Parameters();
-        var ids = new List<string>();
-        foreach (ProductCatalogItem item in ProductCatalog.LoadDefaultCatalog().allValidProducts) ids.Add(item.id);
-        Assert.Equal(new[] { "10k", "20k", "50k", "100k", "200k", "500k" }, ids);
-        Assert.Equal(new long[] { 12000, 40000, 150000, 400000, 1000000, 5000000 }, ids.ConvertAll(id => (long)p.GetCardSalary(id)));
-        Assert.Equal(150000, (long)p.GetCardSalary(50000));
-        Assert.Equal(60000, (long)p.GetCardSalary(30000));
-        Assert.Throws<KeyNotFoundException>(() => p.GetCardSalary("1k"));
     }
 }

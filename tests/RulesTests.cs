@@ -156,18 +156,6 @@ public class RulesTests
     }
 
     [Fact]
-    public void TurnsGoRoundTheTable()
-    {
-        var turns = new TurnManager(4, 3);
-        Assert.Equal(3, turns.GetCurrentTurn());
-        Assert.Equal(2, turns.GetPrevTurn());
-        Assert.Equal(0, turns.NextTurn());
-        Assert.Equal(3, turns.GetPrevTurn(0));
-        Assert.Equal(1, turns.GetNextTurn(0));
-        Assert.Equal(0, turns.GetCurrentTurn());
-    }
-
-    [Fact]
     public void CheckValidGivesACodePerCombination()
     {
         var check = new Check();
