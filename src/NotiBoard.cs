@@ -143,7 +143,7 @@ public class NotiBoard : MonoBehaviour
 
     public static void OpenNotiChoosen(string text, string okText = "Ok", string cancelText = "Cancel", Action okAction = null, Action cancelAction = null)
     {
-        OpenNotiChoosen(text, "Ok", NgonNguFactory.Instance.Cancel, NgonNguFactory.Instance.Notification, okAction, cancelAction);
+        OpenNotiChoosen(text, okText, cancelText, NgonNguFactory.Instance.Notification, okAction, cancelAction);
     }
 
     public static void FadeText(string text)

@@ -45,6 +45,7 @@ public class WaiterDiv : MonoBehaviour
         count = 0;
         turn = 0;
         numTurn = 0;
+        angle = 180;
         pos1 = Vector2.zero;
         pos2 = Vector2.zero;
         deltaPos = Vector2.zero;

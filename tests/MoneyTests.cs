@@ -78,12 +78,17 @@ public class MoneyTests
         for (int i = 1; i < 52; i++) TestHost.Run(toSeat[i % 4]);
         TestHost.Run("wait 1.2");
         Assert.Equal(150, ZPlayerPrefs.GetLong("playerXu"));
-        TestHost.Run("click CanvasNoti/BoardChoose(Clone)/ButtonYes", toSeat[0]);
+        Assert.Contains("ButtonYes/Text  text=\"" + NgonNguFactory.Instance.Again + "\"", Seen("CanvasNoti"));
+        Assert.Contains("ButtonNo/Text  text=\"" + NgonNguFactory.Instance.NoAgain + "\"", Seen("CanvasNoti"));
+        TestHost.Run("click CanvasNoti/BoardChoose(Clone)/ButtonYes", "drag 0 0 0 0");
+        Assert.Contains("text=\"52\"", Seen(left));
+        TestHost.Run(toSeat[0]);
         Assert.Contains("text=\"51\"", Seen(left));
 
         for (int i = 1; i < 52; i++) TestHost.Run(toSeat[i % 4]);
         TestHost.Run("wait 1.2", "click CanvasNoti/BoardChoose(Clone)/ButtonNo");
         Assert.Equal(300, ZPlayerPrefs.GetLong("playerXu"));
+        Assert.Contains("text=\"300\"", Seen(P + "Top/Xu"));
         Assert.Null(Commands.Find(P + "WaiterDiv"));
         Assert.NotNull(Commands.Find(P + "MainBody/ButtonDealer"));
     }

@@ -30,6 +30,7 @@ public static class PopupThemXuPart
         PopupThemXu x = popup.AddComponent<PopupThemXu>();
         x.TitleText = global::Build.Text("Title", top.transform);
         x.XuPlayer = global::Build.Text("Xu", top.transform);
+        x.XuPlayer.gameObject.AddComponent<UpdateLabelMakeMoney>().moneyLabel = x.XuPlayer;
         global::Build.Button("ButtonClose", top.transform, popup, "SetActive", false);
 
         Button dealer = global::Build.Button("ButtonDealer", main.transform, div, "SetActive", true);
