@@ -53,10 +53,10 @@ public class MenuTests
         TestHost.Fresh();
         TestHost.Load("Loading");
         Assert.Equal("Loading", SceneManager.GetActiveScene().name);
-        Engine.Wait(1);
+        string heard = TestHost.Logged(() => Engine.Wait(1));
         Assert.Equal("MenuStart", SceneManager.GetActiveScene().name);
         Assert.Equal("version 1.0", Text("Canvas/Version"));
-        Assert.Equal(DateTime.Now.Hour < 12 ? "catchy-comedy-jazz" : "grenadier-jazz", AudioSource.PlayLog.Last());
+        Assert.Contains("[sound] " + (DateTime.Now.Hour < 12 ? "catchy-comedy-jazz" : "grenadier-jazz"), heard);
         string id = DeviceUniqueIdentifier.Id;
         Start();
         Assert.Equal(id, DeviceUniqueIdentifier.Id);
@@ -119,6 +119,8 @@ public class MenuTests
         Assert.Null(Commands.Find("Canvas/Lily/Guide/Chat"));
         TestHost.Run("click Canvas/Lily/Guide");
         Assert.Contains(Text("Canvas/Lily/Guide/Chat/Text"), lily.listChats);
+        TestHost.Run("click Canvas/Lily/Sexy");
+        Assert.Contains(Text("Canvas/Lily/Guide/Chat/Text"), lily.listSexyChats);
     }
 
     [Fact]
@@ -147,7 +149,8 @@ public class MenuTests
     {
         TestHost.Fresh();
         Player(1000);
-        string o = TestHost.Run("click Canvas/AmThanh/Toggle", "click Canvas/GiongNoi/Toggle", "click Canvas/BaoLoi", "click Canvas/MyAdsApp");
+        Assert.Contains("[sound] volume 0", TestHost.Logged(() => TestHost.Run("click Canvas/AmThanh/Toggle")));
+        string o = TestHost.Run("click Canvas/GiongNoi/Toggle", "click Canvas/BaoLoi", "click Canvas/MyAdsApp");
         Assert.Equal(0f, AudioListener.volume);
         Assert.Contains("Open URL: https://feedback.example/form", o);
         Assert.Contains("Open URL: https://play.google.com/store/apps/dev?id=", o);

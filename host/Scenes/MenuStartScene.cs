@@ -14,9 +14,10 @@ public static class MenuStartScene
 
         Transform canvas = Build.Obj("Canvas", null, typeof(Canvas)).transform;
 
-        // Lily: tapping her steps the guide (or, once it is over, her chats).
+        // Lily: tapping her steps the guide (or, once it is over, her chats); her other tap target calls SexyAction.
         GuideMenuStart lily = Build.Add<GuideMenuStart>("Lily", canvas);
         Button guide = Build.Button("Guide", lily.transform, lily, "NextState");
+        Build.Button("Sexy", lily.transform, lily, "SexyAction");
         GameObject chat = Build.Obj("Chat", guide.transform);
         Text chatText = Build.Text("Text", chat.transform);
         chat.SetActive(false);
@@ -73,6 +74,8 @@ public static class MenuStartScene
         foreach (GameObject g in touches) Build.Obj("hand", g.transform).SetActive(false);
         string[] chats = new string[NgonNguFactory.GuideChatCount];
         for (int i = 0; i < chats.Length; i++) chats[i] = NgonNguFactory.Instance.GuideChat(i);
+        string[] sexyChats = new string[NgonNguFactory.GuideChatSexCount];
+        for (int i = 0; i < sexyChats.Length; i++) sexyChats[i] = NgonNguFactory.Instance.LilySexy(i);
         Build.Set(lily, "listTouch", touches);
         Build.Set(lily, "listTexts", new[] {
             "Bấm 'Tạo Bàn' để chọn mức cược và vào bàn chơi với ba người chơi khác.",
@@ -80,6 +83,7 @@ public static class MenuStartScene
             "Đây là số Xu của bạn. Khi hết Xu, hãy 'Chia Bài' hoặc 'Xem Video' để kiếm thêm.",
             "Bạn có thể bật tắt âm thanh ở đây. Chúc bạn chơi game vui vẻ!" });
         Build.Set(lily, "listChats", chats);
+        Build.Set(lily, "listSexyChats", sexyChats);
         Build.Set(lily, "objGuide", guide.gameObject);
         Build.Set(lily, "objChat", chat);
         Build.Set(lily, "objText", chatText.gameObject);

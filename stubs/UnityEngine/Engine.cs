@@ -92,7 +92,7 @@ namespace UnityEngine
             pendingLoad = null;
             activeScene = new Scene(-1, "");
             SceneManager.ClearHandlers();
-            AudioListener.volume = 1f;
+            AudioListener.level = 1f;
             AudioSource.PlayLog.Clear();
             Analytics.Analytics.Events.Clear();
             QuitRequested = false;

@@ -1,8 +1,9 @@
 // Stand-in for Unity's sound, animation and 2D collider components (Unity is not on this machine):
 // AudioSource, AudioListener, Animator with StateMachineBehaviour, legacy Animation, Collider2D.
-// Nothing is heard or drawn; they keep what they are given. The Animator runs a small stand-in
-// state list (filled by scenes/prefabs) so that state-exit behaviours such as "destroy when the
-// fade-out ends" happen after simulated time.
+// Nothing is heard or drawn; they keep what they are given, and each clip started and each listener
+// volume set is written on standard error ("[sound] Lao", "[sound] volume 0"). The Animator runs a
+// small stand-in state list (filled by scenes/prefabs) so that state-exit behaviours such as
+// "destroy when the fade-out ends" happen after simulated time.
 using System;
 using System.Collections.Generic;
 
@@ -22,19 +23,29 @@ namespace UnityEngine
         public void Play()
         {
             startedAt = Engine.now;
-            if (clip != null) lock (PlayLog) PlayLog.Add(clip.name);
+            if (clip != null) Started(clip);
         }
         public void Stop() { startedAt = -1; }
         public void PlayOneShot(AudioClip clip)
         {
             if (clip == null) { Debug.LogWarning("PlayOneShot was called with a null AudioClip."); return; }
+            Started(clip);
+        }
+        static void Started(AudioClip clip)
+        {
             lock (PlayLog) PlayLog.Add(clip.name);
+            Console.Error.WriteLine("[sound] " + clip.name);
         }
     }
 
     public sealed class AudioListener : Behaviour
     {
-        public static float volume = 1f;
+        internal static float level = 1f;
+        public static float volume
+        {
+            get { return level; }
+            set { level = value; Console.Error.WriteLine("[sound] volume " + value); }
+        }
     }
 
     // ---------------- Animator ----------------
