@@ -9,6 +9,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
+using System.Threading.Tasks;
 using CodeStage.AntiCheat.ObscuredTypes;
 using Firebase.Auth;
 using Firebase.Database;
@@ -59,7 +60,12 @@ public class CloudTests : IDisposable
         Assert.True(done());
     }
 
-    static object Db(string path) => FirebaseDatabase.DefaultInstance.GetReference(path).GetValueAsync().Result.Value;
+    static object Db(string path)
+    {
+        Task<DataSnapshot> read = FirebaseDatabase.DefaultInstance.GetReference(path).GetValueAsync();
+        while (!read.IsCompleted) Engine.Frame();
+        return read.Result.Value;
+    }
 
     static void Returning(string name, long xu, int avatar)
     {
@@ -110,10 +116,12 @@ public class CloudTests : IDisposable
         Cloud(s => s.Replace("\"version\": \"1.0\"", "\"version\": \"1.1\""));
         Start();
         WaitFor(() => ZPlayerPrefs.GetString("nowVersion") == "1.1");
+        Assert.Empty(Commands.Children(GameObject.Find("CanvasNoti")));
         Start();
         string board = TestHost.Run("look CanvasNoti");
         Assert.Contains("\\nBảng xếp hạng mới và sửa lỗi nhỏ.", board);
-        Assert.Contains("ButtonYes", board);
+        Assert.Contains("ButtonYes/Text  text=\"Ok\"", board);
+        Assert.Contains("ButtonNo/Text  text=\"Để sau\"", board);
     }
 
     [Fact]

@@ -260,12 +260,15 @@ namespace UnityEngine
             try { hook(); } catch (Exception e) { Debug.LogException(e); }
         }
 
+        // Runs what was posted before this frame; what those actions post waits for the next frame.
         static void RunPosts()
         {
-            while (true)
+            int n;
+            lock (postLock) n = posts.Count;
+            for (; n > 0; n--)
             {
                 Action a;
-                lock (postLock) { if (posts.Count == 0) return; a = posts.Dequeue(); }
+                lock (postLock) a = posts.Dequeue();
                 try { a(); } catch (Exception e) { Debug.LogException(e); }
             }
         }
