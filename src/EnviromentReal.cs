@@ -191,7 +191,7 @@ public class EnviromentReal : Phom.Enviroment
                     // If auto mode started during the wait, the AI block below does the laying
                     // down. Skipping it here keeps it from running twice.
                     if(!_thayNguoiChoi0BangAI)
-                        HaBai(current);
+                        HaBai(_dsHaPhomNguoiChoi, current);
                 }
                 if (current != 0 || _thayNguoiChoi0BangAI)
                 {
@@ -650,6 +650,8 @@ public class EnviromentReal : Phom.Enviroment
     {
         _dsHaPhomNguoiChoi.Clear();
         _dsHaPhomNguoiChoi.AddRange(dsBaiHa);
+        // HaBai adds the taken cards to the chosen ones itself.
+        _dsHaPhomNguoiChoi.RemoveAll(_danhSachBaiDaAn[0].Contains);
     }
 
     /// <summary>

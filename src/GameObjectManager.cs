@@ -441,8 +441,7 @@ public class GameObjectManager : MonoBehaviour
             yBan = -size.y / 4;
 
             _laBaiAn = parentBan;
-            // The listener added here is never removed in this method, so anBai must be safe to
-            // call more than once.
+            // XoaHetBanTay removes this listener when the offer ends.
             _laBaiAn.GetComponent<Button>().onClick.AddListener(() => anBai());
         }
 
@@ -459,6 +458,11 @@ public class GameObjectManager : MonoBehaviour
             Destroy(_danhSachBanTay[i]);
         }
         _danhSachBanTay.Clear();
+        if (_laBaiAn != null)
+        {
+            _laBaiAn.GetComponent<Button>().onClick.RemoveAllListeners();
+            _laBaiAn = null;
+        }
     }
 
     public void DiChuyenLaBai(int indexP, int laBai, int soLaBai = 0, Action<int> chonLaBai = null)
@@ -1057,6 +1061,7 @@ public class GameObjectManager : MonoBehaviour
                                 null);
 
         yield return new WaitForSeconds(1);
+        _context.TongKetVanBai(soTienThayDoi[0], showedVideo);
         _buttonChoiLai.SetActive(true);
     }
 

@@ -144,6 +144,9 @@ public class RealPlay : MonoBehaviour
 			RealPlay._playerInfos[2].SoXu,
 			RealPlay._playerInfos[3].SoXu
 		};
+		this._matchSaver.SetFirstPlayer(this._enviroment.GetNguoiChoiDauTien);
+		this._matchSaver.SetBetValue(this._thongSoVanBai.SoTienCuoc);
+		this._matchSaver.SetCurrentMoney(values);
 	}
 
 	private void CapNhatAvatar(object sender, EventArgs e)
@@ -154,6 +157,7 @@ public class RealPlay : MonoBehaviour
 	private void ChiaBai(object sender, EventArgs e)
 	{
 		ChiaBaiEventArgs args = (ChiaBaiEventArgs)e;
+		this._matchSaver.SetDanhSachBai(args.PlayerIndex, args.DanhSachQuanBai);
 		int playerIndex;
 		// Only seat 0's cards get the click callback for choosing a discard.
 		if ((playerIndex = args.PlayerIndex) == 0)
@@ -258,6 +262,7 @@ public class RealPlay : MonoBehaviour
 	{
 		ThayDoiXuEventArgs args = (ThayDoiXuEventArgs)e;
 		this._objManager.ThayDoiXu(args.SoXuThayDoi);
+		this._matchSaver.SetMoneysChange(args.SoXuThayDoi);
 	}
 
 	private void NguoiChoiDanhBai(object sender, EventArgs e)
@@ -375,6 +380,13 @@ public class RealPlay : MonoBehaviour
 	{
 		KetThucVanEventArgs args = (KetThucVanEventArgs)e;
 		this._objManager.KetThuc(args.KieuKetThuc, args.SoXuThayDoi, args.DanhSachXepHang);
+		this._matchSaver.SetBxh(new int[]
+		{
+			args.DanhSachXepHang[0],
+			args.DanhSachXepHang[1],
+			args.DanhSachXepHang[2],
+			args.DanhSachXepHang[3]
+		});
 		for (int i = 0; i < this._thongSoVanBai.SoNguoiChoi; i++)
 		{
 			this._objManager.HienThiBaiConLai(i, this._enviroment.GetDanhSachBaiDeXep(i));
@@ -577,6 +589,13 @@ public class RealPlay : MonoBehaviour
 		});
 	}
 
+	public void TongKetVanBai(long xuNhanDuoc, bool hienThiVideo)
+	{
+		// A promo shown and not watched was passed over: by Lily's button, or its time ran out.
+		AnalyticManager.TongKetVanBai(xuNhanDuoc, Time.time - this._timeStart, this._suDungTuDong, xuNhanDuoc > 0L, hienThiVideo, VideoPromoteManager.IsRewarded, hienThiVideo && !VideoPromoteManager.IsRewarded, this._objManager.HienThiTrungGian);
+		this._matchSaver.Save();
+	}
+
 	public void BatTatAuto(bool b)
 	{
 		this._enviroment.BatTatAuto(b);
@@ -703,4 +722,6 @@ public class RealPlay : MonoBehaviour
 	private bool forceHaPhom;
 
 	private int _suDungTuDong;
+
+	private MatchSaver _matchSaver = new MatchSaver();
 }

@@ -77,20 +77,26 @@ public class CloudTests : IDisposable
     {
         Cloud(s => s.Replace("\"version\": \"1.0\"", "\"version\": \"1.3\""));
         Returning("Lan", 5000, 12);
-        var match = new MatchSaver();
-        match.SetFirstPlayer(2);
-        match.Save();
+        ZPlayerPrefs.SetLong("moneyBet", 100);
+        TestHost.Load("Play");   // a round on auto, the promo video never offered
+        VideoPromoteManager promo = UnityEngine.Object.FindObjectOfType<VideoPromoteManager>();
+        promo.probalityDouble = promo.probalityLose = 0;
+        TestHost.Run("click Canvas/ToggleAuto");
+        for (int i = 0; i < 600 && Commands.Find("Canvas/ButtonChoiLai") == null; i++) Engine.Wait(1);
+        long xu = ZPlayerPrefs.GetLong("playerXu");
 
         Start();
         WaitFor(() => Db("matchsSaved") != null && ZPlayerPrefs.GetString("nowVersion") == "1.3");
         Assert.True(FirebaseAuth.DefaultInstance.CurrentUser.IsAnonymous);
         Assert.Equal("Lan", Db("leaders/" + id + "/name"));
         Assert.Equal(12L, Db("leaders/" + id + "/avatar"));
-        Assert.Equal(5000L, Db("leaders/" + id + "/chip"));
-        Assert.Equal(5000L, Db("users/" + id + "/chip"));
+        Assert.Equal(xu, Db("leaders/" + id + "/chip"));
+        Assert.Equal(xu, Db("users/" + id + "/chip"));
         Assert.Equal(SystemInfo.deviceUniqueIdentifier, Db("users/" + id + "/currentDevice"));
         var saved = (Dictionary<string, object>)Db("matchsSaved");
-        Assert.Equal("{\"firstPlayer\":2}", Assert.Single(saved.Values));
+        JSONObject match = new JSONObject((string)Assert.Single(saved.Values));
+        Assert.Equal((100, 5000, 4, 4), (match.GetField("bet").i, match.GetField("money").list[0].i, match.GetField("phatBai").list.Count, match.GetField("bxh").list.Count));
+        Assert.Equal(xu - 5000, match.GetField("moneyChange").list[0].i);
         Assert.Equal("", PlayerPrefs.GetString("savedMatchs"));
         Assert.Equal("Bảng xếp hạng mới và sửa lỗi nhỏ.", ZPlayerPrefs.GetString("newFeatures"));
 

@@ -180,12 +180,18 @@ public class MenuTests
     public void J18_RoundSummaryAndCardTopUpReachAnalyticsWithTheirData()
     {
         TestHost.Fresh();
-        AnalyticManager.TongKetVanBai(-300, 95.5f, 2, false, true, false, true, false);
+        Player(1000);
+        TestHost.Run("click Canvas/TaoBan", "click Canvas/PopupTaoBan/Play", "wait 1.5", "click Canvas/ToggleAuto");
+        VideoPromoteManager promo = UnityEngine.Object.FindObjectOfType<VideoPromoteManager>();
+        promo.probalityDouble = promo.probalityLose = 0;
+        for (int i = 0; i < 600 && Commands.Find("Canvas/ButtonChoiLai") == null; i++) Engine.Wait(1);
+        long change = (long)TestHost.Field<List<CodeStage.AntiCheat.ObscuredTypes.ObscuredLong>>(
+            TestHost.Field<EnviromentReal>(UnityEngine.Object.FindObjectOfType<RealPlay>(), "_enviroment"), "soXuThayDoi")[0];
         AnalyticManager.NapTien(50000);
-        RecordedEvent round = Analytics.Events[0], card = Analytics.Events[1];
-        Assert.Equal("tongKetVanBai", round.Name);
-        Assert.Equal(new object[] { -300L, 95.5f, 2, false, true, false, true, false },
-            new[] { "xuNhanDuoc", "time", "soLanBamTuDong", "winGame", "hienThiVideo", "xemVideo", "boQuaLily", "hienThiTrungGian" }.Select(k => round.Data[k]));
+        RecordedEvent round = Analytics.Events.Single(e => e.Name == "tongKetVanBai"), card = Analytics.Events.Last();
+        Assert.Equal(new object[] { change, 1, change > 0, false, false, false, true },
+            new[] { "xuNhanDuoc", "soLanBamTuDong", "winGame", "hienThiVideo", "xemVideo", "boQuaLily", "hienThiTrungGian" }.Select(k => round.Data[k]));
+        Assert.InRange((float)round.Data["time"], 5f, Time.time);
         Assert.Equal("napThe", card.Data["productId"]);
         Assert.Equal(50000m, card.Data["amount"]);
         Assert.Equal("VND", card.Data["currency"]);

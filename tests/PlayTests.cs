@@ -66,12 +66,22 @@ public class PlayTests
         return seen;
     }
 
+    static GameObject declined;
+
     static bool PlayOneStep(List<string> seen)
     {
         if (Find("Canvas/Deck/HandAnimate(Clone)") != null)
         {
             GameObject takeable = Enumerable.Range(0, 4).SelectMany(i => Commands.Children(Find("Canvas/Table" + i)))
                 .FirstOrDefault(c => c.transform.Find("HandAnimate(Clone)") != null);
+            // After a first take, one offer is declined; its card, tapped on a later turn, takes nothing.
+            if (takeable != null && seen.Contains("take") && !seen.Contains("decline")) { declined = takeable; seen.Add("decline"); takeable = null; }
+            else if (takeable == null && seen.Contains("decline") && !seen.Contains("old offer"))
+            {
+                int n = Hand().Count;
+                TestHost.Run("click " + Commands.PathOf(declined), "wait 1");
+                if (Hand().Count == n && Find("Canvas/Deck/HandAnimate(Clone)") != null) seen.Add("old offer");
+            }
             TestHost.Run("click " + (takeable != null ? Commands.PathOf(takeable) : "Canvas/Deck"), "wait 1");
             if (takeable == null) return true;
             seen.Add("take");
@@ -83,7 +93,16 @@ public class PlayTests
         if (Find("Canvas/ButtonDanh") == null) return false;
         if (label != "Đánh")
         {
+            // Of two or more suggested melds the last is lowered: exactly the chosen cards are laid down.
+            GameObjectManager view = Object.FindObjectOfType<GameObjectManager>();
+            List<int> raised = view.DsBaiHaNguoiChoi;
+            List<GameObject> lowered = raised.Skip(raised.Count - 3).Where(c => label == "Hạ" && raised.Count >= 6)
+                .Select(c => TestHost.Field<List<GameObject>>(view, "_boBaiObj")[c]).ToList();
+            foreach (GameObject card in lowered) TestHost.Run("click " + Commands.PathOf(card));
+            List<int> chosen = raised.OrderBy(c => c).ToList();
             TestHost.Run("click Canvas/ButtonDanh", "wait 1");
+            if (lowered.Count > 0 && TestHost.Field<Dictionary<int, List<int>>[]>(Env(), "_danhSachPhomHa")[0].Values.SelectMany(m => m).OrderBy(c => c).SequenceEqual(chosen))
+                seen.Add("chosen lay-down");
             seen.Add(label);
             return true;
         }
@@ -107,7 +126,7 @@ public class PlayTests
     [Fact]
     public void J6_ARoundPlayedByHandEndsWithRanksAndSavedCoins()
     {
-        Start(seed: 4);
+        Start(seed: 3);
         long start = ZPlayerPrefs.GetLong("playerXu");
         long tableCoins = Table.Sum(p => p.SoXu);
         Assert.Equal(10, Commands.Children(Find("Canvas/Player0")).Count(g => g.name == "LaBai(Clone)"));
@@ -119,6 +138,8 @@ public class PlayTests
         Assert.Contains("discard", seen);
         Assert.Contains("take", seen);
         Assert.Contains("taken card refused", seen);
+        Assert.Contains("old offer", seen);
+        Assert.Contains("chosen lay-down", seen);
         Assert.Contains("Hạ", seen);
         string[] ranks = { "NHẤT", "NHÌ", "BA", "BÉT", "MÓM", "Ù", "Ù TRÒN", "ĐỀN BÀI" };
         for (int i = 0; i < 4; i++) Assert.Contains(ranks, r => Rank(i)?.Contains("\"" + r + "\"") == true);
@@ -191,8 +212,8 @@ public class PlayTests
         Assert.NotNull(Find("Canvas/ButtonChoiLai"));
     }
 
-    static long Change() => (long)TestHost.Field<List<CodeStage.AntiCheat.ObscuredTypes.ObscuredLong>>(
-        TestHost.Field<EnviromentReal>(Object.FindObjectOfType<RealPlay>(), "_enviroment"), "soXuThayDoi")[0];
+    static EnviromentReal Env() => TestHost.Field<EnviromentReal>(Object.FindObjectOfType<RealPlay>(), "_enviroment");
+    static long Change() => (long)TestHost.Field<List<CodeStage.AntiCheat.ObscuredTypes.ObscuredLong>>(Env(), "soXuThayDoi")[0];
 
     [Fact]
     public void J8_ThePromoVideoCancelsALossOrDoublesAWinAndLilySkipsIt()
