@@ -1,7 +1,7 @@
 // Stand-in for the Firebase Unity SDK's Realtime Database (Firebase is not on this machine): one
 // in-memory JSON tree (dictionaries, long, double, bool, string), first read from a seed file (env
 // PHOM_FIREBASE_SEED, else firebase-seed.json beside the build). Writes apply at once and return
-// completed tasks; a read (GetValueAsync) is answered two frames later; ValueChanged handlers are
+// completed tasks (a set prints "[firebase] set PATH" on standard error); a read (GetValueAsync) is answered two frames later; ValueChanged handlers are
 // called on the main thread through UnityEngine.Engine.Post, once after subscribing and again whenever
 // what they watch changes. Queries order and filter as the service does (null < false < true <
 // numbers < strings < objects, ties by key). Ranks are data only.
@@ -192,6 +192,7 @@ namespace Firebase.Database
         public Task SetValueAsync(object value)
         {
             object v = Tree.Normalize(value);
+            Console.Error.WriteLine("[firebase] set " + string.Join("/", Path));
             return Db.Change(() => { Tree.Set(Db, Path, v); return Task.CompletedTask; });
         }
 
