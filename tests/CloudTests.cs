@@ -84,11 +84,8 @@ public class CloudTests : IDisposable
         Cloud(s => s.Replace("\"version\": \"1.0\"", "\"version\": \"1.3\""));
         Returning("Lan", 5000, 12);
         ZPlayerPrefs.SetLong("moneyBet", 100);
-        TestHost.Load("Play");   // a round on auto, the promo video never offered
-        VideoPromoteManager promo = UnityEngine.Object.FindObjectOfType<VideoPromoteManager>();
-        promo.probalityDouble = promo.probalityLose = 0;
-        TestHost.Run("click Canvas/ToggleAuto");
-        for (int i = 0; i < 600 && Commands.Find("Canvas/ButtonChoiLai") == null; i++) Engine.Wait(1);
+        TestHost.Load("Play");
+        TestHost.RoundOnAuto();
         long xu = ZPlayerPrefs.GetLong("playerXu");
 
         Start();

@@ -184,12 +184,9 @@ public class MenuTests
     {
         TestHost.Fresh();
         Player(1000);
-        TestHost.Run("click Canvas/TaoBan", "click Canvas/PopupTaoBan/Play", "wait 1.5", "click Canvas/ToggleAuto");
-        VideoPromoteManager promo = UnityEngine.Object.FindObjectOfType<VideoPromoteManager>();
-        promo.probalityDouble = promo.probalityLose = 0;
-        for (int i = 0; i < 600 && Commands.Find("Canvas/ButtonChoiLai") == null; i++) Engine.Wait(1);
-        long change = (long)TestHost.Field<List<CodeStage.AntiCheat.ObscuredTypes.ObscuredLong>>(
-            TestHost.Field<EnviromentReal>(UnityEngine.Object.FindObjectOfType<RealPlay>(), "_enviroment"), "soXuThayDoi")[0];
+        TestHost.Run("click Canvas/TaoBan", "click Canvas/PopupTaoBan/Play", "wait 1.5");
+        TestHost.RoundOnAuto();
+        long change = PlayTests.Change();
         AnalyticManager.NapTien(50000);
         RecordedEvent round = Analytics.Events.Single(e => e.Name == "tongKetVanBai"), card = Analytics.Events.Last();
         Assert.Equal(new object[] { change, 1, change > 0, false, false, false, true },

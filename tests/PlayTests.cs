@@ -213,7 +213,7 @@ public class PlayTests
     }
 
     static EnviromentReal Env() => TestHost.Field<EnviromentReal>(Object.FindObjectOfType<RealPlay>(), "_enviroment");
-    static long Change() => (long)TestHost.Field<List<CodeStage.AntiCheat.ObscuredTypes.ObscuredLong>>(Env(), "soXuThayDoi")[0];
+    internal static long Change() => (long)TestHost.Field<List<CodeStage.AntiCheat.ObscuredTypes.ObscuredLong>>(Env(), "soXuThayDoi")[0];
 
     [Fact]
     public void J8_ThePromoVideoCancelsALossOrDoublesAWinAndLilySkipsIt()

@@ -35,6 +35,15 @@ public static class TestHost
         Engine.Frame();
     }
 
+    /// <summary>In the Play scene: no promo video, auto-play on, then frames until the round is over.</summary>
+    public static void RoundOnAuto()
+    {
+        VideoPromoteManager promo = UnityEngine.Object.FindObjectOfType<VideoPromoteManager>();
+        promo.probalityDouble = promo.probalityLose = 0;
+        Run("click Canvas/ToggleAuto");
+        for (int i = 0; i < 600 && Commands.Find("Canvas/ButtonChoiLai") == null; i++) Engine.Wait(1);
+    }
+
     /// <summary>Runs host commands, a frame after each, and returns what they printed.</summary>
     public static string Run(params string[] lines)
     {

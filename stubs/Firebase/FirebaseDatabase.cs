@@ -1,10 +1,11 @@
 // Stand-in for the Firebase Unity SDK's Realtime Database (Firebase is not on this machine): one
 // in-memory JSON tree (dictionaries, long, double, bool, string), first read from a seed file (env
 // PHOM_FIREBASE_SEED, else firebase-seed.json beside the build). Writes apply at once and return
-// completed tasks (a set prints "[firebase] set PATH" on standard error); a read (GetValueAsync) is answered two frames later; ValueChanged handlers are
-// called on the main thread through UnityEngine.Engine.Post, once after subscribing and again whenever
-// what they watch changes. Queries order and filter as the service does (null < false < true <
-// numbers < strings < objects, ties by key). Ranks are data only.
+// completed tasks (a set prints "[firebase] set PATH" on standard error); a read (GetValueAsync) is
+// answered two frames later; ValueChanged handlers are called on the main thread through
+// UnityEngine.Engine.Post, once after subscribing and again whenever what they watch changes. Queries
+// order and filter as the service does (null < false < true < numbers < strings < objects, ties by
+// key). Ranks are data only.
 using System;
 using System.Collections;
 using System.Collections.Generic;
