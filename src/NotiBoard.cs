@@ -75,14 +75,14 @@ public class NotiBoard : MonoBehaviour
             if (b.name == "ButtonYes")
                 b.onClick.AddListener(() =>
                 {
-                    if (okAction != null) okAction();
                     DestroyNoti();
+                    if (okAction != null) okAction();
                 });
             if (b.name == "ButtonNo")
                 b.onClick.AddListener(() =>
                 {
-                    if (cancelAction != null) cancelAction();
                     DestroyNoti();
+                    if (cancelAction != null) cancelAction();
                 });
         }
     }

@@ -196,4 +196,17 @@ public class MenuTests
         Assert.Equal(50000m, card.Data["amount"]);
         Assert.Equal("VND", card.Data["currency"]);
     }
+
+    [Fact]
+    public void ATwoButtonBoardsYesOrNoKeepsTheBoardItsCallbackOpens()
+    {
+        TestHost.Fresh();
+        Player(1000);
+        foreach (string button in new[] { "ButtonYes", "ButtonNo" })
+        {
+            NotiBoard.OpenNotiChoosen("?", () => NotiBoard.OpenNoti("yes"), () => NotiBoard.OpenNoti("no"));
+            TestHost.Run("click CanvasNoti/BoardChoose(Clone)/" + button);
+            Assert.Equal(button == "ButtonYes" ? "yes" : "no", Text("CanvasNoti/BoardNoti(Clone)/Body"));
+        }
+    }
 }
