@@ -12,8 +12,8 @@ public class Singleton<T> : MonoBehaviour where T:MonoBehaviour
     {
         get
         {
-            // The flag is set when any instance is destroyed, including on scene unload. After
-            // that, Instance returns null for this T.
+            // The flag is set when the application quits. After that, Instance returns null for
+            // this T.
             if (applicationIsQuitting)
             {
                 return null;
@@ -49,7 +49,7 @@ public class Singleton<T> : MonoBehaviour where T:MonoBehaviour
         }
     }
 
-    public void OnDestroy()
+    public void OnApplicationQuit()
     {
         applicationIsQuitting = true;
     }

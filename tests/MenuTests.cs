@@ -209,4 +209,17 @@ public class MenuTests
             Assert.Equal(button == "ButtonYes" ? "yes" : "no", Text("CanvasNoti/BoardNoti(Clone)/Body"));
         }
     }
+
+    [Fact]
+    public void J7_ASingletonOfThePlaySceneIsFoundAgainAfterLeavingAndReturning()
+    {
+        TestHost.Fresh();
+        Player(1000);
+        string[] play = { "click Canvas/TaoBan", "click Canvas/PopupTaoBan/Play", "wait 1.5" };
+        TestHost.Run(play);
+        TestHost.Run("click Canvas/ButtonBack", "click CanvasNoti/BoardChoose(Clone)/ButtonYes", "wait 1.5");
+        TestHost.Run(play);
+        Assert.Equal("Play", SceneManager.GetActiveScene().name);
+        Assert.Same(UnityEngine.Object.FindObjectOfType<Phom.StateManager>(), Singleton<Phom.StateManager>.Instance);
+    }
 }
