@@ -155,7 +155,7 @@ public class NotiBoard : MonoBehaviour
         go.transform.SetAsLastSibling();
         // Older texts that are still active play "fadeOut", so only the newest stays fully shown.
         // Null or inactive entries are dropped.
-        for (int i = 0; i < _fadeTextList.Count; i++)
+        for (int i = _fadeTextList.Count - 1; i >= 0; i--)
             try
             {
                 if (_fadeTextList[i] != null && _fadeTextList[i].activeSelf)

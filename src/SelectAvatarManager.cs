@@ -50,10 +50,9 @@ public class SelectAvatarManager : MonoBehaviour {
 	public void SetAvatar(GameObject avatarElement)
 	{
 		nameAvatar = avatarElement.GetComponent<Image>().sprite.name;
-		avatarElement.GetComponent<Image>().color = new Color32(255,255,255,150);
-		// The restore runs after the dim, so picking the current element again leaves it at full
-		// opacity.
+		// The restore runs before the dim, so picking the current element again keeps it dimmed.
 		lastAvatarElement.GetComponent<Image>().color = new Color32(255,255,255,255);
+		avatarElement.GetComponent<Image>().color = new Color32(255,255,255,150);
 		borderAvatarElement.transform.localPosition = avatarElement.transform.localPosition;
 		lastAvatarElement = avatarElement;
 		borderAvatarElement.SetActive(true);
