@@ -52,7 +52,7 @@ namespace Manager
         public void PlayAudioRepeat(string audioName)
         {
             AudioClip audio = Resources.Load<AudioClip>("Sound/" + audioName);
-            // Replaces any current loop, which then plays until Stop.
+            // Replaces any current loop, which then plays until Stop or the next PlayAudio.
             audioSource.clip = audio;
             audioSource.loop = true;
             audioSource.Play();
