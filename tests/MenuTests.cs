@@ -196,4 +196,30 @@ public class MenuTests
         Assert.Equal(50000m, card.Data["amount"]);
         Assert.Equal("VND", card.Data["currency"]);
     }
+
+    [Fact]
+    public void ATwoButtonBoardsYesOrNoKeepsTheBoardItsCallbackOpens()
+    {
+        TestHost.Fresh();
+        Player(1000);
+        foreach (string button in new[] { "ButtonYes", "ButtonNo" })
+        {
+            NotiBoard.OpenNotiChoosen("?", () => NotiBoard.OpenNoti("yes"), () => NotiBoard.OpenNoti("no"));
+            TestHost.Run("click CanvasNoti/BoardChoose(Clone)/" + button);
+            Assert.Equal(button == "ButtonYes" ? "yes" : "no", Text("CanvasNoti/BoardNoti(Clone)/Body"));
+        }
+    }
+
+    [Fact]
+    public void J7_ASingletonOfThePlaySceneIsFoundAgainAfterLeavingAndReturning()
+    {
+        TestHost.Fresh();
+        Player(1000);
+        string[] play = { "click Canvas/TaoBan", "click Canvas/PopupTaoBan/Play", "wait 1.5" };
+        TestHost.Run(play);
+        TestHost.Run("click Canvas/ButtonBack", "click CanvasNoti/BoardChoose(Clone)/ButtonYes", "wait 1.5");
+        TestHost.Run(play);
+        Assert.Equal("Play", SceneManager.GetActiveScene().name);
+        Assert.Same(UnityEngine.Object.FindObjectOfType<Phom.StateManager>(), Singleton<Phom.StateManager>.Instance);
+    }
 }
