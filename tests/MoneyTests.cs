@@ -175,4 +175,15 @@ public class MoneyTests
             Assert.Contains(t.Failed, Seen(Noti + "Title"));
         }
     }
+
+    [Fact]
+    public void J11_AnAdMobVideoWatchedToTheEndPaysTheVideoSalary()
+    {
+        Open();
+        Singleton<AdVideoManager>.Instance.AddNetwork("Admob");
+        TestHost.Field<List<MyAd.MyAdNetwork>>(Singleton<AdVideoManager>.Instance, "ListNetwork").Reverse();
+        string shown = TestHost.Run("wait 1", "click " + P + "MainBody/ButtonVideo", "wait 1");
+        Assert.Contains("[ad] rewarded video shown", shown);
+        Assert.Equal(300, ZPlayerPrefs.GetLong("playerXu"));
+    }
 }

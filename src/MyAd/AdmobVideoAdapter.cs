@@ -138,13 +138,14 @@ namespace MyAd
         }
 
         /// <summary>
-        /// Earning a reward only sets a static flag; OnAdRewarded is never raised here.
+        /// Earning a reward sets a static flag and raises OnAdRewarded.
         /// </summary>
         public void HandleUserEarnedReward(object sender, Reward args)
         {
             try
             {
                 callbackCalled = true;
+                OnAdRewarded.Invoke(this, EventArgs.Empty);
             }
             catch (Exception)
             {
