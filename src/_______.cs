@@ -93,7 +93,10 @@ private Config.Parameters _parameter = new Config.Parameters { };
 
     public void PlayAdVideo(TypePromoteVideo type)
     {
-        typeVideo = type;
+        if (!_watchingVideo)
+        {
+            typeVideo = type;
+        }
         PlayIfAvailable();
     }
 
