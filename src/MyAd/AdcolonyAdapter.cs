@@ -52,7 +52,10 @@ namespace MyAd
             };
             AdColony.Ads.OnRewardGranted += delegate (string zoneId, bool success, string name, int amount)
             {
-                OnAdRewarded.Invoke(this, EventArgs.Empty);
+                if (success)
+                {
+                    OnAdRewarded.Invoke(this, EventArgs.Empty);
+                }
             };
             AdColony.Ads.OnOpened += delegate (InterstitialAd ad)
             {
@@ -82,10 +85,6 @@ namespace MyAd
             // the zones arrive.
             AdColony.Ads.OnConfigurationCompleted += delegate (List<Zone> obj)
             {
-                if (obj == null)
-                {
-                    throw new ArgumentNullException("obj");
-                }
                 if (obj == null || obj.Count <= 0)
                 {
                     Config();
