@@ -12,10 +12,12 @@ public class UpdateLabelMakeMoney : MonoBehaviour
 
     void Awake()
     {
-        ZPlayerPrefs.ChangeProfile += delegate
-        {
-            UpdateMoneyLabel();
-        };
+        ZPlayerPrefs.ChangeProfile += UpdateMoneyLabel;
+    }
+
+    void OnDestroy()
+    {
+        ZPlayerPrefs.ChangeProfile -= UpdateMoneyLabel;
     }
 
     void OnEnable()
