@@ -12,7 +12,8 @@ namespace MyAd
     {
         /// <summary>
         /// Each event is declared with no default handler, so raising one with no subscriber throws
-        /// NullReferenceException; the try blocks in the handlers swallow that.
+        /// NullReferenceException; the try blocks in the handlers swallow that (the close handler
+        /// logs what it catches).
         /// </summary>
         private static AdmobVideoAdapter Instance;
         private RewardedAd rewardedAd;
@@ -133,7 +134,7 @@ namespace MyAd
             }
             catch (Exception e)
             {
-
+                Debug.LogException(e);
             }
         }
 
