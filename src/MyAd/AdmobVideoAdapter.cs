@@ -12,7 +12,8 @@ namespace MyAd
     {
         /// <summary>
         /// Each event is declared with no default handler, so raising one with no subscriber throws
-        /// NullReferenceException; the try blocks in the handlers swallow that.
+        /// NullReferenceException; the try blocks in the handlers swallow that (the close handler
+        /// logs what it catches).
         /// </summary>
         private static AdmobVideoAdapter Instance;
         private RewardedAd rewardedAd;
@@ -133,18 +134,19 @@ namespace MyAd
             }
             catch (Exception e)
             {
-
+                Debug.LogException(e);
             }
         }
 
         /// <summary>
-        /// Earning a reward only sets a static flag; OnAdRewarded is never raised here.
+        /// Earning a reward sets a static flag and raises OnAdRewarded.
         /// </summary>
         public void HandleUserEarnedReward(object sender, Reward args)
         {
             try
             {
                 callbackCalled = true;
+                OnAdRewarded.Invoke(this, EventArgs.Empty);
             }
             catch (Exception)
             {
