@@ -128,7 +128,7 @@ public class VideoPromoteManager : MonoBehaviour
                     CallDisAppearAnimation(); //huỷ animation
 
             });
-            // Loops until Audio.Stop runs in the click handler.
+            // Loops until Audio.Stop runs in the click handler or in FillingDone.
             Singleton<Manager.Audio>.Instance.PlayAudioRepeat("TikTok");
             return true;
         }
@@ -190,6 +190,7 @@ public class VideoPromoteManager : MonoBehaviour
         Debug.Log("Filling Done: "+ isFillingDone.ToString());
         isFillingVideo = false;
         CallDisAppearAnimation();
+        Singleton<Manager.Audio>.Instance.Stop();
         Singleton<Manager.Audio>.Instance.PlayAudio("Ding"); // play âm thanh ding
     }
 

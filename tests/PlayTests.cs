@@ -242,7 +242,11 @@ public class PlayTests
         }
         before = ZPlayerPrefs.GetLong("playerXu");
         change = Change();
+        AudioSource tick = Manager.Audio.Instance.audioSource;
+        Manager.Audio.Instance.PlaySoundClick();
+        Assert.True(tick.isPlaying && tick.clip.name == "TikTok");
         TestHost.Run("click Canvas/GuidePlay/Lily", "wait 3");
+        Assert.False(tick.isPlaying);
         Assert.Null(Find("Canvas/VideoPromote(Clone)"));
         Assert.Equal(before + change, ZPlayerPrefs.GetLong("playerXu"));
         Assert.NotNull(Find("Canvas/ButtonChoiLai"));

@@ -33,8 +33,6 @@ namespace Manager
         public void PlayAudio(AudioClip audio)
         {
             //Set audio new
-            audioSource.clip = null;
-            audioSource.loop = false;
             if (audioSource == null)
             {
                 audioSource = GetComponent<AudioSource>();
@@ -52,7 +50,7 @@ namespace Manager
         public void PlayAudioRepeat(string audioName)
         {
             AudioClip audio = Resources.Load<AudioClip>("Sound/" + audioName);
-            // Replaces any current loop, which then plays until Stop or the next PlayAudio.
+            // Replaces any current loop, which then plays until Stop.
             audioSource.clip = audio;
             audioSource.loop = true;
             audioSource.Play();
