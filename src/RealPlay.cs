@@ -645,7 +645,6 @@ public class RealPlay : MonoBehaviour
 		this._enviroment.DoiLuotHandler += this.DoiLuot;
 		this._enviroment.TaiLuotHandler += this.TaiLuot;
 		this._enviroment.KetThucHandler += this.KetThucVanBai;
-		this._enviroment.ChuyenBaiHandler += this.ChuyenBai;
 		this._enviroment.GoiYGuiBaiHandler += this.GoiYGuiBai;
 		this._enviroment.GoiYHaPhomHandler += this.GoiYHaPhom;
 	}

@@ -279,4 +279,13 @@ public class PlayTests
         Assert.DoesNotContain(AudioSource.PlayLog, Voices.Contains);
         Switcher.Set("giong_noi", true);
     }
+
+    [Fact]
+    public void J6_ACardPassedOnIsHandledOnce()
+    {
+        Start(seed: 3);
+        Assert.Contains("Chuyen bai!", TestHost.Logged(TestHost.RoundOnAuto));
+        var piles = TestHost.Field<Dictionary<int, List<GameObject>>>(Object.FindObjectOfType<GameObjectManager>(), "_dsBaiDaDanh");
+        Assert.All(piles.Values, pile => Assert.Equal(pile.Distinct().Count(), pile.Count));
+    }
 }
