@@ -7,14 +7,14 @@ public class ExitGame : MonoBehaviour {
 		if(Input.GetKeyDown(KeyCode.Escape))
 		{
 			// Matched by substring on the active scene name, and any other scene ignores Escape.
-			// Both confirmations quit the app.
+			// The menu's confirmation quits the app; the match's returns to the menu.
 			if(SceneManager.GetActiveScene().name.Contains("MenuStart"))
 			{
 				NotiBoard.OpenNotiChoosen("Bạn thật sự muốn thoát?", ()=>{Application.Quit();}, null);
 			}
 			if(SceneManager.GetActiveScene().name.Contains("Play"))
 			{
-				NotiBoard.OpenNotiChoosen("Bạn muốn thoát ván bài?", ()=>{Application.Quit();}, null);
+				NotiBoard.OpenNotiChoosen("Bạn muốn thoát ván bài?", ()=>{Singleton<ScreenFaderSingleton>.Instance.FadeAndLoadPreviousLevel();}, null);
 			}
 		}
 				

@@ -288,4 +288,14 @@ public class PlayTests
         var piles = TestHost.Field<Dictionary<int, List<GameObject>>>(Object.FindObjectOfType<GameObjectManager>(), "_dsBaiDaDanh");
         Assert.All(piles.Values, pile => Assert.Equal(pile.Distinct().Count(), pile.Count));
     }
+
+    [Fact]
+    public void J7_EscapeConfirmedInAMatchReturnsToTheMenu()
+    {
+        Start(seed: 7);
+        TestHost.Run("key Escape");
+        TestHost.Run(Press("ButtonYes"), "wait 2");
+        Assert.Equal("MenuStart", SceneManager.GetActiveScene().name);
+        Assert.False(Engine.QuitRequested);
+    }
 }
