@@ -34,6 +34,7 @@ public class GuidePlay : GuideGame
         foreach(Button button in buttons)
         {
             button.enabled = true;
+            button.onClick.RemoveAllListeners();
             button.onClick.AddListener(() => onClick());
         }
     }

@@ -298,4 +298,15 @@ public class PlayTests
         Assert.Equal("MenuStart", SceneManager.GetActiveScene().name);
         Assert.False(Engine.QuitRequested);
     }
+
+    [Fact]
+    public void J8_LilysTapRunsOnlyTheLatestGuideCallback()
+    {
+        Start(seed: 8);
+        int first = 0, second = 0;
+        GuidePlay.Instance.ShowGuide("a", () => first++);
+        GuidePlay.Instance.ShowGuide("b", () => second++);
+        TestHost.Run("click Canvas/GuidePlay/Lily");
+        Assert.Equal((0, 1), (first, second));
+    }
 }
