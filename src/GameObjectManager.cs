@@ -620,9 +620,8 @@ public class GameObjectManager : MonoBehaviour
             }
             if (i > 0)
             {
-                // The sibling is taken from list entry i; this lines up with card i only when the
-                // pile matches danhSach's order from the start.
-                _boBaiObj[laBai].transform.SetSiblingIndex(_dsBaiDaDanh[indexP][i].transform.GetSiblingIndex() + 1);
+                // Each card goes just after the one before it in danhSach.
+                _boBaiObj[laBai].transform.SetSiblingIndex(_boBaiObj[danhSach[i - 1]].transform.GetSiblingIndex() + 1);
             }
 
             Vector3 pos = new Vector3(size.x / 2 * (i) / s.pixelsPerUnit, 0, 0);
@@ -1104,10 +1103,10 @@ public class GameObjectManager : MonoBehaviour
         // the call return and do nothing, so one seat never talks over itself.
         if (_nguoiChoiDangNoi[index] || !Switcher.Get("giong_noi"))
             yield break;
+        _nguoiChoiDangNoi[index] = true;
 
         // Yielding a bool waits only one frame; it does not wait for the voice source to finish.
         yield return !_voiceSources.isPlaying;
-        _nguoiChoiDangNoi[index] = true;
         foreach (var c in audio)
         {
             _voiceSources.PlayOneShot(c);
