@@ -283,4 +283,34 @@ public class PlayTests
         Assert.DoesNotContain(AudioSource.PlayLog, Voices.Contains);
         Switcher.Set("giong_noi", true);
     }
+
+    [Fact]
+    public void J6_ACardPassedOnIsHandledOnce()
+    {
+        Start(seed: 3);
+        Assert.Contains("Chuyen bai!", TestHost.Logged(TestHost.RoundOnAuto));
+        var piles = TestHost.Field<Dictionary<int, List<GameObject>>>(Object.FindObjectOfType<GameObjectManager>(), "_dsBaiDaDanh");
+        Assert.All(piles.Values, pile => Assert.Equal(pile.Distinct().Count(), pile.Count));
+    }
+
+    [Fact]
+    public void J7_EscapeConfirmedInAMatchReturnsToTheMenu()
+    {
+        Start(seed: 7);
+        TestHost.Run("key Escape");
+        TestHost.Run(Press("ButtonYes"), "wait 2");
+        Assert.Equal("MenuStart", SceneManager.GetActiveScene().name);
+        Assert.False(Engine.QuitRequested);
+    }
+
+    [Fact]
+    public void J8_LilysTapRunsOnlyTheLatestGuideCallback()
+    {
+        Start(seed: 8);
+        int first = 0, second = 0;
+        GuidePlay.Instance.ShowGuide("a", () => first++);
+        GuidePlay.Instance.ShowGuide("b", () => second++);
+        TestHost.Run("click Canvas/GuidePlay/Lily");
+        Assert.Equal((0, 1), (first, second));
+    }
 }
