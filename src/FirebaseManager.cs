@@ -731,7 +731,7 @@ public class FirebaseManager : Singleton<FirebaseManager> {
     }
   }
   private void SetLeaderFromSnap(List<LeaderBoard> listLeader, DataSnapshot childSnapshot, int rank, TypeLeader typeLeader) {
-    if (rank < 0 || rank > NumberLeader) {
+    if (rank < 1 || rank > NumberLeader) {
       return;
     }
     long balance = childSnapshot.Child("chip").Exists ? (long)childSnapshot.Child("chip").Value : 0;

@@ -226,4 +226,19 @@ public class CloudTests : IDisposable
             + "\"historyHit\":[{\"p\":2,\"list\":[5],\"round\":0},{\"p\":0,\"list\":[9],\"round\":1}]},{\"bxh\":[0,1,2,3]}]",
             PlayerPrefs.GetString("savedMatchs"));
     }
+
+    [Fact]
+    public void APageAfterTheFirstHundredSkipsTheLeaderJustAboveIt()
+    {
+        // ranks 100-111, the player 102; the query at the page's start - 1 returns rank 100 (its key sorts after "rank")
+        Cloud(s => System.Text.RegularExpressions.Regex.Replace(s.Replace("a2c95f0e18b7d463", id).Replace("3fa81c07d92e4b65", "u3fa81c07d92e4b6"),
+            "\"rank\": (\\d+)", m => "\"rank\": " + (int.Parse(m.Groups[1].Value) + 99)));
+        Returning("Lan", 5000, 7);
+        Start();
+        WaitFor(() => (long?)Db("leaders/" + id + "/chip") == 5000);
+        string log = TestHost.Logged(() => TestHost.Run("click Canvas/ButtonLeaderboard", "wait 2"));
+        Assert.DoesNotContain("Exception", log);
+        Assert.Contains("text=\"(101-200)\"", TestHost.Run("look Canvas/PopupLeaderboard/MyRankRange"));
+        Assert.Contains(Rows("MyRank"), r => Text(r, "TextTen").StartsWith("Lan - "));
+    }
 }
