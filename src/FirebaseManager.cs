@@ -165,6 +165,8 @@ public class FirebaseManager : Singleton<FirebaseManager> {
         });
         auth.SignOut();
         SigninAnonymouslyAsync();
+        if (fail != null)
+          fail();
       }
 
     }

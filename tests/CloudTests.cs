@@ -241,4 +241,17 @@ public class CloudTests : IDisposable
         Assert.Contains("text=\"(101-200)\"", TestHost.Run("look Canvas/PopupLeaderboard/MyRankRange"));
         Assert.Contains(Rows("MyRank"), r => Text(r, "TextTen").StartsWith("Lan - "));
     }
+
+    [Fact]
+    public void SigningInWithAnUnverifiedEmailCallsFail()
+    {
+        Start();
+        FirebaseManager cloud = Singleton<FirebaseManager>.Instance;
+        WaitFor(() => FirebaseAuth.DefaultInstance.CurrentUser != null);
+        var said = new List<string>();
+        // the e-mail is new: linked to the anonymous account, so signed in not yet verified
+        cloud.SigninAsync("moi@example.com", "matkhau1", () => { lock (said) said.Add("in"); }, () => { lock (said) said.Add("refused"); }).Wait();
+        Assert.Equal(new[] { "refused" }, said);
+        Assert.True(FirebaseAuth.DefaultInstance.CurrentUser.IsAnonymous);
+    }
 }
