@@ -12,6 +12,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using CodeStage.AntiCheat.ObscuredTypes;
 using Firebase.Database;
+using Firebase.Extensions;
 using UnityEngine.Purchasing;
 
 public class FirebaseManager : Singleton<FirebaseManager> {
@@ -920,10 +921,10 @@ public class FirebaseManager : Singleton<FirebaseManager> {
     Query versionRef = FirebaseDatabase.DefaultInstance
     .GetReference("versions");
 
-    versionRef.GetValueAsync().ContinueWith(result =>
+    versionRef.GetValueAsync().ContinueWithOnMainThread(result =>
     {
-      string version = result.Result.Child("android").Child("version").Value.ToString();
-      string features = result.Result.Child("android").Child("features").Value.ToString();
+      string version = Convert.ToString(result.Result.Child("android").Child("version").Value);
+      string features = Convert.ToString(result.Result.Child("android").Child("features").Value);
       ZPlayerPrefs.SetString("nowVersion", version);
       ZPlayerPrefs.SetString("newFeatures", features);
       ZPlayerPrefs.Save();

@@ -254,4 +254,22 @@ public class CloudTests : IDisposable
         Assert.Equal(new[] { "refused" }, said);
         Assert.True(FirebaseAuth.DefaultInstance.CurrentUser.IsAnonymous);
     }
+
+    [Fact]
+    public void TheCloudVersionIsSavedWithoutFeaturesAndOnlyDuringAFrame()
+    {
+        Cloud(s => s.Replace("\"version\": \"1.0\"", "\"version\": \"1.3\"").Replace("\"features\"", "\"note\""));
+        Start();
+        WaitFor(() => ZPlayerPrefs.GetString("nowVersion") == "1.3");
+        Assert.Equal("", ZPlayerPrefs.GetString("newFeatures"));
+
+        FirebaseDatabase.DefaultInstance.GetReference("versions/android/version").SetValueAsync("1.4");
+        Singleton<FirebaseManager>.Instance.CheckUpdateVersion();
+        Engine.Frame();
+        Engine.Frame();   // the read is answered
+        Thread.Sleep(100);
+        Assert.Equal("1.3", ZPlayerPrefs.GetString("nowVersion"));
+        Engine.Frame();
+        Assert.Equal("1.4", ZPlayerPrefs.GetString("nowVersion"));
+    }
 }
