@@ -28,6 +28,7 @@ public class FirebaseManager : Singleton<FirebaseManager> {
   protected Dictionary<string, Firebase.Auth.FirebaseUser> userByAuth = new Dictionary<string, Firebase.Auth.FirebaseUser>();
   protected string displayName = "";
   private string logText = "";
+  private readonly object logLock = new object();
   private const int kMaxLogSize = 16382;
   public int MyRankStart
   {
@@ -267,8 +268,7 @@ public class FirebaseManager : Singleton<FirebaseManager> {
   }
 
   private void HandleSigninResult(Task<FirebaseUser> authTask) {
-    LogTaskCompletion(authTask, "Sign-in");
-    if(authTask.IsCompleted) {
+    if(LogTaskCompletion(authTask, "Sign-in")) {
       DatabaseReference refUsers = FirebaseDatabase.DefaultInstance.GetReference("users/" + (string)uniqueId);
       if (auth != null && !auth.CurrentUser.IsAnonymous)
         refUsers.Child("email").SetValueAsync(auth.CurrentUser.Email);
@@ -309,7 +309,7 @@ public class FirebaseManager : Singleton<FirebaseManager> {
 
       refUniqueID.GetValueAsync().ContinueWith(snapShot => {
         if (!snapShot.Result.Exists) {
-          Query Ref1 = FirebaseDatabase.DefaultInstance.GetReference("users/{userId}").EqualTo((string)uniqueId, "uniqueId").LimitToFirst(1);
+          Query Ref1 = FirebaseDatabase.DefaultInstance.GetReference("users").OrderByChild("uniqueId").EqualTo((string)uniqueId).LimitToFirst(1);
           Ref1.GetValueAsync().ContinueWith(snap => {
             if (snap.Result.Exists) {
               DatabaseReference refEmailOld = snap.Result.Reference.Parent.Child("email");
@@ -454,7 +454,7 @@ public class FirebaseManager : Singleton<FirebaseManager> {
       for (int i = 0; i < myRankRef.Count; i++) {
         myRankRef[i].ValueChanged += GetMyLeaderboardHandle;
       }
-      LeaderManager.Instance.TurnOnline(TypeLeader.Top);
+      LeaderManager.Instance.TurnOnline(TypeLeader.MyRank);
 
       Invoke("SetOnMyScrollLoadRank", 1f);
 
@@ -932,11 +932,13 @@ public class FirebaseManager : Singleton<FirebaseManager> {
 
   }
   public void DebugLog(string s) {
-    logText += s + "\n";
+    lock (logLock) {
+      logText += s + "\n";
 
-    while (logText.Length > kMaxLogSize) {
-      int index = logText.IndexOf("\n");
-      logText = logText.Substring(index + 1);
+      while (logText.Length > kMaxLogSize) {
+        int index = logText.IndexOf("\n");
+        logText = logText.Substring(index + 1);
+      }
     }
   }
   void OnLoadNewLevel(Scene scene, LoadSceneMode loadMode) {

@@ -128,6 +128,7 @@ namespace Firebase.Database
 
         public Query OrderByChild(string path) { Query q = Copy(); q.orderBy = Tree.Split(path); return q; }
         public Query StartAt(double value, string childKey) { Query q = Copy(); q.hasStart = true; q.startValue = Tree.Normalize(value); q.startKey = childKey; return q; }
+        public Query EqualTo(string value) { return EqualTo(value, null); }
         public Query EqualTo(string value, string childKey) { Query q = Copy(); q.hasEqual = true; q.equalValue = value; q.equalKey = childKey; return q; }
         public Query LimitToFirst(int limit) { Query q = Copy(); q.limitFirst = limit; return q; }
 
