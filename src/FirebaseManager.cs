@@ -12,6 +12,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using CodeStage.AntiCheat.ObscuredTypes;
 using Firebase.Database;
+using Firebase.Extensions;
 using UnityEngine.Purchasing;
 
 public class FirebaseManager : Singleton<FirebaseManager> {
@@ -27,6 +28,7 @@ public class FirebaseManager : Singleton<FirebaseManager> {
   protected Dictionary<string, Firebase.Auth.FirebaseUser> userByAuth = new Dictionary<string, Firebase.Auth.FirebaseUser>();
   protected string displayName = "";
   private string logText = "";
+  private readonly object logLock = new object();
   private const int kMaxLogSize = 16382;
   public int MyRankStart
   {
@@ -165,6 +167,8 @@ public class FirebaseManager : Singleton<FirebaseManager> {
         });
         auth.SignOut();
         SigninAnonymouslyAsync();
+        if (fail != null)
+          fail();
       }
 
     }
@@ -264,8 +268,7 @@ public class FirebaseManager : Singleton<FirebaseManager> {
   }
 
   private void HandleSigninResult(Task<FirebaseUser> authTask) {
-    LogTaskCompletion(authTask, "Sign-in");
-    if(authTask.IsCompleted) {
+    if(LogTaskCompletion(authTask, "Sign-in")) {
       DatabaseReference refUsers = FirebaseDatabase.DefaultInstance.GetReference("users/" + (string)uniqueId);
       if (auth != null && !auth.CurrentUser.IsAnonymous)
         refUsers.Child("email").SetValueAsync(auth.CurrentUser.Email);
@@ -306,7 +309,7 @@ public class FirebaseManager : Singleton<FirebaseManager> {
 
       refUniqueID.GetValueAsync().ContinueWith(snapShot => {
         if (!snapShot.Result.Exists) {
-          Query Ref1 = FirebaseDatabase.DefaultInstance.GetReference("users/{userId}").EqualTo((string)uniqueId, "uniqueId").LimitToFirst(1);
+          Query Ref1 = FirebaseDatabase.DefaultInstance.GetReference("users").OrderByChild("uniqueId").EqualTo((string)uniqueId).LimitToFirst(1);
           Ref1.GetValueAsync().ContinueWith(snap => {
             if (snap.Result.Exists) {
               DatabaseReference refEmailOld = snap.Result.Reference.Parent.Child("email");
@@ -451,7 +454,7 @@ public class FirebaseManager : Singleton<FirebaseManager> {
       for (int i = 0; i < myRankRef.Count; i++) {
         myRankRef[i].ValueChanged += GetMyLeaderboardHandle;
       }
-      LeaderManager.Instance.TurnOnline(TypeLeader.Top);
+      LeaderManager.Instance.TurnOnline(TypeLeader.MyRank);
 
       Invoke("SetOnMyScrollLoadRank", 1f);
 
@@ -731,7 +734,7 @@ public class FirebaseManager : Singleton<FirebaseManager> {
     }
   }
   private void SetLeaderFromSnap(List<LeaderBoard> listLeader, DataSnapshot childSnapshot, int rank, TypeLeader typeLeader) {
-    if (rank < 0 || rank > NumberLeader) {
+    if (rank < 1 || rank > NumberLeader) {
       return;
     }
     long balance = childSnapshot.Child("chip").Exists ? (long)childSnapshot.Child("chip").Value : 0;
@@ -918,10 +921,10 @@ public class FirebaseManager : Singleton<FirebaseManager> {
     Query versionRef = FirebaseDatabase.DefaultInstance
     .GetReference("versions");
 
-    versionRef.GetValueAsync().ContinueWith(result =>
+    versionRef.GetValueAsync().ContinueWithOnMainThread(result =>
     {
-      string version = result.Result.Child("android").Child("version").Value.ToString();
-      string features = result.Result.Child("android").Child("features").Value.ToString();
+      string version = Convert.ToString(result.Result.Child("android").Child("version").Value);
+      string features = Convert.ToString(result.Result.Child("android").Child("features").Value);
       ZPlayerPrefs.SetString("nowVersion", version);
       ZPlayerPrefs.SetString("newFeatures", features);
       ZPlayerPrefs.Save();
@@ -929,11 +932,13 @@ public class FirebaseManager : Singleton<FirebaseManager> {
 
   }
   public void DebugLog(string s) {
-    logText += s + "\n";
+    lock (logLock) {
+      logText += s + "\n";
 
-    while (logText.Length > kMaxLogSize) {
-      int index = logText.IndexOf("\n");
-      logText = logText.Substring(index + 1);
+      while (logText.Length > kMaxLogSize) {
+        int index = logText.IndexOf("\n");
+        logText = logText.Substring(index + 1);
+      }
     }
   }
   void OnLoadNewLevel(Scene scene, LoadSceneMode loadMode) {
