@@ -178,4 +178,33 @@ public class RulesTests
         s.Sort();
         return s;
     }
+
+    /// <summary>Deals the given hands (seat 0 first) and opens the round's ranks to the tests.</summary>
+    class Dealt : Enviroment
+    {
+        readonly List<int>[] _hands;
+        public Dealt(params List<int>[] hands) : base(new ThongSoVanBai(4, 100, 0))
+        {
+            _hands = hands;
+            _nguoiChoiDauTien = 0;
+            GetThongTinNguoiChoi.AddRange(Players(1000, 1000, 1000, 1000));
+        }
+        protected override void ChiaBai()
+        {
+            for (int i = 0; i < 4; i++) _danhSachBaiHienTai[i].AddRange(_hands[i]);
+        }
+        public Dictionary<int, int> Ranks => _danhSachXepHang;
+    }
+
+    [Fact]
+    public void ADealtWinIsRankedAndPaidToTheSeatDealtIt()
+    {
+        // Seat 2 is dealt three melds (K K K, 5 6 7 of hearts, 2 2 2) while seat 0 has the turn.
+        var table = new Dealt(L(0, 5, 10, 15, 20, 25, 30, 35, 40, 45), L(1, 9, 14, 16, 29, 34, 39, 41, 46),
+            L(48, 50, 51, 19, 23, 27, 4, 6, 7), L(2, 3, 8, 13, 18, 24, 33, 38, 43));
+        var round = table.DanhBai();
+        while (round.MoveNext()) { }
+        Assert.Equal(new Dictionary<int, int> { [0] = 6, [1] = 6, [2] = 0, [3] = 6 }, table.Ranks);
+        Assert.Equal(new long[] { 500, 500, 2500, 500 }, table.GetThongTinNguoiChoi.Select(p => (long)p.SoXu));
+    }
 }

@@ -107,10 +107,11 @@ namespace Phom
 
             for (int i = 0; i < _thongSoVanBai.SoNguoiChoi; i++)
             {
-                // A player can win straight from the deal; the winner found here is scored using
-                // the current turn, not i.
+                // A player can win straight from the deal; the turn moves to that player i, whom
+                // KetThucVanBaiU scores as the winner.
                 if (GameRules.kiemTraU(_danhSachBaiHienTai[i], null))
                 {
+                    _turnManager = new TurnManager(_thongSoVanBai.SoNguoiChoi, i);
                     KetThucVanBaiU();
                     yield break;
                 }
