@@ -207,4 +207,24 @@ public class RulesTests
         Assert.Equal(new Dictionary<int, int> { [0] = 6, [1] = 6, [2] = 0, [3] = 6 }, table.Ranks);
         Assert.Equal(new long[] { 500, 500, 2500, 500 }, table.GetThongTinNguoiChoi.Select(p => (long)p.SoXu));
     }
+
+    [Fact]
+    public void EqualScoresRankByLayDownOrderWhenAllFourTieOrAllAreMom()
+    {
+        var table = new Table(0);
+        table.Rank(L(2, 0, 1, 3), 10, 10, 10, 10);
+        Assert.Equal(new Dictionary<int, int> { [2] = 1, [0] = 2, [1] = 3, [3] = 4 }, table.Ranks);
+        table = new Table(0);
+        table.Ranks[3] = 5;
+        table.Rank(L(2, 0, 1, 3), 10, 10, 10, 10);
+        Assert.Equal(new Dictionary<int, int> { [2] = 1, [0] = 2, [1] = 3, [3] = 5 }, table.Ranks);
+        // Nobody laid down a meld (all Mom): ties go by each seat's place in the lay-down order.
+        Table AllMom() { var t = new Table(0); for (int i = 0; i < 4; i++) t.Ranks[i] = 5; return t; }
+        table = AllMom();
+        table.Rank(L(1, 2, 3, 0), 10, 10, 20, 30);
+        Assert.Equal(new Dictionary<int, int> { [1] = 1, [0] = 2, [2] = 3, [3] = 4 }, table.Ranks);
+        table = AllMom();
+        table.Rank(L(2, 0, 1, 3), 10, 10, 10, 30);
+        Assert.Equal(new Dictionary<int, int> { [2] = 1, [0] = 2, [1] = 3, [3] = 4 }, table.Ranks);
+    }
 }

@@ -353,12 +353,12 @@ namespace Phom
                             }
                             foreach (var k in listEqual)
                             {
-                                tempHa.Add(_thuTuHaBai[k]);
+                                tempHa.Add(_thuTuHaBai.IndexOf(k));
                             }
                             // Ranks the tied players by the order they laid down: each element
                             // gets its position within the sorted lay-down order, so an earlier
                             // lay-down gets the smaller offset and the better rank.
-                            var tempList2 = tempHa.Select((x, k) => new KeyValuePair<int, int>(x, k)).ToList().OrderBy(x => x.Key).Select(x => x.Value).ToList();
+                            var tempList2 = tempHa.Select(x => tempHa.Count(y => y < x)).ToList();
                             for (int j = 0; j < listEqual.Count; j++)
                             {
                                 _danhSachXepHang[listEqual[j]] = hang + tempList2[j];
@@ -406,14 +406,14 @@ namespace Phom
                             hang = 1;
                             foreach (var i2 in _thuTuHaBai)
                             {
-                                if (!nguoiDaXepHang.Contains(i2))
+                                if (!_danhSachXepHang.ContainsKey(i2))
                                 {
                                     _danhSachXepHang[i2] = -1;
                                 }
                             }
                             foreach (var i2 in _thuTuHaBai)
                             {
-                                if (_danhSachXepHang[i2] != -1)
+                                if (_danhSachXepHang[i2] == -1)
                                 {
                                     _danhSachXepHang[i2] = hang++;
                                     nguoiDaXepHang.Add(i2);
