@@ -227,4 +227,13 @@ public class RulesTests
         table.Rank(L(2, 0, 1, 3), 10, 10, 10, 30);
         Assert.Equal(new Dictionary<int, int> { [2] = 1, [0] = 2, [1] = 3, [3] = 4 }, table.Ranks);
     }
+
+    [Fact]
+    public void TakenCardsWithoutAMeldAndRanksAboveTheHandSizeDoNotThrow()
+    {
+        // Two taken cards (8♦ 8♥) with no 8 or run around them in hand: no melds, so no win.
+        Assert.False(GameRules.kiemTraU(L(0, 5, 9, 47), L(30, 31)));
+        // 6♠ (rank 5) against a three-card hand: the sixes are found by value, not by rank as index.
+        Assert.Empty(new GameRules(null).checkPhomNgangNew(20, L(21, 22, 47), L()));
+    }
 }

@@ -289,7 +289,7 @@ namespace Phom
             var masuitList = danhSachBai_Tmp.Select(i => i % 4).ToList();
             int laBaiMaSuit = laBai % 4;
             int laBaiSo = laBai / 4;
-            List<int> indexMatched = soList.FindAll(x => x == laBaiSo);
+            List<int> indexMatched = Enumerable.Range(0, soList.Count).Where(i => soList[i] == laBaiSo).ToList();
             List<int> cardMatched = new List<int>();
             if (indexMatched != null)
             {
@@ -1468,7 +1468,7 @@ namespace Phom
                 }
             }
             List<int> daAn = new List<int>(dsBaiAn);
-            if (danhSachPhomHa(tmp, daAn).Count == 3)
+            if (danhSachPhomHa(tmp, daAn)?.Count == 3)
             {
                 return true;
             }
