@@ -752,7 +752,9 @@ namespace Phom
             foreach (long current in list)
             {
                 this.soXuThayDoi.Add(current);
-                this.soXuThayDoi[num].RandomizeCryptoKey();
+                var xu = this.soXuThayDoi[num];
+                xu.RandomizeCryptoKey();
+                this.soXuThayDoi[num++] = xu;
             }
             for (int i = 0; i < this._thongSoVanBai.SoNguoiChoi; i++)
             {
@@ -768,7 +770,9 @@ namespace Phom
             foreach (long current in list)
             {
                 this.soXuThayDoi.Add(current);
-                this.soXuThayDoi[num].RandomizeCryptoKey();
+                var xu = this.soXuThayDoi[num];
+                xu.RandomizeCryptoKey();
+                this.soXuThayDoi[num++] = xu;
             }
 
             for (int i = 0; i < this._thongSoVanBai.SoNguoiChoi; i++)
@@ -801,7 +805,9 @@ namespace Phom
             foreach (long current in list)
             {
                 this.soXuThayDoi.Add(current);
-                this.soXuThayDoi[num].RandomizeCryptoKey();
+                var xu = this.soXuThayDoi[num];
+                xu.RandomizeCryptoKey();
+                this.soXuThayDoi[num++] = xu;
             }
             for (int i = 0; i < this._thongSoVanBai.SoNguoiChoi; i++)
             {
