@@ -178,4 +178,62 @@ public class RulesTests
         s.Sort();
         return s;
     }
+
+    /// <summary>Deals the given hands (seat 0 first) and opens the round's ranks to the tests.</summary>
+    class Dealt : Enviroment
+    {
+        readonly List<int>[] _hands;
+        public Dealt(params List<int>[] hands) : base(new ThongSoVanBai(4, 100, 0))
+        {
+            _hands = hands;
+            _nguoiChoiDauTien = 0;
+            GetThongTinNguoiChoi.AddRange(Players(1000, 1000, 1000, 1000));
+        }
+        protected override void ChiaBai()
+        {
+            for (int i = 0; i < 4; i++) _danhSachBaiHienTai[i].AddRange(_hands[i]);
+        }
+        public Dictionary<int, int> Ranks => _danhSachXepHang;
+    }
+
+    [Fact]
+    public void ADealtWinIsRankedAndPaidToTheSeatDealtIt()
+    {
+        // Seat 2 is dealt three melds (K K K, 5 6 7 of hearts, 2 2 2) while seat 0 has the turn.
+        var table = new Dealt(L(0, 5, 10, 15, 20, 25, 30, 35, 40, 45), L(1, 9, 14, 16, 29, 34, 39, 41, 46),
+            L(48, 50, 51, 19, 23, 27, 4, 6, 7), L(2, 3, 8, 13, 18, 24, 33, 38, 43));
+        var round = table.DanhBai();
+        while (round.MoveNext()) { }
+        Assert.Equal(new Dictionary<int, int> { [0] = 6, [1] = 6, [2] = 0, [3] = 6 }, table.Ranks);
+        Assert.Equal(new long[] { 500, 500, 2500, 500 }, table.GetThongTinNguoiChoi.Select(p => (long)p.SoXu));
+    }
+
+    [Fact]
+    public void EqualScoresRankByLayDownOrderWhenAllFourTieOrAllAreMom()
+    {
+        var table = new Table(0);
+        table.Rank(L(2, 0, 1, 3), 10, 10, 10, 10);
+        Assert.Equal(new Dictionary<int, int> { [2] = 1, [0] = 2, [1] = 3, [3] = 4 }, table.Ranks);
+        table = new Table(0);
+        table.Ranks[3] = 5;
+        table.Rank(L(2, 0, 1, 3), 10, 10, 10, 10);
+        Assert.Equal(new Dictionary<int, int> { [2] = 1, [0] = 2, [1] = 3, [3] = 5 }, table.Ranks);
+        // Nobody laid down a meld (all Mom): ties go by each seat's place in the lay-down order.
+        Table AllMom() { var t = new Table(0); for (int i = 0; i < 4; i++) t.Ranks[i] = 5; return t; }
+        table = AllMom();
+        table.Rank(L(1, 2, 3, 0), 10, 10, 20, 30);
+        Assert.Equal(new Dictionary<int, int> { [1] = 1, [0] = 2, [2] = 3, [3] = 4 }, table.Ranks);
+        table = AllMom();
+        table.Rank(L(2, 0, 1, 3), 10, 10, 10, 30);
+        Assert.Equal(new Dictionary<int, int> { [2] = 1, [0] = 2, [1] = 3, [3] = 4 }, table.Ranks);
+    }
+
+    [Fact]
+    public void TakenCardsWithoutAMeldAndRanksAboveTheHandSizeDoNotThrow()
+    {
+        // Two taken cards (8♦ 8♥) with no 8 or run around them in hand: no melds, so no win.
+        Assert.False(GameRules.kiemTraU(L(0, 5, 9, 47), L(30, 31)));
+        // 6♠ (rank 5) against a three-card hand: the sixes are found by value, not by rank as index.
+        Assert.Empty(new GameRules(null).checkPhomNgangNew(20, L(21, 22, 47), L()));
+    }
 }

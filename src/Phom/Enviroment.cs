@@ -107,10 +107,11 @@ namespace Phom
 
             for (int i = 0; i < _thongSoVanBai.SoNguoiChoi; i++)
             {
-                // A player can win straight from the deal; the winner found here is scored using
-                // the current turn, not i.
+                // A player can win straight from the deal; the turn moves to that player i, whom
+                // KetThucVanBaiU scores as the winner.
                 if (GameRules.kiemTraU(_danhSachBaiHienTai[i], null))
                 {
+                    _turnManager = new TurnManager(_thongSoVanBai.SoNguoiChoi, i);
                     KetThucVanBaiU();
                     yield break;
                 }
@@ -352,12 +353,12 @@ namespace Phom
                             }
                             foreach (var k in listEqual)
                             {
-                                tempHa.Add(_thuTuHaBai[k]);
+                                tempHa.Add(_thuTuHaBai.IndexOf(k));
                             }
                             // Ranks the tied players by the order they laid down: each element
                             // gets its position within the sorted lay-down order, so an earlier
                             // lay-down gets the smaller offset and the better rank.
-                            var tempList2 = tempHa.Select((x, k) => new KeyValuePair<int, int>(x, k)).ToList().OrderBy(x => x.Key).Select(x => x.Value).ToList();
+                            var tempList2 = tempHa.Select(x => tempHa.Count(y => y < x)).ToList();
                             for (int j = 0; j < listEqual.Count; j++)
                             {
                                 _danhSachXepHang[listEqual[j]] = hang + tempList2[j];
@@ -405,14 +406,14 @@ namespace Phom
                             hang = 1;
                             foreach (var i2 in _thuTuHaBai)
                             {
-                                if (!nguoiDaXepHang.Contains(i2))
+                                if (!_danhSachXepHang.ContainsKey(i2))
                                 {
                                     _danhSachXepHang[i2] = -1;
                                 }
                             }
                             foreach (var i2 in _thuTuHaBai)
                             {
-                                if (_danhSachXepHang[i2] != -1)
+                                if (_danhSachXepHang[i2] == -1)
                                 {
                                     _danhSachXepHang[i2] = hang++;
                                     nguoiDaXepHang.Add(i2);
@@ -751,7 +752,9 @@ namespace Phom
             foreach (long current in list)
             {
                 this.soXuThayDoi.Add(current);
-                this.soXuThayDoi[num].RandomizeCryptoKey();
+                var xu = this.soXuThayDoi[num];
+                xu.RandomizeCryptoKey();
+                this.soXuThayDoi[num++] = xu;
             }
             for (int i = 0; i < this._thongSoVanBai.SoNguoiChoi; i++)
             {
@@ -767,7 +770,9 @@ namespace Phom
             foreach (long current in list)
             {
                 this.soXuThayDoi.Add(current);
-                this.soXuThayDoi[num].RandomizeCryptoKey();
+                var xu = this.soXuThayDoi[num];
+                xu.RandomizeCryptoKey();
+                this.soXuThayDoi[num++] = xu;
             }
 
             for (int i = 0; i < this._thongSoVanBai.SoNguoiChoi; i++)
@@ -800,7 +805,9 @@ namespace Phom
             foreach (long current in list)
             {
                 this.soXuThayDoi.Add(current);
-                this.soXuThayDoi[num].RandomizeCryptoKey();
+                var xu = this.soXuThayDoi[num];
+                xu.RandomizeCryptoKey();
+                this.soXuThayDoi[num++] = xu;
             }
             for (int i = 0; i < this._thongSoVanBai.SoNguoiChoi; i++)
             {
