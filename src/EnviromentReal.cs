@@ -100,6 +100,7 @@ public class EnviromentReal : Phom.Enviroment
         {
             if (GameRules.kiemTraU(_danhSachBaiHienTai[p]))
             {
+                _turnManager = new TurnManager(_thongSoVanBai.SoNguoiChoi, p);
                 KetThucVanBaiU();
                 yield break;
             }

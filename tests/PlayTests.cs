@@ -294,6 +294,26 @@ public class PlayTests
     }
 
     [Fact]
+    public void J6_ADealtWinIsRankedAndPaidToTheSeatDealtIt()
+    {
+        Const.ThoiGianChiaBai = 0.1f;
+        try { Start(seed: 3); } finally { Const.ThoiGianChiaBai = 0f; }
+        // During the deal, seat 2 is given three melds (K K K, 5 6 7 of hearts, 2 2 2) by swapping cards.
+        var hands = TestHost.Field<Dictionary<int, List<int>>>(Env(), "_danhSachBaiHienTai");
+        var win = new List<int> { 48, 50, 51, 19, 23, 27, 4, 6, 7 };
+        foreach (int card in win.Where(c => !hands[2].Contains(c)).ToList())
+        {
+            var owner = hands.Values.FirstOrDefault(h => h.Contains(card));
+            int i = hands[2].FindIndex(c => !win.Contains(c));
+            if (owner != null) owner[owner.IndexOf(card)] = hands[2][i];
+            hands[2][i] = card;
+        }
+        WaitUntil(Over);
+        Assert.Equal(0, TestHost.Field<Dictionary<int, int>>(Env(), "_danhSachXepHang")[2]);
+        Assert.True(TestHost.Field<List<CodeStage.AntiCheat.ObscuredTypes.ObscuredLong>>(Env(), "soXuThayDoi")[2] > 0);
+    }
+
+    [Fact]
     public void J7_EscapeConfirmedInAMatchReturnsToTheMenu()
     {
         Start(seed: 7);
