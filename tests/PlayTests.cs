@@ -126,7 +126,7 @@ public class PlayTests
     [Fact]
     public void J6_ARoundPlayedByHandEndsWithRanksAndSavedCoins()
     {
-        Start(seed: 3);
+        Start(seed: 277);
         long start = ZPlayerPrefs.GetLong("playerXu");
         long tableCoins = Table.Sum(p => p.SoXu);
         Assert.Equal(10, Commands.Children(Find("Canvas/Player0")).Count(g => g.name == "LaBai(Clone)"));

@@ -922,10 +922,10 @@ namespace Phom
             for (int i = 0; i < 52; i++)
                 listBaiNen.Add(i);
 
-            // Each position is swapped with a random position in the whole deck.
+            // Each position is swapped with a random position at or after it (Fisher-Yates).
             for (int i = 0; i < 52; i++)
             {
-                int rd = UnityEngine.Random.Range(0, 52);
+                int rd = UnityEngine.Random.Range(i, 52);
                 int tg = listBaiNen[i];
                 listBaiNen[i] = listBaiNen[rd];
                 listBaiNen[rd] = tg;
@@ -951,7 +951,7 @@ namespace Phom
 
             for (int i = 0; i < 52; i++)
             {
-                int rd = UnityEngine.Random.Range(0, 52);
+                int rd = UnityEngine.Random.Range(i, 52);
                 int tg = listBaiNen[i];
                 listBaiNen[i] = listBaiNen[rd];
                 listBaiNen[rd] = tg;
@@ -959,7 +959,7 @@ namespace Phom
 
             for (int i = 0; i < 52; i++)
             {
-                int rd = UnityEngine.Random.Range(0, 52);
+                int rd = UnityEngine.Random.Range(i, 52);
                 int tg = listBaiNen[i];
                 listBaiNen[i] = listBaiNen[rd];
                 listBaiNen[rd] = tg;
