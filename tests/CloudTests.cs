@@ -191,7 +191,9 @@ public class CloudTests : IDisposable
         cloud.CreateAccountEmail("lan@example.com", "matkhau1", Say("created"), Say("refused")).Wait();
         cloud.CreateAccountEmail("lan-at-example", "matkhau1", Say("created"), Say("bad email")).Wait();
         cloud.SigninAsync("lan@example.com", "sai", Say("in"), Say("wrong password")).Wait();
-        Assert.Equal(new[] { "created", "bad email", "wrong password" }, said);
+        // a new e-mail is linked to the anonymous account, so signed in not yet verified: refused
+        cloud.SigninAsync("moi@example.com", "matkhau1", Say("in"), Say("unverified")).Wait();
+        Assert.Equal(new[] { "created", "bad email", "wrong password", "unverified" }, said);
         Assert.True(FirebaseAuth.DefaultInstance.CurrentUser.IsAnonymous);
 
         cloud.SigninAsync("lan@example.com", "matkhau1", Say("in"), Say("refused")).Wait();
@@ -240,19 +242,6 @@ public class CloudTests : IDisposable
         Assert.DoesNotContain("Exception", log);
         Assert.Contains("text=\"(101-200)\"", TestHost.Run("look Canvas/PopupLeaderboard/MyRankRange"));
         Assert.Contains(Rows("MyRank"), r => Text(r, "TextTen").StartsWith("Lan - "));
-    }
-
-    [Fact]
-    public void SigningInWithAnUnverifiedEmailCallsFail()
-    {
-        Start();
-        FirebaseManager cloud = Singleton<FirebaseManager>.Instance;
-        WaitFor(() => FirebaseAuth.DefaultInstance.CurrentUser != null);
-        var said = new List<string>();
-        // the e-mail is new: linked to the anonymous account, so signed in not yet verified
-        cloud.SigninAsync("moi@example.com", "matkhau1", () => { lock (said) said.Add("in"); }, () => { lock (said) said.Add("refused"); }).Wait();
-        Assert.Equal(new[] { "refused" }, said);
-        Assert.True(FirebaseAuth.DefaultInstance.CurrentUser.IsAnonymous);
     }
 
     [Fact]
