@@ -406,8 +406,7 @@ public class EnviromentReal : Phom.Enviroment
     /// </summary>
     protected void GoiYHaBai()
     {
-        Dictionary<int, List<int>> goiYPhomHa = new Dictionary<int, List<int>>();
-        goiYPhomHa = GameRules.danhSachPhomHa(_danhSachBaiHienTai[0], _danhSachBaiDaAn[0]);
+        Dictionary<int, List<int>> goiYPhomHa = GameRules.danhSachPhomHa(_danhSachBaiHienTai[0], _danhSachBaiDaAn[0]);
         Debug.LogWarning("Goi y Ha Bai: " + goiYPhomHa.Count);
         GoiYHaPhom(goiYPhomHa);
     }

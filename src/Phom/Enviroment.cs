@@ -539,8 +539,7 @@ namespace Phom
         {
             UnityEngine.Debug.Log("Player " + currentTurn + " ha Bai CurrentTurn not only!");
             _thuTuHaBai.Add(currentTurn);
-            var temp = new Dictionary<int, List<int>>();
-            temp = GameRules.danhSachPhomHa(dsQuanBaiHa, _danhSachBaiDaAn[currentTurn]);
+            var temp = GameRules.danhSachPhomHa(dsQuanBaiHa, _danhSachBaiDaAn[currentTurn]);
             if (ThanhDebug)
             {
                 if (temp.ContainsKey(0))
@@ -626,8 +625,7 @@ namespace Phom
         {
             UnityEngine.Debug.Log("Player " + currentTurn + " ha Bai CurrentTurn only!");
             _thuTuHaBai.Add(currentTurn);
-            var temp = new Dictionary<int, List<int>>();
-            temp = GameRules.danhSachPhomHa(_danhSachBaiHienTai[currentTurn], _danhSachBaiDaAn[currentTurn]);
+            var temp = GameRules.danhSachPhomHa(_danhSachBaiHienTai[currentTurn], _danhSachBaiDaAn[currentTurn]);
             if (ThanhDebug)
             {
                 if (temp.Count != 0)

@@ -66,14 +66,14 @@ namespace Phom
             ketQuaPhom.Add(laBai);
             // Cards are encoded as rank * 4 + suit, so card / 4 is the rank and card % 4 the suit.
             int laBaiSo = laBai / 4;
-            foreach (int QuanCo in danhSachBai)
+            foreach (int quanBai in danhSachBai)
             {
                 // Cards already claimed by an earlier meld in kiemTraPhom are skipped through
                 // _danhSachPhomDaKiemTra. This list is instance state, so results depend on the
                 // last kiemTraPhom call.
-                if (QuanCo != laBai && (QuanCo / 4 == laBaiSo) && !_danhSachPhomDaKiemTra.Contains(QuanCo))
+                if (quanBai != laBai && (quanBai / 4 == laBaiSo) && !_danhSachPhomDaKiemTra.Contains(quanBai))
                 {
-                    ketQuaPhom.Add(QuanCo);
+                    ketQuaPhom.Add(quanBai);
                 }
             }
             // Fewer than 3 same-rank cards is not a meld.
@@ -91,9 +91,9 @@ namespace Phom
                     // pass.
                     var danhSachBaiDaAn = _enviroment.GetDanhSachBaiDaAn();
                     bool isDaAn = false;
-                    foreach(var danhSachBaiBiA in danhSachBaiDaAn.Values)
+                    foreach(var danhSachBaiBiAn in danhSachBaiDaAn.Values)
                     {
-                        if(danhSachBaiBiA.Contains(item))
+                        if(danhSachBaiBiAn.Contains(item))
                         {
                             isDaAn = true;
                         }
@@ -108,9 +108,9 @@ namespace Phom
                         if (isDaAn)
                         {
                             int qbda = 0;
-                            foreach (var danhSachBaiBiA in danhSachBaiDaAn.Values)
+                            foreach (var danhSachBaiBiAn in danhSachBaiDaAn.Values)
                             {
-                                foreach(var quan in danhSachBaiBiA)
+                                foreach(var quan in danhSachBaiBiAn)
                                 {
                                     if(tempPhom.Contains(quan))
                                     {
@@ -152,11 +152,11 @@ namespace Phom
             ketQuaPhom.Clear();
             ketQuaPhom.Add(laBai);
             int laBaiSo = laBai / 4;
-            foreach (int QuanCo in danhSachBai)
+            foreach (int quanBai in danhSachBai)
             {
-                if (QuanCo != laBai && (QuanCo / 4 == laBaiSo) && !_danhSachPhomDaKiemTra.Contains(QuanCo))
+                if (quanBai != laBai && (quanBai / 4 == laBaiSo) && !_danhSachPhomDaKiemTra.Contains(quanBai))
                 {
-                    ketQuaPhom.Add(QuanCo);
+                    ketQuaPhom.Add(quanBai);
                 }
 
             }
@@ -203,8 +203,7 @@ namespace Phom
                 ketQuaPhom.Sort();
                 int soMin = ketQuaPhom[0];
                 int soMax = ketQuaPhom[ketQuaPhom.Count - 1];
-                List<int> tempPhom = new  List<int>();
-                tempPhom = CheckPhomNgang2(soMin, danhSachBai2);
+                List<int> tempPhom = CheckPhomNgang2(soMin, danhSachBai2);
                 if (tempPhom.Count >= 3)
                 {
                     ketQuaPhom.Remove(soMin);
@@ -383,11 +382,9 @@ namespace Phom
         /// </summary>
         public int DenBai(int soQuanBaiDaAnNCU, ThongSoVanBai thongSoVanBai, int nguoiChoiU)
         {
-            int nguoiDenBai = -1;
             if (soQuanBaiDaAnNCU == 3)
             {
-                nguoiDenBai = GetPrevTurn(nguoiChoiU, thongSoVanBai);
-                return nguoiDenBai;
+                return GetPrevTurn(nguoiChoiU, thongSoVanBai);
             }
             else
             {
@@ -1056,10 +1053,8 @@ namespace Phom
                 xuTinh *= 2;
             }
             //Neu lam tai luot, nguoi den luot se tra.
-            int laNguoiAnU = nguoiDenBai;
-
             // -1 neu k lam tai luot, != -1 lam tai luot.
-            if (laNguoiAnU != -1)
+            if (nguoiDenBai != -1)
             {
                 for (int i = 0; i < thongSoVanBai.SoNguoiChoi; i++)
                 {
@@ -1070,9 +1065,9 @@ namespace Phom
                     }
                 }
                 //Neu ko du xu, thi chi tra het.
-                tongXuTra = min(tongXuTra, thongTinNguoiChoi[laNguoiAnU].SoXu);
+                tongXuTra = min(tongXuTra, thongTinNguoiChoi[nguoiDenBai].SoXu);
                 tongXuTra = min(tongXuTra, thongTinNguoiChoi[nguoiChoiU].SoXu);
-                chiSoSoXu[laNguoiAnU] -= tongXuTra;
+                chiSoSoXu[nguoiDenBai] -= tongXuTra;
             }
             else
             {
@@ -1107,7 +1102,7 @@ namespace Phom
             }
             //Cong so xu vs Post-player
             int nguoiChoiCoDiemCaoNhat = -1;
-            long clgXu = 0;
+            long tongXuTra = 0;
             long xuMoiNguoiTra = 0;
             // xepHang must contain a rank 1 entry and a key for every seat 0..SoNguoiChoi-1.
             // Otherwise the index lookups below fail.
@@ -1130,10 +1125,10 @@ namespace Phom
                     // one goes below zero.
                     xuMoiNguoiTra = min(thongTinNguoiChoi[nguoiChoiCoDiemCaoNhat].SoXu, xuMoiNguoiTra);//Tra xu nho nhat neu ko cho tra am von.
                     chiSoSoXu[i] -= xuMoiNguoiTra;
-                    clgXu += xuMoiNguoiTra;
+                    tongXuTra += xuMoiNguoiTra;
                 }
             }
-            chiSoSoXu[nguoiChoiCoDiemCaoNhat] += clgXu;
+            chiSoSoXu[nguoiChoiCoDiemCaoNhat] += tongXuTra;
             return chiSoSoXu;
         }
         /// <summary>
@@ -1143,7 +1138,7 @@ namespace Phom
         private Dictionary<int, List<int>> kiemTraPhom(List<int> danhSachBai)
         {
             Dictionary<int, List<int>> danhSachPhomHa = new Dictionary<int, List<int>>();
-            int danhSachSoBaiBiLoai = danhSachBai.Count;
+            int soQuanBai = danhSachBai.Count;
             List<int> phom = new List<int>();
             int indexDanhSachPhomHa = 0;
             List<int> danhSachBaiDaDung = new List<int>();
@@ -1151,7 +1146,7 @@ namespace Phom
             danhSachBai.Sort();//Sap xep lai danh sach
             danhSachBai.Reverse();
             _danhSachPhomDaKiemTra.Clear();
-            for (int i = 0; i < danhSachSoBaiBiLoai; i++)
+            for (int i = 0; i < soQuanBai; i++)
             {
                 if (!danhSachBaiDaDung.Contains(danhSachBai[i]))
                 {
@@ -1181,7 +1176,7 @@ namespace Phom
         {
             Dictionary<int, List<int>> danhSachPhomHa = new Dictionary<int, List<int>>();
 
-            int danhSachSoBaiBiLoai = danhSachBai.Count;
+            int soQuanBai = danhSachBai.Count;
             int danhSachSoBaiDaAn = danhSachBaiDaAn.Count;
             List<int> phom = new List<int>();
             phom.Clear();
@@ -1203,10 +1198,10 @@ namespace Phom
             }
             danhSachBai.Reverse();
 
-            for (int i = 0; i < danhSachSoBaiBiLoai; i++)
+            for (int i = 0; i < soQuanBai; i++)
             {
-                int changBai = danhSachBai[i];
-                if (!danhSachBaiDaDung.Contains(changBai))
+                int laBaiDangXet = danhSachBai[i];
+                if (!danhSachBaiDaDung.Contains(laBaiDangXet))
                 {
                     // With two taken cards at the front, a meld holding both must be split so each
                     // taken card keeps a separate meld.
@@ -1226,32 +1221,32 @@ namespace Phom
                                     // from the search copy. If the middle is the taken card
                                     // itself, the step goes away from the other taken card. For
                                     // example, a 6-card meld uses index 3, moved to 2 or 4.
-                                    int changHa = phom.Count / 2;
-                                    if(phom[changHa] == changBai)
+                                    int viTriGiua = phom.Count / 2;
+                                    if(phom[viTriGiua] == laBaiDangXet)
                                     {
-                                        if(changBai > danhSachBai[1])
+                                        if(laBaiDangXet > danhSachBai[1])
                                         {
-                                            changHa--;
+                                            viTriGiua--;
                                         }    
                                         else
                                         {
-                                            changHa++;   
+                                            viTriGiua++;   
                                         }
                                     }    
-                                    newDanhsach.Remove(phom[changHa]);
+                                    newDanhsach.Remove(phom[viTriGiua]);
                                 }
                                 else
                                 {
                                     // When the first taken card fits both a straight and a
                                     // same-rank meld, the two front cards swap. Meld building then
                                     // starts from the other taken card.
-                                    int laBaiCanKiemTraLai  = CheckPhomDoc2(changBai, danhSachBai).Count;
-                                    int QuanBaiDaAnLuc2 = CheckPhomNgang2(changBai, danhSachBai).Count;
-                                    if (laBaiCanKiemTraLai > 0 && QuanBaiDaAnLuc2 > 0)
+                                    int soQuanPhomDoc  = CheckPhomDoc2(laBaiDangXet, danhSachBai).Count;
+                                    int soQuanPhomNgang = CheckPhomNgang2(laBaiDangXet, danhSachBai).Count;
+                                    if (soQuanPhomDoc > 0 && soQuanPhomNgang > 0)
                                     {
                                         danhSachBai[0] = danhSachBai[1];
-                                        danhSachBai[1] = changBai;
-                                        changBai = danhSachBai[0];
+                                        danhSachBai[1] = laBaiDangXet;
+                                        laBaiDangXet = danhSachBai[0];
                                         newDanhsach.Clear();
                                         newDanhsach = new List<int>(danhSachBai);
                                     }
@@ -1263,24 +1258,23 @@ namespace Phom
                                 phom.Clear();
 
 
-                                phom = CheckPhom(changBai, newDanhsach);
+                                phom = CheckPhom(laBaiDangXet, newDanhsach);
                             }
                             else
                             {
                                 // The first taken card's meld excludes any card the second taken
                                 // card's meld would also need.
-                                List<int> ketQuaSaiPhom = new List<int>();
-                                ketQuaSaiPhom = CheckPhom(danhSachBai[1], danhSachBai);
-                                List<int> temp = new  List<int>(danhSachBai);
-                                foreach (int quanBai in ketQuaSaiPhom)
+                                List<int> phomQuanAnThuHai = CheckPhom(danhSachBai[1], danhSachBai);
+                                List<int> danhSachConLai = new  List<int>(danhSachBai);
+                                foreach (int quanBai in phomQuanAnThuHai)
                                 {
                                     if (phom.Contains(quanBai))
                                     {
-                                        temp.Remove(quanBai);
+                                        danhSachConLai.Remove(quanBai);
                                     }
                                 }
                                 phom.Clear();
-                                phom = CheckPhom(changBai, temp);
+                                phom = CheckPhom(laBaiDangXet, danhSachConLai);
                             }
                         }
                         else if (i == 1 && phom.Contains(danhSachBai[0]))
@@ -1288,31 +1282,31 @@ namespace Phom
                             List<int> newDanhsach = new List<int>(danhSachBai);
                             if (phom.Count >= 6)
                             {
-                                int changHa = phom.Count / 2;
-                                if (phom[changHa] == changBai)
+                                int viTriGiua = phom.Count / 2;
+                                if (phom[viTriGiua] == laBaiDangXet)
                                 {
-                                    if (changBai > danhSachBai[0])
+                                    if (laBaiDangXet > danhSachBai[0])
                                     {
-                                        changHa--;
+                                        viTriGiua--;
                                     }
                                     else
                                     {
-                                        changHa++;
+                                        viTriGiua++;
                                     }
                                 }
-                                newDanhsach.Remove(phom[changHa]);
+                                newDanhsach.Remove(phom[viTriGiua]);
                             }
                             else
                             {
                                 newDanhsach.RemoveAt(0);
                             }
                             phom.Clear();
-                            phom = CheckPhom(changBai, newDanhsach);
+                            phom = CheckPhom(laBaiDangXet, newDanhsach);
                         }
                     }
                     else
                     {
-                        phom = CheckPhom(changBai, danhSachBai);
+                        phom = CheckPhom(laBaiDangXet, danhSachBai);
                     }
                     if (phom.Count >= 3)
                     {
@@ -1383,9 +1377,7 @@ namespace Phom
         /// </summary>
         public bool KiemTraU(List<int> danhSachBai)
         {
-            Dictionary<int, List<int>> danhSachPhomHa = new Dictionary<int, List<int>>();
-            danhSachPhomHa = kiemTraPhom(danhSachBai);
-            if (danhSachPhomHa.ContainsKey(2))
+            if (kiemTraPhom(danhSachBai).ContainsKey(2))
             {
                 Debug.Log("U");
                 return true;
@@ -1410,11 +1402,11 @@ namespace Phom
                 }
                 if (dsBaiAn.Count == 1)
                 {
-                    List<int> tmp2 = new List<int>(dsBai);
+                    List<int> dsBaiVaBaiAn = new List<int>(dsBai);
                     // The taken card is added back so getPhoms can place it in a meld. Every
                     // leftover card must be used for the hand to win.
-                    tmp2.AddRange(dsBaiAn);
-                    List<List<int>> phoms = getPhoms(tmp2);
+                    dsBaiVaBaiAn.AddRange(dsBaiAn);
+                    List<List<int>> phoms = getPhoms(dsBaiVaBaiAn);
                     if(phoms.Count > 0)
                     {
                         if (phoms.Count == 3)
@@ -1427,10 +1419,10 @@ namespace Phom
                             {
                                 foreach (var a in phom)
                                 {
-                                    tmp2.Remove(a);
+                                    dsBaiVaBaiAn.Remove(a);
                                 }
                             }
-                            if (tmp2.Count == 0)
+                            if (dsBaiVaBaiAn.Count == 0)
                             {
                                 return true;
                             }
@@ -1480,9 +1472,7 @@ namespace Phom
         /// </summary>
         public Dictionary<int, List<int>> DanhSachPhomHa(List<int> danhSachBai, List<int> danhSachBaiDaAn)
         {
-            Dictionary<int, List<int>> danhSachPhomHa = new Dictionary<int, List<int>>();
-            danhSachPhomHa = kiemTraPhom(danhSachBai, danhSachBaiDaAn);
-            return danhSachPhomHa;
+            return kiemTraPhom(danhSachBai, danhSachBaiDaAn);
         }
 
         /// <summary>
@@ -1495,10 +1485,10 @@ namespace Phom
             Dictionary<int, List<int>> finalResult = new Dictionary<int, List<int>>();
             Dictionary<int, List<int>> tempResult = new Dictionary<int, List<int>>();
             List<Dictionary<int, List<int>>> listResult = new List<Dictionary<int, List<int>>>();
-            List<List<int>> photerm1 = new List<List<int>>();
-            List<List<int>> photerm2;
-            List<List<int>> photerm3 = new List<List<int>>();
-            List<List<int>> phoths = new List<List<int>>();
+            List<List<int>> danhSachPhom1 = new List<List<int>>();
+            List<List<int>> phomTam;
+            List<List<int>> danhSachPhom3 = new List<List<int>>();
+            List<List<int>> danhSachPhom2 = new List<List<int>>();
             List<List<int>> tempList;
             List<int> tmpDanhSach;
 
@@ -1518,17 +1508,17 @@ namespace Phom
             // Every meld the first taken card could belong to.
             if (danhSachBaiDaAn.Count >= 1)
             {
-                photerm2 = getPhomesDoc(danhSachBaiDaAn[0], danhSachBai);
-                if (photerm2.Count > 0)
+                phomTam = getPhomesDoc(danhSachBaiDaAn[0], danhSachBai);
+                if (phomTam.Count > 0)
                 {
-                    photerm1.AddRange(photerm2);
+                    danhSachPhom1.AddRange(phomTam);
                 }
-                photerm2 = getPhomesNgang(danhSachBaiDaAn[0], danhSachBai);
-                if (photerm2.Count > 0)
+                phomTam = getPhomesNgang(danhSachBaiDaAn[0], danhSachBai);
+                if (phomTam.Count > 0)
                 {
-                    photerm1.AddRange(photerm2);
+                    danhSachPhom1.AddRange(phomTam);
                 }
-                if (photerm1.Count == 0)
+                if (danhSachPhom1.Count == 0)
                 {
                     Debug.LogError("Co bai an nhung khong co phom tuong ung!");
                     return null;
@@ -1538,33 +1528,33 @@ namespace Phom
 
             if (danhSachBaiDaAn.Count >= 2)
             {
-                photerm2 = getPhomesDoc(danhSachBaiDaAn[1], danhSachBai);
-                if (photerm2.Count > 0)
+                phomTam = getPhomesDoc(danhSachBaiDaAn[1], danhSachBai);
+                if (phomTam.Count > 0)
                 {
-                    phoths.AddRange(photerm2);
+                    danhSachPhom2.AddRange(phomTam);
                 }
-                photerm2 = getPhomesNgang(danhSachBaiDaAn[1], danhSachBai);
-                if (photerm2.Count > 0)
+                phomTam = getPhomesNgang(danhSachBaiDaAn[1], danhSachBai);
+                if (phomTam.Count > 0)
                 {
-                    phoths.AddRange(photerm2);
+                    danhSachPhom2.AddRange(phomTam);
                 }
-                if (phoths.Count == 0)
+                if (danhSachPhom2.Count == 0)
                 {
                     Debug.LogError("Co bai an nhung khong co phom tuong ung!");
                     return null;
                 }
                 // Only disjoint pairs are kept, one meld for each taken card.
-                for(int i = 0; i < photerm1.Count; i++ )
+                for(int i = 0; i < danhSachPhom1.Count; i++ )
                 {
-                    for(int j = 0; j < phoths.Count; j++)
+                    for(int j = 0; j < danhSachPhom2.Count; j++)
                     {
                         //Dong condition sau dung de ap dung rule tu dai ap ngan!
-                        if (!photerm1[i].Any(x => phoths[j].Contains(x)))
+                        if (!danhSachPhom1[i].Any(x => danhSachPhom2[j].Contains(x)))
                         {
                             //TH2: Lay tat ca cac cap bai an roi kiem tra U`!
                             listResult.Add(new Dictionary<int, List<int>>());
-                            listResult[listResult.Count - 1].Add(listResult[listResult.Count - 1].Count, photerm1[i]);
-                            listResult[listResult.Count - 1].Add(listResult[listResult.Count - 1].Count, phoths[j]);
+                            listResult[listResult.Count - 1].Add(listResult[listResult.Count - 1].Count, danhSachPhom1[i]);
+                            listResult[listResult.Count - 1].Add(listResult[listResult.Count - 1].Count, danhSachPhom2[j]);
                         }    
                     }    
                 }
@@ -1575,30 +1565,30 @@ namespace Phom
                 }    
                 if(danhSachBaiDaAn.Count == 3)
                 {
-                    photerm2 = getPhomesDoc(danhSachBaiDaAn[2], danhSachBai);
-                    if (photerm2.Count > 0)
+                    phomTam = getPhomesDoc(danhSachBaiDaAn[2], danhSachBai);
+                    if (phomTam.Count > 0)
                     {
-                        photerm3.AddRange(photerm2);
+                        danhSachPhom3.AddRange(phomTam);
                     }
-                    photerm2 = getPhomesNgang(danhSachBaiDaAn[2], danhSachBai);
-                    if (photerm2.Count > 0)
+                    phomTam = getPhomesNgang(danhSachBaiDaAn[2], danhSachBai);
+                    if (phomTam.Count > 0)
                     {
-                        photerm3.AddRange(photerm2);
+                        danhSachPhom3.AddRange(phomTam);
                     }
                     List<Dictionary<int, List<int>>> listResult2 = new List<Dictionary<int, List<int>>>();
-                    for (int i = 0; i < photerm3.Count; i++)
+                    for (int i = 0; i < danhSachPhom3.Count; i++)
                     {
                         for (int j = 0; j < listResult.Count; j++)
                         {
                             //Dong condition sau dung de ap dung rule tu dai ap ngan!
-                            if (!photerm3[i].Any(x => listResult[j][0].Contains(x)
+                            if (!danhSachPhom3[i].Any(x => listResult[j][0].Contains(x)
                             || listResult[j][1].Contains(x)))
                             {
                                 //TH2: Lay tat ca cac cap bai an roi kiem tra U`!
                                 listResult2.Add(new Dictionary<int, List<int>>());
                                 listResult2[listResult2.Count - 1].Add(0, listResult[j][0]);
                                 listResult2[listResult2.Count - 1].Add(1, listResult[j][1]);
-                                listResult2[listResult2.Count - 1].Add(2, photerm3[i]);
+                                listResult2[listResult2.Count - 1].Add(2, danhSachPhom3[i]);
                             }
                         }
                     }
@@ -1675,7 +1665,7 @@ namespace Phom
                 int soDiemLonNhat = Int32.MinValue;
                 // One taken card: each of its melds is tried, extra melds are found in what
                 // remains, and the best total score is kept.
-                foreach (var item in photerm1)
+                foreach (var item in danhSachPhom1)
                 {
                     soDiem = 0;
                     tmpDanhSach = new List<int>(danhSachBai);
@@ -1693,9 +1683,9 @@ namespace Phom
                             tempResult.Add(tempResult.Count, lstTemp);
                         }
                     }    
-                    foreach(var laibai in tempResult)
+                    foreach(var phom in tempResult)
                     {
-                        soDiem += TinhDiem(laibai.Value);
+                        soDiem += TinhDiem(phom.Value);
                     }    
                     if (soDiem > soDiemLonNhat)
                     {
@@ -1715,7 +1705,7 @@ namespace Phom
         {
             List<List<int>> finalResult = new List<List<int>>();
             List<List<List<int>>> listResult = new List<List<List<int>>>();
-            List<List<int>> phoths = new List<List<int>>();
+            List<List<int>> tatCaPhom = new List<List<int>>();
             List<List<int>> tempList;
             List<List<int>> tempList2;
             List<int> tmpDanhSach;
@@ -1728,76 +1718,74 @@ namespace Phom
                 tempList = getPhomesDoc(lb, tmpDanhSach);
                 if (tempList.Count > 0)
                 {
-                    phoths.AddRange(tempList);
+                    tatCaPhom.AddRange(tempList);
                 }
                 tempList = getPhomesNgang(lb, tmpDanhSach);
                 if (tempList.Count > 0)
                 {
-                    phoths.AddRange(tempList);
+                    tatCaPhom.AddRange(tempList);
                 }
             }
-            if (phoths.Count == 0)
+            if (tatCaPhom.Count == 0)
             {
-                return phoths;
+                return tatCaPhom;
             }
             // Builds every single meld, disjoint pair and disjoint triple as candidates. The cost
             // grows roughly with the cube of the meld count.
-            for (int i = 0; i < phoths.Count; i++)
+            for (int i = 0; i < tatCaPhom.Count; i++)
             {
-                tempList = new List<List<int>>(phoths);
+                tempList = new List<List<int>>(tatCaPhom);
                 tempList.RemoveAt(i);
                 for (int j = 0; j < tempList.Count; j++)
                 {
                     //Dong condition sau dung de ap dung rule tu dai ap ngan!
-                    if (!phoths[i].Any(x => tempList[j].Contains(x)))
+                    if (!tatCaPhom[i].Any(x => tempList[j].Contains(x)))
                     {
                         //TH2: Lay tat ca cac cap bai an roi kiem tra U`!
                         tempList2 = new List<List<int>>(tempList);
                         tempList2.RemoveAt(j);
                         for (int k = 0; k < tempList2.Count; k++)
                         {
-                            if (!phoths[i].Any(x => tempList2[k].Contains(x)) && !tempList[j].Any(x => tempList2[k].Contains(x)))
+                            if (!tatCaPhom[i].Any(x => tempList2[k].Contains(x)) && !tempList[j].Any(x => tempList2[k].Contains(x)))
                             {
                                 listResult.Add(new List<List<int>>());
-                                listResult[listResult.Count - 1].Add(phoths[i]);
+                                listResult[listResult.Count - 1].Add(tatCaPhom[i]);
 
                                 listResult[listResult.Count - 1].Add(tempList[j]);
                                 listResult[listResult.Count - 1].Add(tempList2[k]);
                             }
                         }
                         listResult.Add(new List<List<int>>());
-                        listResult[listResult.Count - 1].Add(phoths[i]);
+                        listResult[listResult.Count - 1].Add(tatCaPhom[i]);
 
                         listResult[listResult.Count - 1].Add(tempList[j]);
                     }
                 }
                 listResult.Add(new List<List<int>>());
-                listResult[listResult.Count - 1].Add(phoths[i]);
+                listResult[listResult.Count - 1].Add(tatCaPhom[i]);
             }
             int soDiem = 0;
             // The starting score is 0. Every meld scores at least 3, so any candidate replaces the
             // empty result.
             int diemLonNhat = 0;
-            foreach (var itemDb in listResult)
+            foreach (var toHopPhom in listResult)
             {
                 soDiem = 0;
-                foreach (var item in itemDb)
+                foreach (var item in toHopPhom)
                 {
                     soDiem += TinhDiem(item);
                 }
                 if (soDiem > diemLonNhat)
                 {
                     diemLonNhat = soDiem;
-                    finalResult = itemDb;
+                    finalResult = toHopPhom;
                 }
             }
             return finalResult;
         }
         public Dictionary<int, List<int>> DanhSachPhomHa(List<int> danhSachBai)
         {
-            Dictionary<int, List<int>> danhSachPhomHa = new Dictionary<int, List<int>>();
-            danhSachPhomHa = kiemTraPhom(danhSachBai);
-            return danhSachPhomHa;
+            return kiemTraPhom(danhSachBai);
         }
         /// <summary>
         /// Every taken card must be among the selected cards.
@@ -1916,29 +1904,27 @@ namespace Phom
         /// </summary>
         public Dictionary<int, List<int>>[] DanhSachBaiGui(int currentTurn, List<int> danhSachBai, Dictionary<int, List<int>>[] danhSachPhom, List<int> thuTuHa, ThongSoVanBai thongSoVanBai)
         {
-            Dictionary<int, List<int>>[] DanhSachBaiGui = new Dictionary<int, List<int>>[4];
-            List<int> lstRule7_Me = thuTuHa;
+            Dictionary<int, List<int>>[] danhSachGui = new Dictionary<int, List<int>>[4];
             if (Enviroment.ThanhDebug)
             {
                 // Only runs when debugging. It reads the last entry of thuTuHa, so thuTuHa must
                 // not be empty then.
-                Debug.Log("THU TU HA BAI " + lstRule7_Me.Count + " " + (thuTuHa[thuTuHa.Count - 1]));
+                Debug.Log("THU TU HA BAI " + thuTuHa.Count + " " + (thuTuHa[thuTuHa.Count - 1]));
 
             }
-            List<int> tmpCardRemainning = danhSachBai;
             Dictionary<int, List<int>>[] tmpPhoms = new Dictionary<int, List<int>>[thongSoVanBai.SoNguoiChoi];
             Dictionary<int, List<int>>[] newPhoms = new Dictionary<int, List<int>>[thongSoVanBai.SoNguoiChoi];
             // CopyTo copies references only, so tmpPhoms shares the meld lists with danhSachPhom.
             danhSachPhom.CopyTo(tmpPhoms, 0);
             for (int i = 0; i < thongSoVanBai.SoNguoiChoi; i++)
             {
-                DanhSachBaiGui[i] = new Dictionary<int, List<int>>();
+                danhSachGui[i] = new Dictionary<int, List<int>>();
             }
             List<int> result = new List<int>();
-            List<int> tmpIntList = new List<int>();
+            List<int> quanBaiDaGui = new List<int>();
             result.Clear();
-            tmpIntList.Clear();
-            foreach (int player in lstRule7_Me)
+            quanBaiDaGui.Clear();
+            foreach (int player in thuTuHa)
             {
                 if (player != currentTurn)
                 {
@@ -1948,24 +1934,24 @@ namespace Phom
                     }
                     foreach (var item in tmpPhoms[player].Keys)
                     {
-                        foreach (var item2 in tmpCardRemainning)
+                        foreach (var item2 in danhSachBai)
                         {
                             // CheckPhom consults _danhSachPhomDaKiemTra left over from the last
                             // kiemTraPhom call.
                             if (CheckPhom(item2, tmpPhoms[player][item]).Count > 2)
                             {
-                                // tmpIntList ensures each hand card is offered to only one meld
+                                // quanBaiDaGui ensures each hand card is offered to only one meld
                                 // across all players.
-                                if (!tmpIntList.Contains(item2))
+                                if (!quanBaiDaGui.Contains(item2))
                                 {
                                     result.Add(item2);
-                                    tmpIntList.Add(item2);
+                                    quanBaiDaGui.Add(item2);
                                 }
                             }
                         }
-                        DanhSachBaiGui[player][item] = new List<int>();
-                        DanhSachBaiGui[player][item].Clear();
-                        DanhSachBaiGui[player][item].AddRange(result);
+                        danhSachGui[player][item] = new List<int>();
+                        danhSachGui[player][item].Clear();
+                        danhSachGui[player][item].AddRange(result);
                         result.Clear();
                     }
                 }
@@ -1974,7 +1960,7 @@ namespace Phom
             // Second pass: each meld is extended with the first-pass cards and checked again. This
             // catches cards that only fit after another lay-off, such as 3-4-5 taking 6 and then
             // 7.
-            foreach (int player in lstRule7_Me)
+            foreach (int player in thuTuHa)
             {
                 if (player != currentTurn)
                 {
@@ -1989,32 +1975,32 @@ namespace Phom
                         List<int> tempList = new List<int>(danhSachPhom[player][key]);
                         newPhoms[player].Add(key, tempList);
                     }
-                    foreach (var key in DanhSachBaiGui[player].Keys)
+                    foreach (var key in danhSachGui[player].Keys)
                     {
-                        List<int> tempList = new List<int>(DanhSachBaiGui[player][key]);
-                        // Keys match because DanhSachBaiGui[player] was filled from the same meld
+                        List<int> tempList = new List<int>(danhSachGui[player][key]);
+                        // Keys match because danhSachGui[player] was filled from the same meld
                         // keys in the first pass.
                         newPhoms[player][key].AddRange(tempList);
                     }
                     foreach (var item in newPhoms[player].Keys)
                     {
-                        foreach (var item2 in tmpCardRemainning)
+                        foreach (var item2 in danhSachBai)
                         {
                             if (CheckPhom(item2, newPhoms[player][item]).Count > 2)
                             {
-                                if (!tmpIntList.Contains(item2))
+                                if (!quanBaiDaGui.Contains(item2))
                                 {
                                     result.Add(item2);
-                                    tmpIntList.Add(item2);
+                                    quanBaiDaGui.Add(item2);
                                 }
                             }
                         }
-                        DanhSachBaiGui[player][item].AddRange(result);
+                        danhSachGui[player][item].AddRange(result);
                         result.Clear();
                     }
                 }
             }
-            return DanhSachBaiGui;
+            return danhSachGui;
         }
 
         /// <summary>
@@ -2028,11 +2014,11 @@ namespace Phom
 
             kqCaNgang.Add(laBai);
             int laBaiSo = laBai / 4;
-            foreach (int QuanCo in danhSachBai)
+            foreach (int quanBai in danhSachBai)
             {
-                if (QuanCo != laBai && (QuanCo / 4 == laBaiSo) && (!_danhSachCaDaKiemTra.Contains(QuanCo)))
+                if (quanBai != laBai && (quanBai / 4 == laBaiSo) && (!_danhSachCaDaKiemTra.Contains(quanBai)))
                 {
-                    kqCaNgang.Add(QuanCo);
+                    kqCaNgang.Add(quanBai);
                 }
             }
             if (kqCaNgang.Count < 2)
@@ -2048,37 +2034,37 @@ namespace Phom
         private List<int> CheckCaDoc(int laBai, List<int> danhSachBai)
         {
             List<int> kqCaDoc = new List<int>();
-            int laBaiHaDuoiDuoc = 0;
+            int soBuocTrong = 0;
             int j = 1;
-            while (laBaiHaDuoiDuoc < 2)
+            while (soBuocTrong < 2)
             {
                 if (danhSachBai.Contains(laBai - 4 * j))
                 {
                     kqCaDoc.Add(laBai - 4 * j);
                     // Setting the counter to 2 ends the downward search after the first hit.
-                    laBaiHaDuoiDuoc = 2;
+                    soBuocTrong = 2;
 
                 }
                 else
                 {
-                    laBaiHaDuoiDuoc++;
+                    soBuocTrong++;
                 }
                 j++;
             }
             kqCaDoc.Add(laBai);
-            laBaiHaDuoiDuoc = 0;
+            soBuocTrong = 0;
             j = 1;
-            while (laBaiHaDuoiDuoc < 2)
+            while (soBuocTrong < 2)
             {
                 if (danhSachBai.Contains(laBai + 4 * j))
                 {
                     kqCaDoc.Add(laBai + 4 * j);
                     // Resetting to 0 lets the upward search continue past each hit.
-                    laBaiHaDuoiDuoc = 0;
+                    soBuocTrong = 0;
                 }
                 else
                 {
-                    laBaiHaDuoiDuoc++;
+                    soBuocTrong++;
                 }
                 j++;
             }
@@ -2147,20 +2133,20 @@ namespace Phom
         private Dictionary<int, List<int>> kiemTraCa(List<int> danhSachBai)
         {
             Dictionary<int, List<int>> danhSachCaHa = new Dictionary<int, List<int>>();
-            int danhSachSoBaiBiLoai = danhSachBai.Count;
+            int soQuanBai = danhSachBai.Count;
             List<int> ca = new List<int>();
             int indexdanhSachCaHa = 0;
             List<int> danhSachBaiDaDung = new List<int>();
             danhSachBaiDaDung.Clear();
             _danhSachCaDaKiemTra.Clear();
-            for (int i = 0; i < danhSachSoBaiBiLoai; i++)
+            for (int i = 0; i < soQuanBai; i++)
             {
                 if (!danhSachBaiDaDung.Contains(danhSachBai[i]))
                 {
                     ca = CheckCa(danhSachBai[i], danhSachBai);
                     if (ca.Count >= 2)
                     {
-                        bool laCaTam = false;
+                        bool daGhepCa = false;
                         foreach (int item in ca)
                         {
                             //Kiem tra trung danh sach
@@ -2172,7 +2158,7 @@ namespace Phom
                                     {
                                         List<int> newCa = GhepCa(danhSachCaHa[index1], ca);
                                         danhSachCaHa[index1] = newCa;
-                                        laCaTam = true;
+                                        daGhepCa = true;
                                         break;
                                     }
                                 }
@@ -2183,7 +2169,7 @@ namespace Phom
                                 _danhSachCaDaKiemTra.Add(item);
                             }
                         }
-                        if (!laCaTam)
+                        if (!daGhepCa)
                         {
                             danhSachCaHa.Add(indexdanhSachCaHa, ca);
                             indexdanhSachCaHa++;
@@ -2195,9 +2181,7 @@ namespace Phom
         }
         public Dictionary<int, List<int>> DanhSachCa(List<int> danhSachBai)
         {
-            Dictionary<int, List<int>> danhSachCaHa = new Dictionary<int, List<int>>();
-            danhSachCaHa = kiemTraCa(danhSachBai);
-            return danhSachCaHa;
+            return kiemTraCa(danhSachBai);
         }
         /// <summary>
         /// Display order: melds first, each sorted, then partial-meld groups, then loose cards
@@ -2213,18 +2197,18 @@ namespace Phom
             List<List<int>> danhSachPhom = getPhoms(dsBai);
             foreach (List<int> phom in danhSachPhom)
             {
-                foreach (int laibai in phom)
+                foreach (int laBai in phom)
                 {
-                    danhSachBaiLe.Remove(laibai);
+                    danhSachBaiLe.Remove(laBai);
                 }
             }
             danhSachBaiLe.Sort();
             Dictionary<int, List<int>> danhSachCa = DanhSachCa(danhSachBaiLe);
             foreach (List<int> luaChon in danhSachCa.Values)
             {
-                foreach (int laiBai in luaChon)
+                foreach (int laBai in luaChon)
                 {
-                    danhSachBaiLe.Remove(laiBai);
+                    danhSachBaiLe.Remove(laBai);
                 }
             }
             danhSachBaiLe.Sort();
