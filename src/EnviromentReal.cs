@@ -278,8 +278,8 @@ public class EnviromentReal : Phom.Enviroment
     protected override void BocBai(int indexPlayer)
     {
         base.BocBai(indexPlayer);
-        var baiDeBoc = _danhSachBaiHienTai[indexPlayer];
-        NguoiChoiBocBai(indexPlayer, baiDeBoc[baiDeBoc.Count - 1]);
+        var baiHienTai = _danhSachBaiHienTai[indexPlayer];
+        NguoiChoiBocBai(indexPlayer, baiHienTai[baiHienTai.Count - 1]);
     }
 
     #region Xu
@@ -322,7 +322,7 @@ public class EnviromentReal : Phom.Enviroment
     public void MienThuaXu()
     {
         Debug.Log("Da thay doi: " + soXuThayDoi[0]);
-        soXuThayDoi[0] = (ObscuredLong)0L;
+        soXuThayDoi[0] = 0L;
         ThayDoiXu(soXuThayDoi);
     }
 
@@ -464,10 +464,10 @@ public class EnviromentReal : Phom.Enviroment
         _gameRule.DanhSachBaiGui(currentTurn, _danhSachBaiHienTai[currentTurn], _danhSachPhomHa, _thuTuHaBai, GetThongSoVanBai).CopyTo(danhSachGuiBai, 0);
         for (int i = 0; i < _thongSoVanBai.SoNguoiChoi; i++)
         {
-            Dictionary<int, List<int>> arr = danhSachGuiBai[i];
-            foreach (int indexPhom in arr.Keys)
+            Dictionary<int, List<int>> baiGuiTheoPhom = danhSachGuiBai[i];
+            foreach (int indexPhom in baiGuiTheoPhom.Keys)
             {
-                foreach (int quanBaiDuocGui in arr[indexPhom])
+                foreach (int quanBaiDuocGui in baiGuiTheoPhom[indexPhom])
                 {
                     if (ThanhDebug)
                     {
@@ -679,7 +679,7 @@ public class EnviromentReal : Phom.Enviroment
     }
     #endregion
 
-    #region Progile
+    #region Events
     public event ChiaBaiEventHandler ChiaBaiHandler;
 
     /// <summary>

@@ -41,7 +41,7 @@ namespace Phom
         protected List<AITheHeMoi> _danhSachAI = new List<AITheHeMoi>();
         private ActionHit _hanhDongNguoiChoi;
         private int _quanBaiNguoiChoiDanh;
-        public static bool ThanhDebug = (bool)Const.ThanhDebug;
+        public static bool ThanhDebug = Const.ThanhDebug;
 
         protected Enviroment()
         {
@@ -129,11 +129,11 @@ namespace Phom
                 if (_laBaiVuaDuocDanh != -1)
                 {
                     list.Add(ActionHit.Boc);
-                    var listA = GameRules.checkPhom(_laBaiVuaDuocDanh, _danhSachBaiHienTai[currentTurn], _danhSachBaiDaAn[currentTurn]);
-                    if (listA.Count > 0)
+                    var listPhom = GameRules.checkPhom(_laBaiVuaDuocDanh, _danhSachBaiHienTai[currentTurn], _danhSachBaiDaAn[currentTurn]);
+                    if (listPhom.Count > 0)
                     {
                         string listCardAn = string.Empty;
-                        foreach (var i in listA)
+                        foreach (var i in listPhom)
                         {
                             listCardAn += AILab.Card.GetName(i) + " ";
                         }
@@ -145,7 +145,7 @@ namespace Phom
                     switch (_hanhDongNguoiChoi)
                     {
                         case ActionHit.An:
-                            AnBai(currentTurn, listA);
+                            AnBai(currentTurn, listPhom);
                             break;
                         case ActionHit.Boc:
                             BocBai(currentTurn);
@@ -166,8 +166,8 @@ namespace Phom
 
                 //**********************************************
                 _quanBaiNguoiChoiDanh = int.MinValue;
-                var listCardCanDanh2 = GetDanhSachBaiCoTheDanh(currentTurn);
-                _quanBaiNguoiChoiDanh = _danhSachAI[currentTurn].ChonBaiDanh(listCardCanDanh2);
+                var danhSachBaiCoTheDanh = GetDanhSachBaiCoTheDanh(currentTurn);
+                _quanBaiNguoiChoiDanh = _danhSachAI[currentTurn].ChonBaiDanh(danhSachBaiCoTheDanh);
                 NguoiChoiDanhBai(currentTurn, _quanBaiNguoiChoiDanh);
 
                 // 3. Ha
@@ -318,7 +318,7 @@ namespace Phom
             tempList.Sort();
 
             int hang = 1;
-            bool ex = false;
+            bool daXepTheoThuTuHa = false;
             if (_danhSachXepHang.Count == 4)
             {
                 List<int> tempX = new List<int>();
@@ -358,10 +358,10 @@ namespace Phom
                             // Ranks the tied players by the order they laid down: each element
                             // gets its position within the sorted lay-down order, so an earlier
                             // lay-down gets the smaller offset and the better rank.
-                            var tempList2 = tempHa.Select(x => tempHa.Count(y => y < x)).ToList();
+                            var thuHangTrongNhom = tempHa.Select(x => tempHa.Count(y => y < x)).ToList();
                             for (int j = 0; j < listEqual.Count; j++)
                             {
-                                _danhSachXepHang[listEqual[j]] = hang + tempList2[j];
+                                _danhSachXepHang[listEqual[j]] = hang + thuHangTrongNhom[j];
                             }
 
                             hang += listEqual.Count;
@@ -376,10 +376,10 @@ namespace Phom
                             _danhSachXepHang[x] = hang++;
                         }
                     }
-                    ex = true;
+                    daXepTheoThuTuHa = true;
                 }
             }
-            if (!ex)
+            if (!daXepTheoThuTuHa)
             {
                 foreach (var i in tempList)
                 {
@@ -480,11 +480,10 @@ namespace Phom
             _danhSachXepHang[nguoiChoiU] = 0; // xep thang index thang o
             _nguoiChoiDauTien = nguoiChoiU;
 
-            var temp = new Dictionary<int, List<int>>();
             // The winner's sets are recomputed from the hand and taken cards before HaBai moves
             // them, so this must run before HaBai in KetThucVanBaiU.
-            temp = GameRules.danhSachPhomHa(_danhSachBaiHienTai[nguoiChoiU], _danhSachBaiDaAn[nguoiChoiU]);
-            if (_gameRule.checkUTron(temp, _danhSachPhomHa[nguoiChoiU], _danhSachBaiGuiCuThe[nguoiChoiU]))
+            var phomU = GameRules.danhSachPhomHa(_danhSachBaiHienTai[nguoiChoiU], _danhSachBaiDaAn[nguoiChoiU]);
+            if (_gameRule.checkUTron(phomU, _danhSachPhomHa[nguoiChoiU], _danhSachBaiGuiCuThe[nguoiChoiU]))
             {
                 _danhSachXepHang[nguoiChoiU] = 10;
                 _nguoiChoiDauTien = nguoiChoiU;
@@ -498,15 +497,15 @@ namespace Phom
             int prevTurn = _turnManager.GetPrevTurn(curTurn);
             int prevTurnPrev = _turnManager.GetPrevTurn(prevTurn);
             int countBoBai = _danhSachBaiBiLoai[curTurn].Count;
-            int n;
+            int laBaiChuyen;
             // Keeps discard piles balanced after a take: if the next player has discarded more
             // than both the previous player and the current one, their last discard moves to the
             // previous player's pile.
             if (_danhSachBaiBiLoai[nextTurn].Count > _danhSachBaiBiLoai[prevTurn].Count && _danhSachBaiBiLoai[nextTurn].Count > countBoBai)
             {
-                n = _danhSachBaiBiLoai[nextTurn][_danhSachBaiBiLoai[nextTurn].Count - 1];
-                _danhSachBaiBiLoai[prevTurn].Add(n);
-                _danhSachBaiBiLoai[nextTurn].Remove(n);
+                laBaiChuyen = _danhSachBaiBiLoai[nextTurn][_danhSachBaiBiLoai[nextTurn].Count - 1];
+                _danhSachBaiBiLoai[prevTurn].Add(laBaiChuyen);
+                _danhSachBaiBiLoai[nextTurn].Remove(laBaiChuyen);
                 // A player whose discard pile drops to three after a move is recorded against the
                 // current player in _danhSachLamTaiLuot.
                 if (_danhSachBaiBiLoai[nextTurn].Count == 3)
@@ -518,9 +517,9 @@ namespace Phom
             {
                 if (_danhSachBaiBiLoai[prevTurnPrev].Count > countBoBai)
                 {
-                    int n2 = _danhSachBaiBiLoai[prevTurnPrev][_danhSachBaiBiLoai[prevTurnPrev].Count - 1];
-                    _danhSachBaiBiLoai[prevTurn].Add(n2);
-                    _danhSachBaiBiLoai[prevTurnPrev].Remove(n2);
+                    laBaiChuyen = _danhSachBaiBiLoai[prevTurnPrev][_danhSachBaiBiLoai[prevTurnPrev].Count - 1];
+                    _danhSachBaiBiLoai[prevTurn].Add(laBaiChuyen);
+                    _danhSachBaiBiLoai[prevTurnPrev].Remove(laBaiChuyen);
                     if (_danhSachBaiBiLoai[prevTurnPrev].Count == 3)
                     {
                         _danhSachLamTaiLuot[prevTurnPrev] = curTurn;
@@ -528,9 +527,9 @@ namespace Phom
                 }
                 else if (countBoBai > _danhSachBaiBiLoai[prevTurn].Count)
                 {
-                    int n3 = _danhSachBaiBiLoai[curTurn][countBoBai - 1];
-                    _danhSachBaiBiLoai[prevTurn].Add(n3);
-                    _danhSachBaiBiLoai[curTurn].Remove(n3);
+                    laBaiChuyen = _danhSachBaiBiLoai[curTurn][countBoBai - 1];
+                    _danhSachBaiBiLoai[prevTurn].Add(laBaiChuyen);
+                    _danhSachBaiBiLoai[curTurn].Remove(laBaiChuyen);
                 }
             }
         }
@@ -539,16 +538,16 @@ namespace Phom
         {
             UnityEngine.Debug.Log("Player " + currentTurn + " ha Bai CurrentTurn not only!");
             _thuTuHaBai.Add(currentTurn);
-            var temp = GameRules.danhSachPhomHa(dsQuanBaiHa, _danhSachBaiDaAn[currentTurn]);
+            var phomHa = GameRules.danhSachPhomHa(dsQuanBaiHa, _danhSachBaiDaAn[currentTurn]);
             if (ThanhDebug)
             {
-                if (temp.ContainsKey(0))
+                if (phomHa.ContainsKey(0))
                 {
-                    UnityEngine.Debug.Log("So phom: " + temp.Count);
-                    for (int i = 0; i < temp.Count; i++)
+                    UnityEngine.Debug.Log("So phom: " + phomHa.Count);
+                    for (int i = 0; i < phomHa.Count; i++)
                     {
                         UnityEngine.Debug.Log("Phom so: " + i);
-                        foreach (var j in temp[i])
+                        foreach (var j in phomHa[i])
                         {
                             UnityEngine.Debug.Log("Cac quan co the ha: " + AILab.Card.GetName(j));
                         }
@@ -557,7 +556,7 @@ namespace Phom
             }
             // No sets to lay down: a player who has never laid down is marked 5, the "no sets"
             // value later tested in XepHangVanBaiDiem.
-            if (temp.Count == 0)
+            if (phomHa.Count == 0)
             {
                 if (_danhSachPhomHa[currentTurn] == null)
                 {
@@ -576,7 +575,7 @@ namespace Phom
 
                 if (_danhSachPhomHa[currentTurn] == null)
                 {
-                    _danhSachPhomHa[currentTurn] = temp;
+                    _danhSachPhomHa[currentTurn] = phomHa;
                     if (_danhSachBaiDaAn[currentTurn].Count != 0)
                     {
                         _danhSachBaiDaAn[currentTurn].Clear();
@@ -591,7 +590,7 @@ namespace Phom
                     // Later lay-downs append with keys continuing from the current count, so keys
                     // stay 0..Count-1 for GuiBai to index.
                     int count = _danhSachPhomHa[currentTurn].Count;
-                    foreach (var i in temp.Values)
+                    foreach (var i in phomHa.Values)
                     {
                         _danhSachPhomHa[currentTurn].Add(count, i);
                         count++;
@@ -601,7 +600,7 @@ namespace Phom
                         UnityEngine.Debug.Log("HaThem");
                     }
                 }
-                foreach (var i in temp.Values)
+                foreach (var i in phomHa.Values)
                 {
                     foreach (var j in i)
                     {
@@ -625,25 +624,25 @@ namespace Phom
         {
             UnityEngine.Debug.Log("Player " + currentTurn + " ha Bai CurrentTurn only!");
             _thuTuHaBai.Add(currentTurn);
-            var temp = GameRules.danhSachPhomHa(_danhSachBaiHienTai[currentTurn], _danhSachBaiDaAn[currentTurn]);
+            var phomHa = GameRules.danhSachPhomHa(_danhSachBaiHienTai[currentTurn], _danhSachBaiDaAn[currentTurn]);
             if (ThanhDebug)
             {
-                if (temp.Count != 0)
+                if (phomHa.Count != 0)
                 {
-                    UnityEngine.Debug.Log("So phom: " + temp.Count);
-                    string abc = string.Empty;
-                    for (int i = 0; i < temp.Count; i++)
+                    UnityEngine.Debug.Log("So phom: " + phomHa.Count);
+                    string chuoiPhom = string.Empty;
+                    for (int i = 0; i < phomHa.Count; i++)
                     {
-                        abc += "[";
-                        foreach (var j in temp[i])
+                        chuoiPhom += "[";
+                        foreach (var j in phomHa[i])
                         {
-                            abc += " " + AILab.Card.GetName(j);
+                            chuoiPhom += " " + AILab.Card.GetName(j);
                         }
-                        abc += " ]";
+                        chuoiPhom += " ]";
                     }
                 }
             }
-            if (temp.Count == 0)
+            if (phomHa.Count == 0)
             {
                 if (_danhSachPhomHa[currentTurn] == null)
                 {
@@ -659,7 +658,7 @@ namespace Phom
 
                 if (_danhSachPhomHa[currentTurn] == null)
                 {
-                    _danhSachPhomHa[currentTurn] = temp;
+                    _danhSachPhomHa[currentTurn] = phomHa;
                     if (_danhSachBaiDaAn[currentTurn].Count != 0)
                     {
                         _danhSachBaiDaAn[currentTurn].Clear();
@@ -668,7 +667,7 @@ namespace Phom
                 else
                 {
                     int count = _danhSachPhomHa[currentTurn].Count;
-                    foreach (var i in temp.Values)
+                    foreach (var i in phomHa.Values)
                     {
                         _danhSachPhomHa[currentTurn].Add(count, i);
                         count++;
@@ -678,7 +677,7 @@ namespace Phom
                         UnityEngine.Debug.Log("HaThem");
                     }
                 }
-                foreach (var i in temp.Values)
+                foreach (var i in phomHa.Values)
                 {
                     foreach (var j in i)
                     {
@@ -700,16 +699,16 @@ namespace Phom
 
         protected virtual void GuiBai(List<int> dsQuanBaiGui, int currentTurn)
         {
-            var guissss = new Dictionary<int, List<int>>[4];
+            var danhSachGuiBai = new Dictionary<int, List<int>>[4];
             // The result holds, per owner, a map from set key to the cards added to that set; the
             // cards move from this player's hand into that set and are recorded in
             // _danhSachBaiGuiCuThe for the special-win check.
-            _gameRule.DanhSachBaiGui(currentTurn, dsQuanBaiGui, _danhSachPhomHa, _thuTuHaBai, GetThongSoVanBai).CopyTo(guissss, 0);
+            _gameRule.DanhSachBaiGui(currentTurn, dsQuanBaiGui, _danhSachPhomHa, _thuTuHaBai, GetThongSoVanBai).CopyTo(danhSachGuiBai, 0);
             for (int j = 0; j < _thongSoVanBai.SoNguoiChoi; j++)
             {
-                foreach (var i in guissss[j].Keys)
+                foreach (var i in danhSachGuiBai[j].Keys)
                 {
-                    foreach (var x in guissss[j][i])
+                    foreach (var x in danhSachGuiBai[j][i])
                     {
                         _danhSachPhomHa[j][i].Add(x);
                         _danhSachBaiGuiCuThe[currentTurn].Add(x);
@@ -721,13 +720,13 @@ namespace Phom
 
         protected virtual void GuiBai(int currentTurn)
         {
-            var guissss = new Dictionary<int, List<int>>[4];
-            _gameRule.DanhSachBaiGui(currentTurn, _danhSachBaiHienTai[currentTurn], _danhSachPhomHa, _thuTuHaBai, GetThongSoVanBai).CopyTo(guissss, 0);
+            var danhSachGuiBai = new Dictionary<int, List<int>>[4];
+            _gameRule.DanhSachBaiGui(currentTurn, _danhSachBaiHienTai[currentTurn], _danhSachPhomHa, _thuTuHaBai, GetThongSoVanBai).CopyTo(danhSachGuiBai, 0);
             for (int j = 0; j < _thongSoVanBai.SoNguoiChoi; j++)
             {
-                foreach (var i in guissss[j].Keys)
+                foreach (var i in danhSachGuiBai[j].Keys)
                 {
-                    foreach (var x in guissss[j][i])
+                    foreach (var x in danhSachGuiBai[j][i])
                     {
                         _danhSachPhomHa[j][i].Add(x);
                         _danhSachBaiGuiCuThe[currentTurn].Add(x);
@@ -756,7 +755,7 @@ namespace Phom
             }
             for (int i = 0; i < this._thongSoVanBai.SoNguoiChoi; i++)
             {
-                this._thongTinNguoiChoi[i].ThemXu((long)(this.soXuThayDoi[i]));
+                this._thongTinNguoiChoi[i].ThemXu(this.soXuThayDoi[i]);
             }
         }
 
@@ -775,7 +774,7 @@ namespace Phom
 
             for (int i = 0; i < this._thongSoVanBai.SoNguoiChoi; i++)
             {
-                this._thongTinNguoiChoi[i].ThemXu((long)(this.soXuThayDoi[i]));
+                this._thongTinNguoiChoi[i].ThemXu(this.soXuThayDoi[i]);
             }
         }
 
@@ -783,22 +782,22 @@ namespace Phom
         {
             // DenBai returns -1 when no player is found; otherwise that player's rank is set to -1
             // before coins are settled.
-            int tempDenBai = _gameRule.DenBai(_soQuanBaiDaAn[nguoiChoiU], _thongSoVanBai, nguoiChoiU);
+            int nguoiDenBai = _gameRule.DenBai(_soQuanBaiDaAn[nguoiChoiU], _thongSoVanBai, nguoiChoiU);
             if (ThanhDebug)
             {
-                UnityEngine.Debug.Log("NguoiDenBaix: " + tempDenBai + "ncu " + nguoiChoiU + " " + _soQuanBaiDaAn[nguoiChoiU]);
+                UnityEngine.Debug.Log("NguoiDenBaix: " + nguoiDenBai + "ncu " + nguoiChoiU + " " + _soQuanBaiDaAn[nguoiChoiU]);
             }
-            if (tempDenBai != -1)
+            if (nguoiDenBai != -1)
             {
-                _danhSachXepHang[tempDenBai] = -1;
-                UnityEngine.Debug.Log("Xep Hang Lai " + tempDenBai + ": " + _danhSachXepHang[tempDenBai]);
+                _danhSachXepHang[nguoiDenBai] = -1;
+                UnityEngine.Debug.Log("Xep Hang Lai " + nguoiDenBai + ": " + _danhSachXepHang[nguoiDenBai]);
             }
             if (ThanhDebug)
             {
-                UnityEngine.Debug.Log("NguoiDenBai: " + tempDenBai);
+                UnityEngine.Debug.Log("NguoiDenBai: " + nguoiDenBai);
             }
             this.soXuThayDoi = new List<CodeStage.AntiCheat.ObscuredTypes.ObscuredLong>();
-            List<long> list = _gameRule.TinhXuVanBaiU(nguoiChoiU, _danhSachXepHang[nguoiChoiU], tempDenBai, GetThongTinNguoiChoi, GetThongSoVanBai);
+            List<long> list = _gameRule.TinhXuVanBaiU(nguoiChoiU, _danhSachXepHang[nguoiChoiU], nguoiDenBai, GetThongTinNguoiChoi, GetThongSoVanBai);
             int num = 0;
             foreach (long current in list)
             {
@@ -809,7 +808,7 @@ namespace Phom
             }
             for (int i = 0; i < this._thongSoVanBai.SoNguoiChoi; i++)
             {
-                this._thongTinNguoiChoi[i].ThemXu((long)(this.soXuThayDoi[i]));
+                this._thongTinNguoiChoi[i].ThemXu(this.soXuThayDoi[i]);
             }
         }
 
@@ -938,10 +937,10 @@ namespace Phom
         {
             List<int> listBaiNen = new List<int>();
 
-            List<int> baiBanDau1 = new List<int>()
+            List<int> baiBanDauNguoiChoi0 = new List<int>()
             { 29 ,37 ,41 ,49 ,3 ,51 ,7 ,11 ,4 ,23 };
 
-            List<int> baiBanDau2 = new List<int>()
+            List<int> baiBanDauNguoiChoi3 = new List<int>()
             { 33 ,48 ,1 ,6 ,9 ,12 ,42 ,31 ,47 };
 
             for (int i = 0; i < 52; i++)
@@ -965,21 +964,21 @@ namespace Phom
 
             // Player 0 gets a fixed ten cards and player 3 a fixed nine; players 1 and 2 get the
             // next nine cards of the shuffled rest each.
-            this._danhSachBaiBanDau[0].AddRange(baiBanDau1);
-            this._danhSachBaiHienTai[0].AddRange(baiBanDau1);
+            this._danhSachBaiBanDau[0].AddRange(baiBanDauNguoiChoi0);
+            this._danhSachBaiHienTai[0].AddRange(baiBanDauNguoiChoi0);
 
-            foreach (var i in baiBanDau1)
+            foreach (var i in baiBanDauNguoiChoi0)
             {
                 listBaiNen.Remove(i);
             }
 
-            foreach (var i in baiBanDau2)
+            foreach (var i in baiBanDauNguoiChoi3)
             {
                 listBaiNen.Remove(i);
             }
 
-            this._danhSachBaiBanDau[3].AddRange(baiBanDau2);
-            this._danhSachBaiHienTai[3].AddRange(baiBanDau2);
+            this._danhSachBaiBanDau[3].AddRange(baiBanDauNguoiChoi3);
+            this._danhSachBaiHienTai[3].AddRange(baiBanDauNguoiChoi3);
 
             this._danhSachBaiBanDau[1].AddRange(listBaiNen.GetRange(0, 9));
             this._danhSachBaiHienTai[1].AddRange(listBaiNen.GetRange(0, 9));
