@@ -43,7 +43,7 @@ public class GameObjectManager : MonoBehaviour
     GameObject _baiDaChon;
     int _soBaiConLai = 52;
     Vector2 size;
-    Sprite s;
+    Sprite _spriteLaBai;
     List<int> _dsBaiGui = new List<int>();
     List<int> _dsBaiHa = new List<int>();
     RealPlay _context;
@@ -69,7 +69,7 @@ public class GameObjectManager : MonoBehaviour
         // The size and sprite of the first card serve as the size and pixel scale for all cards,
         // so every card sprite must share them.
         size = _boBaiObj[0].GetComponent<RectTransform>().sizeDelta;
-        s = _boBaiObj[0].GetComponent<Image>().sprite;
+        _spriteLaBai = _boBaiObj[0].GetComponent<Image>().sprite;
 
         BatDauVanBai();
 
@@ -356,8 +356,6 @@ public class GameObjectManager : MonoBehaviour
 
             _baiDaChon = _boBaiObj[laBai];
 
-            Vector3 posDiChuyenItween = _baiDaChon.transform.position;
-
             // MoveAdd with zero time raises the card by Const.UpDownLaBai at once; lowering it
             // only resets y to the hand's y, so the two stay paired only while the hand sits at
             // Players[0]'s height.
@@ -509,7 +507,7 @@ public class GameObjectManager : MonoBehaviour
         _boBaiObj[laBai].transform.SetParent(Players[indexP].transform, true);
         _boBaiObj[laBai].transform.SetAsLastSibling();
 
-        int v_sibling = _dsBaiDaAn[indexP].Count;
+        int soBaiDaAn = _dsBaiDaAn[indexP].Count;
 
         Vector3 pos = Vector3.zero;
         _boBaiObj[laBai].transform.localScale = Vector2.one * 2;
@@ -542,26 +540,26 @@ public class GameObjectManager : MonoBehaviour
                 break;
             case 1:
             case 3:
-                if (v_sibling > 0)
+                if (soBaiDaAn > 0)
                 {
                     // For the side seats, each new taken card is put right after the last taken
                     // card in sibling order, so it draws on top of that one.
-                    _boBaiObj[laBai].transform.SetSiblingIndex(_dsBaiDaAn[indexP][v_sibling - 1].transform.GetSiblingIndex() + 1);
+                    _boBaiObj[laBai].transform.SetSiblingIndex(_dsBaiDaAn[indexP][soBaiDaAn - 1].transform.GetSiblingIndex() + 1);
                 }
                 // The side seats stack taken cards downward from the back card, one step further
                 // per card; the pixel size is turned into world units by dividing by
                 // pixelsPerUnit.
-                pos = new Vector3(0, (-size.x / 1.5f * (_dsBaiDaAn[indexP].Count + 1) / s.pixelsPerUnit), 0);
+                pos = new Vector3(0, (-size.x / 1.5f * (_dsBaiDaAn[indexP].Count + 1) / _spriteLaBai.pixelsPerUnit), 0);
                 iTween.MoveTo(_boBaiObj[laBai], _backCards[indexP].transform.position + pos, Const.ThoiGianPhatBai);
                 break;
             case 2:
-                if (v_sibling > 0)
+                if (soBaiDaAn > 0)
                 {
                     // Seat 2 puts each new taken card just before the last one, so the newest card
                     // draws underneath.
-                    _boBaiObj[laBai].transform.SetSiblingIndex(_dsBaiDaAn[indexP][v_sibling - 1].transform.GetSiblingIndex() - 1);
+                    _boBaiObj[laBai].transform.SetSiblingIndex(_dsBaiDaAn[indexP][soBaiDaAn - 1].transform.GetSiblingIndex() - 1);
                 }
-                pos = new Vector3((-size.x / 2 * (_dsBaiDaAn[indexP].Count + 1) / s.pixelsPerUnit), 0, 0);
+                pos = new Vector3((-size.x / 2 * (_dsBaiDaAn[indexP].Count + 1) / _spriteLaBai.pixelsPerUnit), 0, 0);
                 iTween.MoveTo(_boBaiObj[laBai], _backCards[indexP].transform.position + pos, Const.ThoiGianPhatBai);
                 break;
         }
@@ -589,10 +587,10 @@ public class GameObjectManager : MonoBehaviour
         _boBaiObj[laBai].transform.localScale = Vector2.one * 2;
         _boBaiObj[laBai].GetComponent<Button>().onClick.RemoveAllListeners();
 
-        int v_sibling = _dsBaiDaDanh[indexP].Count;
-        if (v_sibling > 0)
+        int soBaiDaDanh = _dsBaiDaDanh[indexP].Count;
+        if (soBaiDaDanh > 0)
         {
-            _boBaiObj[laBai].transform.SetSiblingIndex(_dsBaiDaDanh[indexP][v_sibling - 1].transform.GetSiblingIndex() + 1);
+            _boBaiObj[laBai].transform.SetSiblingIndex(_dsBaiDaDanh[indexP][soBaiDaDanh - 1].transform.GetSiblingIndex() + 1);
         }
 
         if (indexP == 0)
@@ -601,7 +599,7 @@ public class GameObjectManager : MonoBehaviour
         }
         // Cards played by a seat fan out to the right by half a card width each; soLaHited is
         // counted from 1, so the first card sits right on _viTriDanh.
-        Vector3 pos = new Vector3(size.x / 2 * (soLaHited - 1) / s.pixelsPerUnit, 0, 0);
+        Vector3 pos = new Vector3(size.x / 2 * (soLaHited - 1) / _spriteLaBai.pixelsPerUnit, 0, 0);
         iTween.MoveTo(_boBaiObj[laBai], _viTriDanh[indexP].transform.position + pos, Const.ThoiGianPhatBai);
 
         _dsBaiDaDanh[indexP].Add(_boBaiObj[laBai]);
@@ -624,17 +622,17 @@ public class GameObjectManager : MonoBehaviour
                 _boBaiObj[laBai].transform.SetSiblingIndex(_boBaiObj[danhSach[i - 1]].transform.GetSiblingIndex() + 1);
             }
 
-            Vector3 pos = new Vector3(size.x / 2 * (i) / s.pixelsPerUnit, 0, 0);
+            Vector3 pos = new Vector3(size.x / 2 * (i) / _spriteLaBai.pixelsPerUnit, 0, 0);
             iTween.MoveTo(_boBaiObj[laBai], _viTriDanh[indexP].transform.position + pos, Const.ThoiGianPhatBai);
         }
     }
 
     public void ChuyenBai(int indexNguoiGui, int indexNguoiNhan, int laBai, int soLaHited)
     {
-        int v_sibling = _dsBaiDaDanh[indexNguoiNhan].Count;
-        if (v_sibling > 0)
+        int soBaiDaDanh = _dsBaiDaDanh[indexNguoiNhan].Count;
+        if (soBaiDaDanh > 0)
         {
-            _boBaiObj[laBai].transform.SetSiblingIndex(_dsBaiDaDanh[indexNguoiNhan][v_sibling - 1].transform.GetSiblingIndex() + 1);
+            _boBaiObj[laBai].transform.SetSiblingIndex(_dsBaiDaDanh[indexNguoiNhan][soBaiDaDanh - 1].transform.GetSiblingIndex() + 1);
         }
 
         // The card moves from the giver's discard list to the receiver's, so it is never listed in
@@ -642,7 +640,7 @@ public class GameObjectManager : MonoBehaviour
         _dsBaiDaDanh[indexNguoiNhan].Add(_boBaiObj[laBai]);
         _dsBaiDaDanh[indexNguoiGui].Remove(_boBaiObj[laBai]);
 
-        Vector3 pos = new Vector3(size.x / 2 * (soLaHited - 1) / s.pixelsPerUnit, 0, 0);
+        Vector3 pos = new Vector3(size.x / 2 * (soLaHited - 1) / _spriteLaBai.pixelsPerUnit, 0, 0);
         iTween.MoveTo(_boBaiObj[laBai], _viTriDanh[indexNguoiNhan].transform.position + pos, Const.ThoiGianPhatBai);
     }
 
@@ -656,13 +654,9 @@ public class GameObjectManager : MonoBehaviour
         _dsBaiGui.Clear();
         _dsBaiGui.AddRange(dsGoiY);
 
-        float yPosPlayer = Players[0].transform.position.y;
-
         foreach (var i in dsGoiY)
         {
             ForceCompleteTween(_boBaiObj[i]);
-
-            Vector3 pos = _boBaiObj[i].transform.position;
 
             iTween.MoveAdd(_boBaiObj[i], new Vector3(0, Const.UpDownLaBai, 0), 0);
 
@@ -687,8 +681,6 @@ public class GameObjectManager : MonoBehaviour
         else
         {
             _dsBaiGui.Add(laBai);
-
-            Vector3 v = _boBaiObj[laBai].transform.position;
 
             _boBaiObj[laBai].GetComponentInChildren<Image>().color = Const.BoiDenLaBai_Nhat;
             iTween.MoveAdd(_boBaiObj[laBai], new Vector3(0, Const.UpDownLaBai, 0), 0);
@@ -718,13 +710,9 @@ public class GameObjectManager : MonoBehaviour
             _dsBaiHa.AddRange(dsGoiY[i]);
         }
 
-        float yPosPlayer = Players[0].transform.position.y;
-
         foreach (var i in _dsBaiHa)
         {
             ForceCompleteTween(_boBaiObj[i]);
-
-            Vector3 pos = _boBaiObj[i].transform.position;
 
             iTween.MoveAdd(_boBaiObj[i], new Vector3(0, Const.UpDownLaBai, 0), 0);
 
@@ -750,8 +738,6 @@ public class GameObjectManager : MonoBehaviour
         else
         {
             _dsBaiHa.Add(laBai);
-
-            Vector3 pos = _boBaiObj[laBai].transform.position;
 
             _boBaiObj[laBai].GetComponentInChildren<Image>().color = Const.BoiDenLaBai_Nhat;
             iTween.MoveAdd(_boBaiObj[laBai], new Vector3(0, Const.UpDownLaBai, 0), 0);
@@ -803,7 +789,7 @@ public class GameObjectManager : MonoBehaviour
                 // Each meld is a row shifted down by its index i, and each card in a row steps
                 // right by half a card width. DanhSachPhomHa is read by keys 0 to Count-1, so its
                 // keys must be consecutive from 0.
-                Vector3 pos = new Vector3(size.x / 2 * (countPos - 1) / s.pixelsPerUnit, -size.x / 1.5f * (i) / s.pixelsPerUnit, 0);
+                Vector3 pos = new Vector3(size.x / 2 * (countPos - 1) / _spriteLaBai.pixelsPerUnit, -size.x / 1.5f * (i) / _spriteLaBai.pixelsPerUnit, 0);
                 _boBaiObj[laBai].transform.SetAsLastSibling();
 
                 //remove all để ko thể click đc
@@ -850,23 +836,23 @@ public class GameObjectManager : MonoBehaviour
             if (soTienThayDoi[i] != 0 || _isKetThuc)
             {
                 GameObject t;
-                string reason = "";
+                string dau = "";
                 if (soTienThayDoi[i] > 0)
                 {
                     t = Instantiate(prefabTang, _avatars[i].transform, false);
-                    reason = "+";
+                    dau = "+";
                 }
                 else
                 {
                     t = Instantiate(prefabGiam, _avatars[i].transform, false);
                 }
-                t.GetComponent<Text>().text = reason + soTienThayDoi[i].ToString("N0");
+                t.GetComponent<Text>().text = dau + soTienThayDoi[i].ToString("N0");
                 // At the end of a round, if the player's gain equals twice what the other three
                 // lost together, it is shown as half the gain followed by "x2". For example,
                 // losses of 100, 200 and 300 with a gain of 1200 display as "+600x2".
                 if (i == 0 && _isKetThuc && soTienThayDoi[0] > 0 && soTienThayDoi[0] == -(soTienThayDoi[1] + soTienThayDoi[2] + soTienThayDoi[3]) * 2)
                 {
-                    t.GetComponent<Text>().text = reason + ((long)soTienThayDoi[i] / 2).ToString("N0") + "x2";
+                    t.GetComponent<Text>().text = dau + ((long)soTienThayDoi[i] / 2).ToString("N0") + "x2";
                 }
 
                 t.GetComponent<Canvas>().overrideSorting = true;
@@ -1178,14 +1164,14 @@ public class GameObjectManager : MonoBehaviour
     {
         // iTween stores its state on the card object, so a card with no running tween has no
         // iTween component and the method does nothing.
-        iTween isPlaying = laBai.GetComponent<iTween>();
-        if (isPlaying != null)
+        iTween tween = laBai.GetComponent<iTween>();
+        if (tween != null)
         {
             // Zeroing the remaining time and pumping one Update makes iTween jump straight to the
             // tween's end position, so the raise and lower code reads the card's final position,
             // not a midway one.
-            isPlaying.time = 0;
-            isPlaying.SendMessage("Update");
+            tween.time = 0;
+            tween.SendMessage("Update");
         }
     }
 }

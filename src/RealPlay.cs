@@ -58,7 +58,7 @@ public class RealPlay : MonoBehaviour
 	private IEnumerator NghiLauCoroutine(int turn, MatchState matchState)
 	{
 		// Waits between 4 and 6 times ThoiGianChoAI; a value of 1 gives 4 to 6 seconds.
-		float timeWait = UnityEngine.Random.RandomRange((float)Const.ThoiGianChoAI * 4f, (float)Const.ThoiGianChoAI * 6f);
+		float timeWait = UnityEngine.Random.RandomRange(Const.ThoiGianChoAI * 4f, Const.ThoiGianChoAI * 6f);
 		yield return new WaitForSeconds(timeWait);
 		// Checked after the wait. The first branch needs no call yet and an unchanged turn and
 		// state, and passes half the time. The second fires 70% of the time on seat 0's turn,
@@ -86,24 +86,24 @@ public class RealPlay : MonoBehaviour
 			{
 				if (RealPlay._playerInfos[j].SoXu - ZPlayerPrefs.GetLong("moneyBet") < 0L)
 				{
-					ThongTinNguoiChoi thongTinNguoiChoi = Util.RandomNguoiChoiMoi(j, RealPlay._playerInfos, this._thongSoVanBai.Level);
-					ThongTinNguoiChoi thongTinNguoiChoi2 = RealPlay._playerInfos[j];
+					ThongTinNguoiChoi nguoiChoiMoi = Util.RandomNguoiChoiMoi(j, RealPlay._playerInfos, this._thongSoVanBai.Level);
+					ThongTinNguoiChoi nguoiChoiCu = RealPlay._playerInfos[j];
 					NotiBoard.OpenNoti(string.Concat(new string[]
 					{
-						thongTinNguoiChoi2.Ten,
+						nguoiChoiCu.Ten,
 						" đã thua sạch Xu, ",
-						thongTinNguoiChoi.Ten,
+						nguoiChoiMoi.Ten,
 						" sẽ vào thay"
 					}), delegate
 					{
 					});
 					// The existing object is overwritten rather than swapped, so the handler
 					// attached above stays on it.
-					thongTinNguoiChoi2.Ten = thongTinNguoiChoi.Ten;
+					nguoiChoiCu.Ten = nguoiChoiMoi.Ten;
 					// Adding the difference sets SoXu to the new player's value; 50 coins, new
 					// value 800, adds 750.
-					thongTinNguoiChoi2.ThemXu(thongTinNguoiChoi.SoXu - thongTinNguoiChoi2.SoXu);
-					thongTinNguoiChoi2.IdAvt = thongTinNguoiChoi.IdAvt;
+					nguoiChoiCu.ThemXu(nguoiChoiMoi.SoXu - nguoiChoiCu.SoXu);
+					nguoiChoiCu.IdAvt = nguoiChoiMoi.IdAvt;
 				}
 			}
 			// The same difference trick syncs seat 0 with the stored "playerXu".
@@ -158,9 +158,8 @@ public class RealPlay : MonoBehaviour
 	{
 		ChiaBaiEventArgs args = (ChiaBaiEventArgs)e;
 		this._matchSaver.SetDanhSachBai(args.PlayerIndex, args.DanhSachQuanBai);
-		int playerIndex;
 		// Only seat 0's cards get the click callback for choosing a discard.
-		if ((playerIndex = args.PlayerIndex) == 0)
+		if (args.PlayerIndex == 0)
 		{
 			Debug.Log("Click quan add Listener: ");
 			this._objManager.ChiaBai(args.PlayerIndex, this._gameRules.XepBaiTangDan(args.DanhSachQuanBai), delegate(int laBai)
@@ -171,7 +170,7 @@ public class RealPlay : MonoBehaviour
 		}
 		else
 		{
-			this._objManager.ChiaBai(playerIndex, this._gameRules.XepBaiTangDan(args.DanhSachQuanBai), null);
+			this._objManager.ChiaBai(args.PlayerIndex, this._gameRules.XepBaiTangDan(args.DanhSachQuanBai), null);
 		}
 	}
 
@@ -192,14 +191,12 @@ public class RealPlay : MonoBehaviour
 
 	private void ChoNguoiChoi(object sender, EventArgs e)
 	{
-		WaitForPlayerEventArgs waitForPlayerEventArgs = (WaitForPlayerEventArgs)e;
 	}
 
 	private void NguoiChoiDuocAn(object sender, EventArgs e)
 	{
 		NguoiChoiLaBaiEventArgs args = (NguoiChoiLaBaiEventArgs)e;
-		int playerIndex;
-		if ((playerIndex = args.PlayerIndex) == 0)
+		if (args.PlayerIndex == 0)
 		{
 			this._objManager.HienBanTay(args.PlayerIndex, args.LaBai, delegate
 			{
@@ -216,13 +213,13 @@ public class RealPlay : MonoBehaviour
 	{
 		NguoiChoiLaBaiEventArgs args = (NguoiChoiLaBaiEventArgs)e;
 		this._objManager.XoaHetBanTay();
-		int playerIndex;
-		if ((playerIndex = args.PlayerIndex) == 0)
+		int playerIndex = args.PlayerIndex;
+		if (playerIndex == 0)
 		{
 			this._objManager.AnLaBai(playerIndex, args.LaBai, this._enviroment.GetSoBaiConLai(playerIndex));
 			// Unity's Invoke calls the method by name, so renaming XepBai breaks this without a
 			// compile error.
-			base.Invoke("XepBai", (float)Const.ThoiGianPhatBai);
+			base.Invoke("XepBai", Const.ThoiGianPhatBai);
 			this._laBaiSeDanh = -1;
 			this.SetMatchState(MatchState.Danh);
 			// When seat 0 takes a card, the seat before it reacts.
@@ -241,8 +238,8 @@ public class RealPlay : MonoBehaviour
 	{
 		NguoiChoiLaBaiEventArgs args = (NguoiChoiLaBaiEventArgs)e;
 		this._objManager.XoaHetBanTay();
-		int playerIndex;
-		if ((playerIndex = args.PlayerIndex) == 0)
+		int playerIndex = args.PlayerIndex;
+		if (playerIndex == 0)
 		{
 			this._objManager.DiChuyenLaBai(playerIndex, args.LaBai, this._enviroment.GetSoBaiConLai(playerIndex), delegate(int laBai)
 			{
@@ -269,8 +266,7 @@ public class RealPlay : MonoBehaviour
 	{
 		NguoiChoiLaBaiEventArgs args = (NguoiChoiLaBaiEventArgs)e;
 		this._objManager.DanhBai(args.PlayerIndex, args.LaBai, this._enviroment.GetSoBaiDaDanh(args.PlayerIndex));
-		int playerIndex;
-		if ((playerIndex = args.PlayerIndex) == 0)
+		if (args.PlayerIndex == 0)
 		{
 			this.XepBai();
 			this.SetMatchState(MatchState.DanhXong);
@@ -357,10 +353,9 @@ public class RealPlay : MonoBehaviour
 		DoiLuotEventArgs args = (DoiLuotEventArgs)e;
 		this._objManager.SetBorderDenLuot(args.PlayerIndex);
 		this._luotTurnHienTai = args.PlayerIndex;
-		int playerIndex;
-		if ((playerIndex = args.PlayerIndex) == 0)
+		if (args.PlayerIndex == 0)
 		{
-			this._objManager.HienBanTay(playerIndex, -1, null);
+			this._objManager.HienBanTay(args.PlayerIndex, -1, null);
 			this.SetMatchState(MatchState.ChoBocAn);
 			// nghiLauCall is reset only when the turn reaches seat 0.
 			this.nghiLauCall = false;
@@ -412,7 +407,6 @@ public class RealPlay : MonoBehaviour
 
 	private void DuoiNguoiChoi(object sender, EventArgs e)
 	{
-		WaitForPlayerEventArgs waitForPlayerEventArgs = (WaitForPlayerEventArgs)e;
 	}
 
 	private void CapNhatXuNguoiChoi(object sender, EventArgs e)
@@ -490,8 +484,7 @@ public class RealPlay : MonoBehaviour
 			break;
 		case MatchState.Gui:
 		{
-			bool flag = this._enviroment.SetDsBaiGui(this._objManager.DsGuiBaiNguoiChoi);
-			if (flag)
+			if (this._enviroment.SetDsBaiGui(this._objManager.DsGuiBaiNguoiChoi))
 			{
 				this._enviroment.HanhDong(ActionHit.Gui);
 			}

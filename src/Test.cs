@@ -7,7 +7,7 @@ using UnityEngine;
 /// </summary>
 public class Test : MonoBehaviour
 {
-    private ThongSoVanBai _thongSoVanBai = new ThongSoVanBai(4, (long)10, 0);
+    private ThongSoVanBai _thongSoVanBai = new ThongSoVanBai(4, 10, 0);
     private EnviromentTest _enviroment;
     private List<ThongTinNguoiChoi> _playerInfos = new List<ThongTinNguoiChoi>();
 
@@ -36,33 +36,33 @@ public class Test : MonoBehaviour
     }
 
     /// <summary>
-    /// Player 0 is the local player; slot 0 of arr is never used.
+    /// Player 0 is the local player; slot 0 of idBot is never used.
     /// </summary>
     private void KhoiTaoNguoiChoi()
     {
         _playerInfos.Add(new ThongTinNguoiChoi(100000, ZPlayerPrefs.GetString("playerName"), ZPlayerPrefs.GetInt("idAvatar")));
 
-        int[] arr = new int[4];
+        int[] idBot = new int[4];
         // Bot name indices come from the nine-wide band for the level. With Level 0 this is 0..8,
         // and the three picks are distinct.
-        arr[1] = UnityEngine.Random.Range(_thongSoVanBai.Level * 9, (_thongSoVanBai.Level + 1) * 9);
+        idBot[1] = UnityEngine.Random.Range(_thongSoVanBai.Level * 9, (_thongSoVanBai.Level + 1) * 9);
         do
         {
-            arr[2] = UnityEngine.Random.Range(_thongSoVanBai.Level * 9, (_thongSoVanBai.Level + 1) * 9);
-        } while (arr[2] == arr[1]);
+            idBot[2] = UnityEngine.Random.Range(_thongSoVanBai.Level * 9, (_thongSoVanBai.Level + 1) * 9);
+        } while (idBot[2] == idBot[1]);
         do
         {
-            arr[3] = UnityEngine.Random.Range(_thongSoVanBai.Level * 9, (_thongSoVanBai.Level + 1) * 9);
-        } while (arr[3] == arr[1] || arr[3] == arr[2]);
+            idBot[3] = UnityEngine.Random.Range(_thongSoVanBai.Level * 9, (_thongSoVanBai.Level + 1) * 9);
+        } while (idBot[3] == idBot[1] || idBot[3] == idBot[2]);
 
         for (int i = 1; i < _thongSoVanBai.SoNguoiChoi; i++)
         {
             // An index past the end of the name list is drawn again from the last nine names.
-            if (arr[i] >= Names.TiengViet.Length)
+            if (idBot[i] >= Names.TiengViet.Length)
             {
-                arr[i] = UnityEngine.Random.Range(Names.TiengViet.Length - 9, Names.TiengViet.Length);
+                idBot[i] = UnityEngine.Random.Range(Names.TiengViet.Length - 9, Names.TiengViet.Length);
             }
-            _playerInfos.Add(new ThongTinNguoiChoi(100000, Names.TiengViet[arr[i]], arr[i]));
+            _playerInfos.Add(new ThongTinNguoiChoi(100000, Names.TiengViet[idBot[i]], idBot[i]));
         }
     }
 }
