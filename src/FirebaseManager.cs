@@ -100,13 +100,12 @@ public class FirebaseManager : Singleton<FirebaseManager> {
     SigninAnonymouslyAsync();
   }
 
-  IEnumerator WaitUntilDependenAvailable() {
+  IEnumerator WaitUntilDependencyAvailable() {
     yield return new WaitUntil (()=> this.dependencyStatus == Firebase.DependencyStatus.Available);
   }
 
   public Task CreateAccountEmail(string email, string password, System.Action success = null, System.Action fail = null)
   {
-    string newDisplayName = displayName;
     return auth.CreateUserWithEmailAndPasswordAsync(email, password).ContinueWith(task => {
       if (task.IsCanceled) {
 
@@ -124,7 +123,7 @@ public class FirebaseManager : Singleton<FirebaseManager> {
       user.UpdateUserProfileAsync(info);
       if (success != null)
         success();
-      user.SendEmailVerificationAsync().ContinueWith((Task tast) => {
+      user.SendEmailVerificationAsync().ContinueWith((Task sendTask) => {
       });
       auth.SignOut();
       SigninAnonymouslyAsync();
@@ -163,7 +162,7 @@ public class FirebaseManager : Singleton<FirebaseManager> {
         Debug.LogFormat("Firebase user created successfully: {0} ({1})",
         user.DisplayName, user.UserId);
       } else {
-        user.SendEmailVerificationAsync().ContinueWith((Task tast) => {
+        user.SendEmailVerificationAsync().ContinueWith((Task sendTask) => {
         });
         auth.SignOut();
         SigninAnonymouslyAsync();
@@ -309,8 +308,8 @@ public class FirebaseManager : Singleton<FirebaseManager> {
 
       refUniqueID.GetValueAsync().ContinueWith(snapShot => {
         if (!snapShot.Result.Exists) {
-          Query Ref1 = FirebaseDatabase.DefaultInstance.GetReference("users").OrderByChild("uniqueId").EqualTo((string)uniqueId).LimitToFirst(1);
-          Ref1.GetValueAsync().ContinueWith(snap => {
+          Query userQuery = FirebaseDatabase.DefaultInstance.GetReference("users").OrderByChild("uniqueId").EqualTo((string)uniqueId).LimitToFirst(1);
+          userQuery.GetValueAsync().ContinueWith(snap => {
             if (snap.Result.Exists) {
               DatabaseReference refEmailOld = snap.Result.Reference.Parent.Child("email");
               refEmailOld.GetValueAsync().ContinueWith(emailSnap => {
@@ -489,14 +488,14 @@ public class FirebaseManager : Singleton<FirebaseManager> {
 
     OnlineRank[(int)TypeLeader.Top] = true;
     for (int i = startLoad; i < endLoad; i++) {
-      Query Ref1 = FirebaseDatabase.DefaultInstance
+      Query leaderQuery = FirebaseDatabase.DefaultInstance
       .GetReference("leaders")
       .OrderByChild("rank")
       .StartAt(i, "rank")
       .LimitToFirst(1);
 
-      Ref1.ValueChanged += GetTopLeaderboardHandle;
-      topRankRef.Add(Ref1);
+      leaderQuery.ValueChanged += GetTopLeaderboardHandle;
+      topRankRef.Add(leaderQuery);
 
 
       yield return new WaitForSeconds(Const.ThoiGianChoLoad1Leader);
@@ -524,30 +523,30 @@ public class FirebaseManager : Singleton<FirebaseManager> {
         MaxLeaderRankCount[(int)TypeLeader.Top]++;
       }
       // Start actucal load one leader
-      Query Ref1 = FirebaseDatabase.DefaultInstance
+      Query leaderQuery = FirebaseDatabase.DefaultInstance
       .GetReference("leaders")
       .OrderByChild("rank")
       .StartAt(i, "rank")
       .LimitToFirst(1);
-      Ref1.ValueChanged += GetTopLeaderboardHandle;
-      topRankRef.Add(Ref1);
+      leaderQuery.ValueChanged += GetTopLeaderboardHandle;
+      topRankRef.Add(leaderQuery);
       OnlineRank[(int)TypeLeader.Top] = true;
     }
   }
   // Receive realtime changes to the value at the reference,
   // and display it in the log.
-  void GetTopLeaderboardHandle(object sender2, ValueChangedEventArgs e2) {
+  void GetTopLeaderboardHandle(object sender, ValueChangedEventArgs e) {
     
-    if (e2.DatabaseError != null)
+    if (e.DatabaseError != null)
       return;
     if (SceneManager.GetActiveScene().buildIndex != 1)
       return;
     
 
-    Debug.Log("Received values for top leaders: " + e2.Snapshot.GetRawJsonValue() + " - " + ListLeaderTop.Count);
-    if (e2.Snapshot != null && e2.Snapshot.ChildrenCount > 0) {
+    Debug.Log("Received values for top leaders: " + e.Snapshot.GetRawJsonValue() + " - " + ListLeaderTop.Count);
+    if (e.Snapshot != null && e.Snapshot.ChildrenCount > 0) {
      
-      foreach (var childSnapshot in e2.Snapshot.Children) {
+      foreach (var childSnapshot in e.Snapshot.Children) {
         if (childSnapshot.Child("chip") == null || childSnapshot.Child("chip").Value == null)
           return;
 
@@ -564,11 +563,11 @@ public class FirebaseManager : Singleton<FirebaseManager> {
    
   }
   // Nguoi choi so hang bi thay doi -> thay doi xep hang My Rank
-  protected void MyRankChange(object sender2, ValueChangedEventArgs e2) {
+  protected void MyRankChange(object sender, ValueChangedEventArgs e) {
 
     if (SceneManager.GetActiveScene().buildIndex != 1)
       return;
-    DataSnapshot dts = e2.Snapshot;
+    DataSnapshot dts = e.Snapshot;
 
     if (dts == null || !dts.Exists)
       return;
@@ -576,7 +575,7 @@ public class FirebaseManager : Singleton<FirebaseManager> {
     if (rankOfMy == int.Parse(dts.Value.ToString()))
       return;
 
-	rankStart = (int.Parse(dts.Value.ToString()) - 1) / NumberLeader * (int)NumberLeader + 1;
+	rankStart = (int.Parse(dts.Value.ToString()) - 1) / NumberLeader * NumberLeader + 1;
 
     rankOfMy = int.Parse(dts.Value.ToString());
     
@@ -622,14 +621,14 @@ public class FirebaseManager : Singleton<FirebaseManager> {
     // Update 1 so hang
 
     for (int i = startLoad; i < endLoad; i++) {
-      Query Ref1 = FirebaseDatabase.DefaultInstance
+      Query leaderQuery = FirebaseDatabase.DefaultInstance
       .GetReference("leaders")
       .OrderByChild("rank")
       .StartAt(i, "rank")
       .LimitToFirst(1);
 
-      Ref1.ValueChanged += GetMyLeaderboardHandle;
-      myRankRef.Add(Ref1);
+      leaderQuery.ValueChanged += GetMyLeaderboardHandle;
+      myRankRef.Add(leaderQuery);
 
       yield return new WaitForSeconds(Const.ThoiGianChoLoad1Leader); // Over Load
     }
@@ -654,13 +653,13 @@ public class FirebaseManager : Singleton<FirebaseManager> {
       }
 
 
-      Query Ref1 = FirebaseDatabase.DefaultInstance
+      Query leaderQuery = FirebaseDatabase.DefaultInstance
       .GetReference("leaders")
       .OrderByChild("rank")
       .StartAt(i, "rank")
       .LimitToFirst(1);
-      Ref1.ValueChanged += GetMyLeaderboardHandle;
-      myRankRef.Add(Ref1);
+      leaderQuery.ValueChanged += GetMyLeaderboardHandle;
+      myRankRef.Add(leaderQuery);
       OnlineRank[(int)TypeLeader.MyRank] = true;
 
       yield return new WaitForSeconds(Const.ThoiGianChoLoad1Leader); // Over Load
@@ -693,13 +692,13 @@ public class FirebaseManager : Singleton<FirebaseManager> {
         MaxLeaderRankCount[(int)TypeLeader.MyRank]++;
       }
 
-      Query Ref1 = FirebaseDatabase.DefaultInstance
+      Query leaderQuery = FirebaseDatabase.DefaultInstance
       .GetReference("leaders")
       .OrderByChild("rank")
       .StartAt(i, "rank")
       .LimitToFirst(1);
-      Ref1.ValueChanged += GetMyLeaderboardHandle;
-      myRankRef.Add(Ref1);
+      leaderQuery.ValueChanged += GetMyLeaderboardHandle;
+      myRankRef.Add(leaderQuery);
       OnlineRank[(int)TypeLeader.MyRank] = true;
 
       yield return new WaitForSeconds(Const.ThoiGianChoLoad1Leader); // Over Load
@@ -707,15 +706,15 @@ public class FirebaseManager : Singleton<FirebaseManager> {
     }
     runningCoroutineMyLast = false;
   }
-  protected void GetMyLeaderboardHandle(object sender2, ValueChangedEventArgs e2) {
-    if (e2.DatabaseError != null)
+  protected void GetMyLeaderboardHandle(object sender, ValueChangedEventArgs e) {
+    if (e.DatabaseError != null)
       return;
 
     if (SceneManager.GetActiveScene().buildIndex != 1)
       return;
     
-    if (e2.Snapshot != null && e2.Snapshot.ChildrenCount > 0) {
-      foreach (var childSnapshot in e2.Snapshot.Children) {
+    if (e.Snapshot != null && e.Snapshot.ChildrenCount > 0) {
+      foreach (var childSnapshot in e.Snapshot.Children) {
         if (childSnapshot.Child("chip") == null || childSnapshot.Child("chip").Value == null)
           return;
 
@@ -738,7 +737,7 @@ public class FirebaseManager : Singleton<FirebaseManager> {
       return;
     }
     long balance = childSnapshot.Child("chip").Exists ? (long)childSnapshot.Child("chip").Value : 0;
-    string randomname = childSnapshot.Child("name").Exists ? childSnapshot.Child("name").Value.ToString() : "";
+    string leaderName = childSnapshot.Child("name").Exists ? childSnapshot.Child("name").Value.ToString() : "";
 
 
     string status = "";
@@ -750,13 +749,13 @@ public class FirebaseManager : Singleton<FirebaseManager> {
 
     int typeLeaderInt = (int)typeLeader;
 
-    bool overload = false;
+    bool updatedExisting = false;
     foreach (LeaderBoard leader in listLeader) {
 
       if (leader.UserId == childSnapshot.Key &&  leader.MyObject != null && leader.MyObject.activeSelf) {
         // Update
-        overload = true;
-        leader.DisplayName = randomname;
+        updatedExisting = true;
+        leader.DisplayName = leaderName;
         leader.PlayerXu = balance;
         leader.AvatarID = avatarID;
         leader.Avatar = AvatarSprites.GetSprite(leader.AvatarID);
@@ -771,11 +770,11 @@ public class FirebaseManager : Singleton<FirebaseManager> {
       }
     }
 
-    if (!overload) {
+    if (!updatedExisting) {
       LeaderRankCount[typeLeaderInt]++;
       // First Set Up -> Update one leader from open scene
 
-      listLeader[rank - 1].DisplayName = randomname;
+      listLeader[rank - 1].DisplayName = leaderName;
       listLeader[rank - 1].PlayerXu = balance;
       listLeader[rank - 1].AvatarID = avatarID;
       listLeader[rank - 1].Avatar = AvatarSprites.GetSprite(listLeader[rank - 1].AvatarID);
@@ -787,7 +786,7 @@ public class FirebaseManager : Singleton<FirebaseManager> {
       if (LeaderRankCount[typeLeaderInt] >= MaxLeaderRankCount[typeLeaderInt]) {
 
         if (LeaderRankCount[typeLeaderInt] >= MaxLeaderRankCount[typeLeaderInt]) {
-          if ((int)typeLeader == (int)TypeLeader.MyRank && loadingMyRankAround) {
+          if (typeLeader == TypeLeader.MyRank && loadingMyRankAround) {
 
             Invoke("SetOnMyScrollLoadRank", 0.2f); // Scroll khi da ve du
           }
@@ -841,7 +840,6 @@ public class FirebaseManager : Singleton<FirebaseManager> {
     string typeLeaderString = typeLeader.ToString();
 
     int count = PlayerPrefs.GetInt("leaders" + typeLeaderString + "Count");
-    string myId = PlayerPrefs.GetString("myId");
     for (int i = 1; i <= count; i++) {
       PlayerPrefs.DeleteKey(typeLeaderString + i.ToString());
     }
@@ -900,8 +898,8 @@ public class FirebaseManager : Singleton<FirebaseManager> {
     if (ZPlayerPrefs.GetString("savedMatchs") == "")
       return;
     JSONObject jsonObj = new JSONObject(ZPlayerPrefs.GetString("savedMatchs"));
-    foreach (JSONObject arr in jsonObj.list) {
-      SaveMatch(arr.ToString());
+    foreach (JSONObject match in jsonObj.list) {
+      SaveMatch(match.ToString());
     }
     PlayerPrefs.SetString("savedMatchs", "");
     ZPlayerPrefs.Save();

@@ -126,17 +126,16 @@ public class LeaderBoard
     /// </summary>
     public void SwitchLeader(LeaderBoard newLead)
     {
-        long _playerXu = PlayerXu;
+        long playerXu = PlayerXu;
         string displayName = DisplayName;
         string userId = UserId;
         int avatarId = AvatarID;
-        long rank = Rank;
         PlayerXu = newLead.PlayerXu;
         DisplayName = newLead.DisplayName;
         UserId = newLead.UserId;
         AvatarID = newLead.AvatarID;
         Avatar = AvatarSprites.GetSprite(AvatarID);
-        newLead.PlayerXu = _playerXu;
+        newLead.PlayerXu = playerXu;
         newLead.DisplayName = displayName;
         newLead.UserId = userId;
         newLead.AvatarID = avatarId;

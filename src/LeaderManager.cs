@@ -32,10 +32,10 @@ public class LeaderManager : MonoBehaviour
 
     void Awake()
     {
-        leaders[0] = Singleton<FirebaseManager>.Instance.ListLeaderMy;
-        leaders[1] = Singleton<FirebaseManager>.Instance.ListLeaderTop;
+        leaders[(int)TypeLeader.MyRank] = Singleton<FirebaseManager>.Instance.ListLeaderMy;
+        leaders[(int)TypeLeader.Top] = Singleton<FirebaseManager>.Instance.ListLeaderTop;
         LoadRankObjects();
-        uniqueId = (CodeStage.AntiCheat.ObscuredTypes.ObscuredString)DeviceUniqueIdentifier.Id;
+        uniqueId = DeviceUniqueIdentifier.Id;
     }
 
     //load rank object prefab
@@ -60,8 +60,8 @@ public class LeaderManager : MonoBehaviour
             }
             for (int j = 4; j <= 101; j++)
             {
-                var rank = Resources.Load<GameObject>("Prefab/Rank");
-                rankObject[i][j - 1] = Instantiate(rank);
+                var rankPrefab = Resources.Load<GameObject>("Prefab/Rank");
+                rankObject[i][j - 1] = Instantiate(rankPrefab);
                 rankObject[i][j - 1].transform.SetParent(contentGrid[i].transform, false);
                 leaders[i][j - 1].MyObject = rankObject[i][j - 1];
                 if (leaders[i][j - 1].UserId == "")
@@ -94,8 +94,8 @@ public class LeaderManager : MonoBehaviour
 
     public void SetupMyRankRange()
     {
-        int _rankObjectContentStartPos = Singleton<FirebaseManager>.Instance.MyRankStart >= 0 ? Singleton<FirebaseManager>.Instance.MyRankStart : 0;
-        myRankRange.text = $"({_rankObjectContentStartPos}-{(_rankObjectContentStartPos + 99)})";
+        int rankStart = Singleton<FirebaseManager>.Instance.MyRankStart >= 0 ? Singleton<FirebaseManager>.Instance.MyRankStart : 0;
+        myRankRange.text = $"({rankStart}-{(rankStart + 99)})";
     }
 
     public void TurnOnline(TypeLeader typeLeader)
@@ -112,7 +112,6 @@ public class LeaderManager : MonoBehaviour
 
     public void ScrollInvoke(TypeLeader typeLeader)
     {
-        long rankIndexStart = -1;
         int myRankIndexActive = 0;
         //get data
         int index = (int)typeLeader;
@@ -127,8 +126,6 @@ public class LeaderManager : MonoBehaviour
             if (leaders[index][i].MyObject != null
                 && leaders[index][i].MyObject.activeSelf)
             {
-                if (rankIndexStart == -1)
-                    rankIndexStart = leaders[index][i].Rank;
                 if (uniqueId == (CodeStage.AntiCheat.ObscuredTypes.ObscuredString)leaders[index][i].UserId)
                 {
                     myRankObj[index] = leaders[index][i].MyObject;
@@ -160,7 +157,7 @@ public class LeaderManager : MonoBehaviour
         }
         else
         {
-            ratio = (float)indexRank / (float)(totalRank - 1);
+            ratio = (float)indexRank / (totalRank - 1);
         }
         _valueToMyRank[index] = ratio;
         Invoke("MoveScroll2MyRank", 0.2f);

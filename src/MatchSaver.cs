@@ -52,16 +52,16 @@ public class MatchSaver
         JSONObject listValue = new JSONObject();
         foreach (var c in dsBai)
             listValue.Add(c);
-        JSONObject danhBai = new JSONObject();
-        danhBai.SetField("p", indexP);
-        danhBai.SetField("list",listValue);
-        field.Add(danhBai);
+        JSONObject baiNguoiChoi = new JSONObject();
+        baiNguoiChoi.SetField("p", indexP);
+        baiNguoiChoi.SetField("list",listValue);
+        field.Add(baiNguoiChoi);
         // The first call creates the "phatBai" array. Later calls append, giving one entry per
         // call in call order.
         if (!_match.HasField("phatBai"))
             _match.SetField("phatBai", field);
         else
-            _match.GetField("phatBai").Add(danhBai);
+            _match.GetField("phatBai").Add(baiNguoiChoi);
     }
 
     public void SetMoneysChange(ReadOnlyCollection<ObscuredLong> moneys)

@@ -5,8 +5,8 @@ using UnityEngine.UI;
 
 public class PopupLeaderboard : MonoBehaviour
 {
-    CodeStage.AntiCheat.ObscuredTypes.ObscuredBool ListenedMyRank = (CodeStage.AntiCheat.ObscuredTypes.ObscuredBool)false;
-    CodeStage.AntiCheat.ObscuredTypes.ObscuredBool ListenedTopRank = (CodeStage.AntiCheat.ObscuredTypes.ObscuredBool)false;
+    ObscuredBool ListenedMyRank = false;
+    ObscuredBool ListenedTopRank = false;
     public Text myRankRange;
     public Text TitleText;
     public Text MyRankText;
