@@ -49,19 +49,19 @@ private Config.Parameters _parameter = new Config.Parameters { };
 
     public void AddNetworkQueue()
     {
-        string temp = "Adcolony";
+        string networkName = "Adcolony";
         switch (ListNetwork.Count)
         {
             case 0:
-                temp = "Adcolony";
+                networkName = "Adcolony";
                 break;
             case 1:
-                temp = "Unity";
+                networkName = "Unity";
                 break;
             default:
                 return;
         }
-        AddNetwork(temp);
+        AddNetwork(networkName);
     }
 
     public bool IsReady()
@@ -183,9 +183,9 @@ private Config.Parameters _parameter = new Config.Parameters { };
         forceStop = false;
     }
 
-    private void HandleResultCallBack(MyAd.MyAdNetwork n)
+    private void HandleResultCallBack(MyAd.MyAdNetwork network)
     {
-        n.OnAdRewarded += (object sender, EventArgs args) =>
+        network.OnAdRewarded += (object sender, EventArgs args) =>
         {
             // The guard makes the reward count once per play. The flag is cleared right after, so
             // a later close event cannot pay again.
@@ -201,7 +201,7 @@ private Config.Parameters _parameter = new Config.Parameters { };
             }
         };
 
-        n.OnAdSkipping += (sender, args) =>
+        network.OnAdSkipping += (sender, args) =>
         {
             Debug.Log("The ad was skipped before reaching the end.");
             NotiBoard.OpenNoti(Phom.NgonNgu.NgonNguFactory.Instance.VideoSkiped, Phom.NgonNgu.NgonNguFactory.Instance.Alert, null);
@@ -209,7 +209,7 @@ private Config.Parameters _parameter = new Config.Parameters { };
             _watchingVideo = false;
         };
 
-        n.OnAdLimited += (sender, args) =>
+        network.OnAdLimited += (sender, args) =>
         {
             NotiBoard.OpenNoti(Phom.NgonNgu.NgonNguFactory.Instance.CantShowVideo, Phom.NgonNgu.NgonNguFactory.Instance.Error, null);
             Debug.LogError("The ad failed to be shown.");
@@ -217,33 +217,33 @@ private Config.Parameters _parameter = new Config.Parameters { };
             _watchingVideo = false;
         };
 
-        n.OnAdLoaded += (sender, args) =>
+        network.OnAdLoaded += (sender, args) =>
         {
 
         };
 
-        n.OnAdFailedToLoad += (sender, args) =>
+        network.OnAdFailedToLoad += (sender, args) =>
         {
             OnAdFinished(sender, args);
         };
 
-        n.OnAdOpening += (sender, args) =>
+        network.OnAdOpening += (sender, args) =>
         {
 
         };
 
-        n.OnAdStarted += (sender, args) =>
+        network.OnAdStarted += (sender, args) =>
         {
 
         };
 
-        n.OnAdClosed += (sender, args) =>
+        network.OnAdClosed += (sender, args) =>
         {
             OnAdFinished(sender, args);
             _watchingVideo = false;
         };
 
-        n.OnAdLeavingApplication += (sender, args) => {
+        network.OnAdLeavingApplication += (sender, args) => {
             OnAdFinished(sender, args);
             _watchingVideo = false;
         };

@@ -46,9 +46,9 @@ public class AvatarSprites : Singleton<AvatarSprites>
     {
         // Index 20 gives level 20 % 9 = 2 and tier 20 / 9 = 2, so "trungcap2".
         int level = i % 9;
-        int subLevel = i / 9;
+        int tier = i / 9;
         string s = "";
-        switch (subLevel)
+        switch (tier)
         {
             case 0:
                 s = "tapchoi" + level;

@@ -68,10 +68,10 @@ public class Check
             // thong
             if (length >= 6 && length % 2 == 0)
             {
-                bool check_static_thong = true;
+                bool check_thong = true;
                 if (tempArr[0] / 4 != tempArr[1] / 4)
                 {
-                    check_static_thong = false;
+                    check_thong = false;
                 }
                 else
                 {
@@ -83,13 +83,13 @@ public class Check
                             // pair. Codes 0,1,4,5,8,9 give 6 / 2 + 12 = 15.
                             if (tempArr[i] / 4 != tempArr[i + 1] / 4 || (tempArr[i] / 4) - (tempArr[i - 1] / 4) != 1)
                             {
-                                check_static_thong = false;
+                                check_thong = false;
                                 break;
                             }
                         }
                     }
                 }
-                if (check_static_thong)
+                if (check_thong)
                 {
                     return length / 2 + 12;
                 }

@@ -19,11 +19,11 @@ public class WaiterDiv : MonoBehaviour
 
     public PlayerAvatars playerAvatar;
 
-    Vector2[] vectorP = new Vector2[4];
-    GameObject[] temp = new GameObject[5];
+    Vector2[] dealDirections = new Vector2[4];
+    GameObject[] dealtCards = new GameObject[5];
 
     ThongSoVanBai _thongSoVanBai = new ThongSoVanBai(4, 10, 0);
-    bool flag = false;
+    bool pressedOnDeck = false;
     int count;
     int numTurn;
     int turn;
@@ -37,11 +37,11 @@ public class WaiterDiv : MonoBehaviour
     public void OnEnable()
     {
         NotiBoard.FadeText(NgonNguFactory.Instance.NoteDealer + " " + _parameter.DealerSalary.ToString("N0", Const.CultureXu) + " " + NgonNguFactory.Instance.Currency);
-        vectorP[0] = new Vector2(-1, -1);
-        vectorP[1] = new Vector2(1, 0);
-        vectorP[2] = new Vector2(0, 1);
-        vectorP[3] = new Vector2(-1, 0);
-        flag = false;
+        dealDirections[0] = new Vector2(-1, -1);
+        dealDirections[1] = new Vector2(1, 0);
+        dealDirections[2] = new Vector2(0, 1);
+        dealDirections[3] = new Vector2(-1, 0);
+        pressedOnDeck = false;
         count = 0;
         turn = 0;
         numTurn = 0;
@@ -89,7 +89,7 @@ public class WaiterDiv : MonoBehaviour
             {
                 if (result.gameObject == backMiddle)
                 {
-                    flag = true;
+                    pressedOnDeck = true;
                     break;
                 }
             }
@@ -97,23 +97,23 @@ public class WaiterDiv : MonoBehaviour
         if (Input.GetMouseButtonUp(0))
         {
             pos2 = new Vector2(Input.mousePosition.x, Input.mousePosition.y);
-            if (flag)
+            if (pressedOnDeck)
             {
                 deltaPos = new Vector2(pos2.x - pos1.x, pos2.y - pos1.y);
                 if (deltaPos != Vector2.zero)
                 {
-                    angle = Vector2.Angle(vectorP[turn], deltaPos);
+                    angle = Vector2.Angle(dealDirections[turn], deltaPos);
                 }
 
                 if (angle > -30 && angle < 30)
                 {
-                    temp[count] = GameObject.Instantiate(card.gameObject, handAnimation.transform.parent, true);
-                    temp[count].transform.SetAsLastSibling();
-                    temp[count].SetActive(true);
-                    iTween.MoveTo(temp[count], backCards[turn].transform.position, (float)Const.ThoiGianPhatBai);
+                    dealtCards[count] = GameObject.Instantiate(card.gameObject, handAnimation.transform.parent, true);
+                    dealtCards[count].transform.SetAsLastSibling();
+                    dealtCards[count].SetActive(true);
+                    iTween.MoveTo(dealtCards[count], backCards[turn].transform.position, Const.ThoiGianPhatBai);
 
                     Singleton<Manager.Audio>.Instance.PlaySoundDiv();
-                    if (count >= 4) GameObject.Destroy(temp[count], (float)Const.ThoiGianPhatBai + 0.2f);
+                    if (count >= 4) GameObject.Destroy(dealtCards[count], Const.ThoiGianPhatBai + 0.2f);
                     else count++;
 
                     handComplete = true;
@@ -127,7 +127,7 @@ public class WaiterDiv : MonoBehaviour
                     angle = 180;
                 }
             }
-            flag = false;
+            pressedOnDeck = false;
         }
     }
 
@@ -176,7 +176,7 @@ public class WaiterDiv : MonoBehaviour
     {
         for (int i = 0; i < count; i++)
         {
-            if (temp[i] != null) GameObject.Destroy(temp[i]);
+            if (dealtCards[i] != null) GameObject.Destroy(dealtCards[i]);
         }
     }
 }

@@ -10,7 +10,7 @@ using UnityEngine.UI;
 public static class PopupThemXuPart
 {
     static readonly string[] Products = { "10k", "20k", "50k", "100k", "200k", "500k" };
-    // Seats of WaiterDiv in its turn order: the deal directions of WaiterDiv.vectorP point at them.
+    // Seats of WaiterDiv in its turn order: the deal directions of WaiterDiv.dealDirections point at them.
     static readonly Vector2[] Seats = { new Vector2(-200, -200), new Vector2(300, 0), new Vector2(0, 200), new Vector2(-300, 0) };
 
     public static GameObject Build(Transform parent)

@@ -76,16 +76,16 @@ namespace MyAd
                 OnAdClosed.Invoke(this, EventArgs.Empty);
             }
             ;
-            AdColony.Ads.OnRequestInterstitialFailedWithZone += delegate (string ad)
+            AdColony.Ads.OnRequestInterstitialFailedWithZone += delegate (string zoneId)
             {
-                this.Ads[ad] = null;
+                this.Ads[zoneId] = null;
             };
 
             // An empty zone list makes Configure run again, so the configuration is retried until
             // the zones arrive.
-            AdColony.Ads.OnConfigurationCompleted += delegate (List<Zone> obj)
+            AdColony.Ads.OnConfigurationCompleted += delegate (List<Zone> zones)
             {
-                if (obj == null || obj.Count <= 0)
+                if (zones == null || zones.Count <= 0)
                 {
                     Config();
                 }
