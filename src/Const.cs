@@ -8,15 +8,15 @@ using UnityEngine;
 public static class Const
 {
 
-	public static ObscuredBool ThanhDebug = (ObscuredBool)false;
-	public static ObscuredFloat UpDownLaBai = (ObscuredFloat) 0.3f;
-	public static ObscuredFloat TimeUpDownLaBai = (ObscuredFloat) 0.1f;
-	public static ObscuredFloat ThoiGianPhatBai = (ObscuredFloat) 0.5f;
-	public static ObscuredFloat TimeChangeXu = (ObscuredFloat) 4f;
-	public static ObscuredFloat ThoiGianEmotion = (ObscuredFloat) 3f;
-	public static ObscuredFloat ThoiGianChiaBai = (ObscuredFloat) 0f;
-	public static ObscuredFloat ThoiGianChoLoad1Leader = (ObscuredFloat)0.1f;
-	public static ObscuredFloat ThoiGianChoAI = (ObscuredFloat)1.2f;
+	public static ObscuredBool ThanhDebug = false;
+	public static ObscuredFloat UpDownLaBai = 0.3f;
+	public static ObscuredFloat TimeUpDownLaBai = 0.1f;
+	public static ObscuredFloat ThoiGianPhatBai = 0.5f;
+	public static ObscuredFloat TimeChangeXu = 4f;
+	public static ObscuredFloat ThoiGianEmotion = 3f;
+	public static ObscuredFloat ThoiGianChiaBai = 0f;
+	public static ObscuredFloat ThoiGianChoLoad1Leader = 0.1f;
+	public static ObscuredFloat ThoiGianChoAI = 1.2f;
 
 
 	public static Color BoiDenLaBai_Nhat = new Color32(210,210,210,255);

@@ -199,15 +199,15 @@ public class GuideGame : MonoBehaviour {
 	public string RandomChat()
 	{
 		// The upper bound is exclusive, so every index is valid, but the array must not be empty.
-		int test = UnityEngine.Random.Range(0,listChats.Length);
+		int index = UnityEngine.Random.Range(0,listChats.Length);
 
-		return listChats[test];
+		return listChats[index];
 	}
 
 	public string RandomSexyChat()
 	{
-		int test = UnityEngine.Random.Range(0,listSexyChats.Length);
+		int index = UnityEngine.Random.Range(0,listSexyChats.Length);
 
-		return listSexyChats[test];
+		return listSexyChats[index];
 	}
 }

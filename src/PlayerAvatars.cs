@@ -20,18 +20,18 @@ public class PlayerAvatars : MonoBehaviour
         _avatarsSprites = AvatarSprites.GetSprites();
     }
 
-    public void SetupPlayerAvatar(System.Collections.Generic.List<ThongTinNguoiChoi> t)
+    public void SetupPlayerAvatar(System.Collections.Generic.List<ThongTinNguoiChoi> dsNguoiChoi)
     {
-        for (int i = 0; i < t.Count; i++)
+        for (int i = 0; i < dsNguoiChoi.Count; i++)
         {
             // IdAvt is used directly as an index into the sprite array and must be in range.
-            AvatarImages[i].sprite = _avatarsSprites[t[i].IdAvt];
-            NameTexts[i].text = t[i].Ten;
-            XuTexts[i].text = Util.MoneyToString(t[i].SoXu);
+            AvatarImages[i].sprite = _avatarsSprites[dsNguoiChoi[i].IdAvt];
+            NameTexts[i].text = dsNguoiChoi[i].Ten;
+            XuTexts[i].text = Util.MoneyToString(dsNguoiChoi[i].SoXu);
         }
-        // Seats from t.Count up to 4 are hidden. A list longer than four would index past the
+        // Seats from dsNguoiChoi.Count up to 4 are hidden. A list longer than four would index past the
         // widget arrays.
-        for (int i = t.Count; i < 4; i++)
+        for (int i = dsNguoiChoi.Count; i < 4; i++)
         {
             PlayerObjs[i].SetActive(false);
         }

@@ -47,14 +47,14 @@ public class SelectAvatarManager : MonoBehaviour {
 		borderAvatarElement.SetActive(false);
 	}
 	
-	public void SetAvatar(GameObject avatarElement)
+	public void SetAvatar(GameObject selectedElement)
 	{
-		nameAvatar = avatarElement.GetComponent<Image>().sprite.name;
+		nameAvatar = selectedElement.GetComponent<Image>().sprite.name;
 		// The restore runs before the dim, so picking the current element again keeps it dimmed.
 		lastAvatarElement.GetComponent<Image>().color = new Color32(255,255,255,255);
-		avatarElement.GetComponent<Image>().color = new Color32(255,255,255,150);
-		borderAvatarElement.transform.localPosition = avatarElement.transform.localPosition;
-		lastAvatarElement = avatarElement;
+		selectedElement.GetComponent<Image>().color = new Color32(255,255,255,150);
+		borderAvatarElement.transform.localPosition = selectedElement.transform.localPosition;
+		lastAvatarElement = selectedElement;
 		borderAvatarElement.SetActive(true);
 	}
 

@@ -28,9 +28,9 @@ public static class PlayScene
         Transform c = canvas.transform;
         GameObject deck = Build.Button("Deck", c, realPlay, "HanhDongBoc").gameObject;
         Build.Rect(deck, 0, 30, 50, 70);
-        GameObject temp = Build.Obj("TempCard", c, typeof(Image));
-        temp.GetComponent<Image>().enabled = false;
-        Build.Rect(temp, 0, 30, 50, 70);
+        GameObject tempCard = Build.Obj("TempCard", c, typeof(Image));
+        tempCard.GetComponent<Image>().enabled = false;
+        Build.Rect(tempCard, 0, 30, 50, 70);
         GameObject invisible = Build.Obj("MatBaiVoHinh", c);
         Text cardsLeft = Build.Text("CardsLeft", c, "52");
         Build.Rect(cardsLeft.gameObject, 0, -30, 60, 30);
@@ -112,7 +112,7 @@ public static class PlayScene
         Build.Obj("ContainFadeText", Build.Obj("CanvasOverLay", null, typeof(Canvas)).transform);
 
         objects._boBaiMiddle = deck;
-        objects._tempMatBai = temp;
+        objects._tempMatBai = tempCard;
         objects._matBaiVoHinh = invisible;
         objects._buttonDanh = danh;
         objects._buttonXepBai = xep;

@@ -27,34 +27,34 @@ public static class PopupThemXuPart
         nap.SetActive(false);
         div.SetActive(false);
 
-        PopupThemXu x = popup.AddComponent<PopupThemXu>();
-        x.TitleText = global::Build.Text("Title", top.transform);
-        x.XuPlayer = global::Build.Text("Xu", top.transform);
-        x.XuPlayer.gameObject.AddComponent<UpdateLabelMakeMoney>().moneyLabel = x.XuPlayer;
+        PopupThemXu themXu = popup.AddComponent<PopupThemXu>();
+        themXu.TitleText = global::Build.Text("Title", top.transform);
+        themXu.XuPlayer = global::Build.Text("Xu", top.transform);
+        themXu.XuPlayer.gameObject.AddComponent<UpdateLabelMakeMoney>().moneyLabel = themXu.XuPlayer;
         global::Build.Button("ButtonClose", top.transform, popup, "SetActive", false);
 
         Button dealer = global::Build.Button("ButtonDealer", main.transform, div, "SetActive", true);
         global::Build.Wire(dealer, main, "SetActive", false);
         global::Build.Wire(dealer, top, "SetActive", false);
-        x.DealerLabelText = global::Build.Text("Label", dealer.transform);
-        x.ChiaBaiXu = global::Build.Text("Xu", dealer.transform);
+        themXu.DealerLabelText = global::Build.Text("Label", dealer.transform);
+        themXu.ChiaBaiXu = global::Build.Text("Xu", dealer.transform);
         // AdVideoManager keeps itself (a Singleton made on first use, kept across scenes): the button calls that one.
         Button video = global::Build.Button("ButtonVideo", main.transform, Singleton<AdVideoManager>.Instance, "PlayAdVideo", TypePromoteVideo.MakeMoney);
-        x.WatchVideoLabelText = global::Build.Text("Label", video.transform);
-        x.XemVideoXu = global::Build.Text("Xu", video.transform);
+        themXu.WatchVideoLabelText = global::Build.Text("Label", video.transform);
+        themXu.XemVideoXu = global::Build.Text("Xu", video.transform);
         Button purchase = global::Build.Button("PurchaseButtonElement", main.transform, nap, "SetActive", true);
         global::Build.Wire(purchase, main, "SetActive", false);
         global::Build.Wire(purchase, back, "SetActive", true);
-        x.PurchaseLabelText = global::Build.Text("Label", purchase.transform);
+        themXu.PurchaseLabelText = global::Build.Text("Label", purchase.transform);
         global::Build.Wire(back.GetComponent<Button>(), nap, "SetActive", false);
         global::Build.Wire(back.GetComponent<Button>(), main, "SetActive", true);
         global::Build.Wire(back.GetComponent<Button>(), back, "SetActive", false);
-        x.ButtonNapCard = back;
-        x.NapCardBody = nap;
-        x.MainBody = main;
-        x.Top = top;
-        x.ChiaBai = div;
-        x.PurchaseButtonElement = purchase.gameObject;
+        themXu.ButtonNapCard = back;
+        themXu.NapCardBody = nap;
+        themXu.MainBody = main;
+        themXu.Top = top;
+        themXu.ChiaBai = div;
+        themXu.PurchaseButtonElement = purchase.gameObject;
 
         BuildNapCard(nap);
         BuildWaiterDiv(div, main, top);
@@ -83,12 +83,12 @@ public static class PopupThemXuPart
         Transform d = div.transform;
         // PlayerAvatars on WaiterDiv's object, before it: its Awake loads the avatars before WaiterDiv.OnEnable seats the players.
         PlayerAvatars avatars = div.AddComponent<PlayerAvatars>();
-        WaiterDiv w = div.AddComponent<WaiterDiv>();
+        WaiterDiv waiter = div.AddComponent<WaiterDiv>();
         avatars.PlayerObjs = new GameObject[4];
         avatars.AvatarImages = new Image[4];
         avatars.NameTexts = new Text[4];
         avatars.XuTexts = new Text[4];
-        w.backCards = new GameObject[4];
+        waiter.backCards = new GameObject[4];
         for (int i = 0; i < 4; i++)
         {
             GameObject seat = global::Build.Obj("Player" + i, d);
@@ -97,16 +97,16 @@ public static class PopupThemXuPart
             avatars.AvatarImages[i] = global::Build.Add<Image>("Avatar", seat.transform);
             avatars.NameTexts[i] = global::Build.Text("Name", seat.transform);
             avatars.XuTexts[i] = global::Build.Text("Xu", seat.transform);
-            w.backCards[i] = global::Build.Add<Image>("BackCard", seat.transform).gameObject;
+            waiter.backCards[i] = global::Build.Add<Image>("BackCard", seat.transform).gameObject;
         }
-        w.playerAvatar = avatars;
-        w.numberCardLeft = global::Build.Text("CardsLeft", d, "52");
-        w.backMiddle = global::Build.Add<Image>("Deck", d).gameObject;
-        global::Build.Rect(w.backMiddle, 0, 0, 100, 140);
-        w.card = global::Build.Add<Image>("Card", d).gameObject;
-        w.card.SetActive(false);
-        w.handAnimation = global::Build.Add<Animation>("Hand", d);
-        w.baseMoney = main;
-        w.backMoney = top;
+        waiter.playerAvatar = avatars;
+        waiter.numberCardLeft = global::Build.Text("CardsLeft", d, "52");
+        waiter.backMiddle = global::Build.Add<Image>("Deck", d).gameObject;
+        global::Build.Rect(waiter.backMiddle, 0, 0, 100, 140);
+        waiter.card = global::Build.Add<Image>("Card", d).gameObject;
+        waiter.card.SetActive(false);
+        waiter.handAnimation = global::Build.Add<Animation>("Hand", d);
+        waiter.baseMoney = main;
+        waiter.backMoney = top;
     }
 }

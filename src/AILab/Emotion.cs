@@ -199,11 +199,11 @@ namespace AILab
             // Random.Range with int bounds excludes the maximum, so the index stays within 0 to
             // count - 1.
             string typeName = types[UnityEngine.Random.Range(0, typeCount)];
-            Sprite[] SPRITES = UnityEngine.Resources.LoadAll<Sprite>(listUrlSprite[typeName]);
+            Sprite[] sprites = UnityEngine.Resources.LoadAll<Sprite>(listUrlSprite[typeName]);
 
-            int count = SPRITES.Length;
+            int count = sprites.Length;
             int index = UnityEngine.Random.Range(0, count);
-            return SPRITES[index];
+            return sprites[index];
 
         }
 

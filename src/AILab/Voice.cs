@@ -166,11 +166,11 @@ namespace AILab
             if (typeCount == 0)
                 return null;
             string typeName = types[UnityEngine.Random.Range(0, typeCount)];
-            AudioClip[] SPRITES = Resources.LoadAll<AudioClip>(listUrlAudio[typeName]);
+            AudioClip[] clips = Resources.LoadAll<AudioClip>(listUrlAudio[typeName]);
 
-            int count = SPRITES.Length;
+            int count = clips.Length;
             int index = UnityEngine.Random.Range(0, count);
-            return new AudioClip[] { SPRITES[index] };
+            return new AudioClip[] { clips[index] };
 
         }
 

@@ -59,15 +59,15 @@ namespace Config
         //So sánh level hiện tai
         public static string CheckLevelUp(long money, int levelNow)
         {
-            int lelevNew = MoneyToLevel(money);
-            if (levelNow < lelevNew)
+            int levelNew = MoneyToLevel(money);
+            if (levelNow < levelNew)
             {
                 // The leading sign gives the direction and XuLyLevelUp strips it. An empty string
                 // means the level is unchanged.
-                return "+" + _Name_Level[lelevNew];
+                return "+" + _Name_Level[levelNew];
             }
-            else if (levelNow > lelevNew)
-                return "-" + _Name_Level[lelevNew];
+            else if (levelNow > levelNew)
+                return "-" + _Name_Level[levelNew];
             else return "";
         }
         public static ObscuredLong RandomMoneyAtLevel(int level)

@@ -16,22 +16,22 @@ namespace Phom
             _context = context;
             _gameRule = new GameRules(context);
         }
-        public ActionHit ChonHanhDong(List<ActionHit> _dsHanhDong)
+        public ActionHit ChonHanhDong(List<ActionHit> dsHanhDong)
         {
             // An empty list yields ActionHit.Null.
-            if (_dsHanhDong.Count <= 0)
+            if (dsHanhDong.Count <= 0)
                 return ActionHit.Null;
             // Always takes An when it is offered. Otherwise the pick is uniform at random.
-            if (_dsHanhDong.Contains(ActionHit.An))
+            if (dsHanhDong.Contains(ActionHit.An))
                 return ActionHit.An;
-            int i = UnityEngine.Random.Range(0, _dsHanhDong.Count);
-            return _dsHanhDong[i];
+            int i = UnityEngine.Random.Range(0, dsHanhDong.Count);
+            return dsHanhDong[i];
         }
-        public int ChonBaiDanh(List<int> _dsBaiDanh)
+        public int ChonBaiDanh(List<int> dsBaiDanh)
         {
             // Returns whichever card ends up last after GameRules.XepBai orders the hand.
-            _dsBaiDanh = _gameRule.XepBai(_dsBaiDanh.AsReadOnly());
-            return _dsBaiDanh[_dsBaiDanh.Count - 1];
+            dsBaiDanh = _gameRule.XepBai(dsBaiDanh.AsReadOnly());
+            return dsBaiDanh[dsBaiDanh.Count - 1];
         }
     }
 

@@ -1,6 +1,6 @@
-// Stand-in for Unity's prefab files (Unity is not on this machine): reads the plain JSON prefab
-// format of the project's contract into a GameObject tree that stays an asset (never in the
-// scene, never awake) until it is instantiated.
+// Stand-in for Unity's prefab files (Unity is not on this machine): reads the project's plain JSON
+// prefab format (below) into a GameObject tree that stays an asset (never in the scene, never
+// awake) until it is instantiated.
 //   { "name": "X", "rect": [w, h], "pos": [x, y],
 //     "components": [ { "type": "Full.Type.Name", "member": value, ... } ], "children": [ ... ] }
 // Values: arrays for vectors and lists, objects for [Serializable] classes.
