@@ -1,4 +1,4 @@
-// J14 cloud and leaderboard, J3's update prompt, over the Firebase stand-in, from the Loading scene
+// Cloud and leaderboard, and the update prompt, over the Firebase stand-in, from the Loading scene
 // to the menu. Task continuations run on thread-pool threads, so WaitFor runs
 // frames until what they write has arrived.
 using System;

@@ -1,4 +1,4 @@
-// J1 J2 J3 J4 J5 J10 J16 J18: the start, the Loading and MenuStart scenes, through the host's commands.
+// The start, the Loading and MenuStart scenes, through the host's commands.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -48,7 +48,7 @@ public class MenuTests
     static string Text(string path) => Commands.Find(path)?.GetComponent<Text>().text;
 
     [Fact]
-    public void J1_LoadingFadesToTheMenuWithItsMusicVersionAndAStableDeviceId()
+    public void LoadingFadesToTheMenuWithItsMusicVersionAndAStableDeviceId()
     {
         TestHost.Fresh();
         TestHost.Load("Loading");
@@ -63,7 +63,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void J2_FirstRunAsksNameAndAvatarGivesTheGiftAndIsNotRepeated()
+    public void FirstRunAsksNameAndAvatarGivesTheGiftAndIsNotRepeated()
     {
         TestHost.Fresh();
         Start();
@@ -86,7 +86,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void J3_CoinsOfTheOldStoreAreRestoredOnceOnWelcomeBack()
+    public void CoinsOfTheOldStoreAreRestoredOnceOnWelcomeBack()
     {
         TestHost.Fresh();
         _ = DeviceUniqueIdentifier.Id;
@@ -100,7 +100,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void J4_TappingLilyStepsThroughTheGuideThenChats()
+    public void TappingLilyStepsThroughTheGuideThenChats()
     {
         TestHost.Fresh();
         Start();
@@ -124,7 +124,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void J5_J18_ATableNeedsCoinsForItsBetElseTheNoticeOpensMakeMoney()
+    public void ATableNeedsCoinsForItsBetElseTheNoticeOpensMakeMoney()
     {
         TestHost.Fresh();
         Player(50);
@@ -145,7 +145,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void J10_SoundAndVoiceSwitchesStayAfterARestartAndTheLinksPrintTheirAddresses()
+    public void SoundAndVoiceSwitchesStayAfterARestartAndTheLinksPrintTheirAddresses()
     {
         TestHost.Fresh();
         Player(1000);
@@ -164,7 +164,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void J16_StringsAreVietnameseUntilEnglishIsSavedAndReset()
+    public void StringsAreVietnameseUntilEnglishIsSavedAndReset()
     {
         TestHost.Fresh();
         Player(0);
@@ -180,7 +180,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void J18_RoundSummaryAndCardTopUpReachAnalyticsWithTheirData()
+    public void RoundSummaryAndCardTopUpReachAnalyticsWithTheirData()
     {
         TestHost.Fresh();
         Player(1000);
@@ -211,7 +211,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void J7_ASingletonOfThePlaySceneIsFoundAgainAfterLeavingAndReturning()
+    public void ASingletonOfThePlaySceneIsFoundAgainAfterLeavingAndReturning()
     {
         TestHost.Fresh();
         Player(1000);

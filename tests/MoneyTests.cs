@@ -1,5 +1,5 @@
-// J11-J13: the make-money popup (PopupThemXuPart) in the menu scene, opened from its coin label and
-// driven by host commands; then the branches those jobs rest on.
+// The make-money popup (PopupThemXuPart) in the menu scene, opened from its coin label and
+// driven by host commands; then the branches it rests on.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -39,7 +39,7 @@ public class MoneyTests
         TestHost.Field<bool>(TestHost.Field<BannerView>(Singleton<AdMobManager>.Instance, "bannerView"), "hidden");
 
     [Fact]
-    public void J11_AWatchedVideoPaysTheVideoSalaryWithItsNoticeAndTheLevelCheck()
+    public void AWatchedVideoPaysTheVideoSalaryWithItsNoticeAndTheLevelCheck()
     {
         Open(4000);
         Assert.Contains("Top/Xu  text=\"4.000\"", Seen(P + "Top"));
@@ -62,7 +62,7 @@ public class MoneyTests
     }
 
     [Fact]
-    public void J12_DealingThe52CardsPaysTheDealerThenRestartsOrExits()
+    public void DealingThe52CardsPaysTheDealerThenRestartsOrExits()
     {
         Open();
         string[] toSeat = { "drag 0 0 -100 -100", "drag 0 0 100 0", "drag 0 0 0 100", "drag 0 0 -100 0" };
@@ -94,7 +94,7 @@ public class MoneyTests
     }
 
     [Fact]
-    public void J13_APurchaseIsAnsweredUnpaidAndOnlyATestPaysIt()
+    public void APurchaseIsAnsweredUnpaidAndOnlyATestPaysIt()
     {
         string log = TestHost.Logged(() => Open());
         Assert.Contains("IAP Initialized", log);
@@ -177,7 +177,7 @@ public class MoneyTests
     }
 
     [Fact]
-    public void J11_AnAdMobVideoWatchedToTheEndPaysTheVideoSalary()
+    public void AnAdMobVideoWatchedToTheEndPaysTheVideoSalary()
     {
         Open();
         Singleton<AdVideoManager>.Instance.AddNetwork("Admob");

@@ -1,4 +1,4 @@
-// J6 J7 J8 J9: the Play scene as the host builds it, played through its buttons and cards.
+// The Play scene as the host builds it, played through its buttons and cards.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -124,7 +124,7 @@ public class PlayTests
     }
 
     [Fact]
-    public void J6_ARoundPlayedByHandEndsWithRanksAndSavedCoins()
+    public void ARoundPlayedByHandEndsWithRanksAndSavedCoins()
     {
         Start(seed: 277);
         long start = ZPlayerPrefs.GetLong("playerXu");
@@ -152,7 +152,7 @@ public class PlayTests
     static List<string> Hand() => Commands.Children(Find("Canvas/Player0")).Where(g => g.name == "LaBai(Clone)").Select(g => g.GetComponent<Image>().sprite.name).ToList();
 
     [Fact]
-    public void J7_SortAutoPlayReplayBackAndEscape()
+    public void SortAutoPlayReplayBackAndEscape()
     {
         Start(seed: 7);
         Engine.Wait(2);
@@ -195,7 +195,7 @@ public class PlayTests
     }
 
     [Fact]
-    public void J8_AfterARoundTheLoadingNoticeTheInterstitialTheLevelChangeAndReplay()
+    public void AfterARoundTheLoadingNoticeTheInterstitialTheLevelChangeAndReplay()
     {
         Start(seed: 8);
         PlayerPrefs.SetInt("level", 0);
@@ -216,7 +216,7 @@ public class PlayTests
     internal static long Change() => (long)TestHost.Field<List<CodeStage.AntiCheat.ObscuredTypes.ObscuredLong>>(Env(), "soXuThayDoi")[0];
 
     [Fact]
-    public void J8_ThePromoVideoCancelsALossOrDoublesAWinAndLilySkipsIt()
+    public void ThePromoVideoCancelsALossOrDoublesAWinAndLilySkipsIt()
     {
         Start(seed: 3, promote: 100);
         TestHost.Run("click Canvas/ToggleAuto");
@@ -270,7 +270,7 @@ public class PlayTests
     }
 
     [Fact]
-    public void J9_ComputerPlayersShowStickersAndSpeakUnlessTheVoiceIsOff()
+    public void ComputerPlayersShowStickersAndSpeakUnlessTheVoiceIsOff()
     {
         Start(seed: 9);
         Assert.NotEmpty(AutoRoundStickers());
@@ -285,7 +285,7 @@ public class PlayTests
     }
 
     [Fact]
-    public void J6_ACardPassedOnIsHandledOnce()
+    public void ACardPassedOnIsHandledOnce()
     {
         Start(seed: 3);
         Assert.Contains("Chuyen bai!", TestHost.Logged(TestHost.RoundOnAuto));
@@ -294,7 +294,7 @@ public class PlayTests
     }
 
     [Fact]
-    public void J6_ADealtWinIsRankedAndPaidToTheSeatDealtIt()
+    public void ADealtWinIsRankedAndPaidToTheSeatDealtIt()
     {
         Const.ThoiGianChiaBai = 0.1f;
         try { Start(seed: 3); } finally { Const.ThoiGianChiaBai = 0f; }
@@ -314,7 +314,7 @@ public class PlayTests
     }
 
     [Fact]
-    public void J7_EscapeConfirmedInAMatchReturnsToTheMenu()
+    public void EscapeConfirmedInAMatchReturnsToTheMenu()
     {
         Start(seed: 7);
         TestHost.Run("key Escape");
@@ -324,7 +324,7 @@ public class PlayTests
     }
 
     [Fact]
-    public void J8_LilysTapRunsOnlyTheLatestGuideCallback()
+    public void LilysTapRunsOnlyTheLatestGuideCallback()
     {
         Start(seed: 8);
         int first = 0, second = 0;

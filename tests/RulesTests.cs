@@ -1,4 +1,4 @@
-// The rules a round of Phỏm rests on (GameRules, Enviroment, TurnManager) and Check.checkValid (J17).
+// The rules a round of Phỏm rests on (GameRules, Enviroment, TurnManager) and Check.checkValid.
 // Cards are numbered 0..51: rank = value / 4 (0 = A ... 12 = K), suit = value % 4 (bích, chuồn, rô, cơ).
 using System.Collections.Generic;
 using System.Linq;

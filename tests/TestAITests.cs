@@ -1,4 +1,4 @@
-// J15: computer-only matches in the TestAI scene, as the host starts it.
+// Computer-only matches in the TestAI scene, as the host starts it.
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
