@@ -947,6 +947,9 @@ public class FirebaseManager : Singleton<FirebaseManager> {
       for (int i = 0; i < topRankRef.Count; i++) {
         topRankRef[i].ValueChanged -= GetTopLeaderboardHandle;
       }
+      // The menu binds new rows on return; the resumed listeners fill fresh entries
+      ListLeaderMy.Clear();
+      ListLeaderTop.Clear();
       // Listener change or In loading process (Coroutine)
       loadingMyRankAround = true;
       loadingTopRankAround = true;

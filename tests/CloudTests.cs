@@ -151,13 +151,22 @@ public class CloudTests : IDisposable
         TestHost.Run("slide Canvas/PopupLeaderboard/ScrollTop/Scrollbar 0", "wait 2");
         top = Rows("Top");
         Assert.Equal(10, top.Count);
-        Assert.Equal(new long[] { 98500000, 74200000, 23750000, 8800000, 2450000, 640000, 415000, 230000, 96000, 5000 }, top.Select(Xu));
+        long[] coins = { 98500000, 74200000, 23750000, 8800000, 2450000, 640000, 415000, 230000, 96000, 5000 };
+        Assert.Equal(coins, top.Select(Xu));
         Assert.Equal("10", Text(top[9], "MyRank"));
         Assert.Equal("Hoàng Long - " + Config.LevelManager.MoneyToLevelName(98500000), Text(top[0], "TextTen"));
 
         TestHost.Run("type Canvas/PopupLeaderboard/StatusField Chơi vui là chính");
         Assert.Equal("Chơi vui là chính", ZPlayerPrefs.GetString("status"));
         WaitFor(() => (string)Db("leaders/" + id + "/status") == "Chơi vui là chính");
+
+        // Back from a table, the new rows show the entries the resumed listeners fill.
+        TestHost.Load("Play");
+        TestHost.Load("MenuStart");
+        TestHost.Run("click Canvas/ButtonLeaderboard", "wait 2");
+        Assert.Equal("Minh Thư - " + Config.LevelManager.MoneyToLevelName(74200000), Text(Rows("MyRank")[1], "TextTen"));
+        TestHost.Run("click Canvas/PopupLeaderboard/TabTop", "wait 2");
+        Assert.Equal(coins, Rows("Top").Select(Xu));
     }
 
     [Fact]
