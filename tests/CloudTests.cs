@@ -189,7 +189,7 @@ public class CloudTests : IDisposable
     }
 
     [Fact]
-    public void EmailAccountsAreCreatedAndSignedInOrRefused()
+    public async Task EmailAccountsAreCreatedAndSignedInOrRefused()
     {
         Start();
         FirebaseManager cloud = Singleton<FirebaseManager>.Instance;
@@ -197,15 +197,15 @@ public class CloudTests : IDisposable
         var said = new List<string>();
         Action Say(string what) => () => { lock (said) said.Add(what); };
 
-        cloud.CreateAccountEmail("lan@example.com", "matkhau1", Say("created"), Say("refused")).Wait();
-        cloud.CreateAccountEmail("lan-at-example", "matkhau1", Say("created"), Say("bad email")).Wait();
-        cloud.SigninAsync("lan@example.com", "sai", Say("in"), Say("wrong password")).Wait();
+        await cloud.CreateAccountEmail("lan@example.com", "matkhau1", Say("created"), Say("refused"));
+        await cloud.CreateAccountEmail("lan-at-example", "matkhau1", Say("created"), Say("bad email"));
+        await cloud.SigninAsync("lan@example.com", "sai", Say("in"), Say("wrong password"));
         // a new e-mail is linked to the anonymous account, so signed in not yet verified: refused
-        cloud.SigninAsync("moi@example.com", "matkhau1", Say("in"), Say("unverified")).Wait();
+        await cloud.SigninAsync("moi@example.com", "matkhau1", Say("in"), Say("unverified"));
         Assert.Equal(new[] { "created", "bad email", "wrong password", "unverified" }, said);
         Assert.True(FirebaseAuth.DefaultInstance.CurrentUser.IsAnonymous);
 
-        cloud.SigninAsync("lan@example.com", "matkhau1", Say("in"), Say("refused")).Wait();
+        await cloud.SigninAsync("lan@example.com", "matkhau1", Say("in"), Say("refused"));
         Assert.Equal("in", said.Last());
         FirebaseUser user = FirebaseAuth.DefaultInstance.CurrentUser;
         Assert.Equal("lan@example.com", user.Email);
