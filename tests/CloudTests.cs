@@ -201,16 +201,18 @@ public class CloudTests : IDisposable
         await cloud.CreateAccountEmail("lan-at-example", "matkhau1", Say("created"), Say("bad email"));
         await cloud.SigninAsync("lan@example.com", "sai", Say("in"), Say("wrong password"));
         // a new e-mail is linked to the anonymous account, so signed in not yet verified: refused
+        string linked = FirebaseAuth.DefaultInstance.CurrentUser.UserId;
         await cloud.SigninAsync("moi@example.com", "matkhau1", Say("in"), Say("unverified"));
         Assert.Equal(new[] { "created", "bad email", "wrong password", "unverified" }, said);
         Assert.True(FirebaseAuth.DefaultInstance.CurrentUser.IsAnonymous);
+        // the first e-mail account signed in on this device holds its id
+        WaitFor(() => (string)Db("users/" + linked + "/uniqueId") == id);
 
         await cloud.SigninAsync("lan@example.com", "matkhau1", Say("in"), Say("refused"));
         Assert.Equal("in", said.Last());
         FirebaseUser user = FirebaseAuth.DefaultInstance.CurrentUser;
         Assert.Equal("lan@example.com", user.Email);
         Assert.Equal(user.UserId, ZPlayerPrefs.GetString("fireBaseId"));
-        WaitFor(() => (string)Db("users/" + user.UserId + "/uniqueId") == id);
     }
 
     [Fact]
